@@ -1,0 +1,29 @@
+using System.Collections.ObjectModel;
+
+namespace GarneBex.BusinessObjects.TrialBalance
+{
+    /// <summary>
+    /// A grouping of Lacerte tax codes, held in a list that hides the base Codes list.
+    /// </summary>
+    public class LacerteTaxCodeGrouping: TaxCodeGrouping
+    {
+        public ObservableCollection<LacerteTaxCode> Codes { get; set; }
+
+        /// <summary>
+        /// Copies only this class's Codes list. The base grouping fields are left alone, and a null
+        /// source Codes list throws.
+        /// </summary>
+        public override void Copy(BusinessObjects.UserInterface.BusinessObjectBase sourceObject)
+        {
+            var source = sourceObject as LacerteTaxCodeGrouping;
+            if (source == null) return;
+            Codes = new ObservableCollection<LacerteTaxCode>();
+            foreach (var code in source.Codes)
+            {
+                var codeCopy = new LacerteTaxCode();
+                codeCopy.Copy(code);
+                Codes.Add(codeCopy);
+            }
+        }
+    }
+}

@@ -1,0 +1,125 @@
+using GarneBex.BusinessObjects.EngagementManagement;
+using GarneBex.BusinessObjects.Reports;
+using GarneBex.BusinessObjects.UserInterface;
+using GarneBex.OfficeCommon.Controls;
+using GarneBex.OfficeCommon.Services;
+using System;
+using System.Windows.Forms;
+
+namespace GarneBex.OfficeCommon.Dialogs
+{
+    public class NotesReportOptionsDialog : Form
+    {
+        private System.ComponentModel.IContainer components = null;
+        private System.Windows.Forms.Integration.ElementHost elementHost1;
+        private NotesReportOptionsControl notesReportOptionsControl1;
+
+        public ReportOptions Options { get; set; }
+        private NotesReportOptions OriginalOptions { get; set; }
+
+        /// <summary>
+        /// The control gets the caller's options object. OriginalOptions is a separate instance
+        /// filled by Copy, and it is left empty when options is null.
+        /// </summary>
+        public NotesReportOptionsDialog(EngagementBinder binder, ReportOptions options, OfficeDataProvider officeDataProvider)
+        {
+            InitializeComponent();
+            OriginalOptions = new NotesReportOptions();
+            if (options != null)
+            {
+                this.OriginalOptions.Copy(options as NotesReportOptions);
+
+            }
+            var control = elementHost1.Child as NotesReportOptionsControl;
+
+            if (control != null)
+            {
+                control.CurrentBinder = binder;
+                control.Options = options;
+                control.DataProvider = officeDataProvider;
+                control.Load();
+            }
+        }
+
+        /// <summary>
+        /// The handlers are attached on Load, after the constructor has already set up and loaded
+        /// the control.
+        /// </summary>
+        private void NotesReportOptionsDialog_Load(object sender, EventArgs e)
+        {
+            var control = elementHost1.Child as NotesReportOptionsControl;
+
+            if (control == null)
+            {
+                return;
+            }
+
+            control.OkClicked += control_OkClicked;
+            control.CancelClicked += control_CancelClicked;
+        }
+
+        void control_CancelClicked(object sender, EventArgs e)
+        {
+            DialogResult = DialogResult.Cancel;
+            Close();
+        }
+
+        /// <summary>
+        /// Options changes only when the sender is the options control. Setting DialogResult closes
+        /// a dialog shown with ShowDialog, so Close is not called.
+        /// </summary>
+        void control_OkClicked(object sender, EventArgs e)
+        {
+            var control = sender as NotesReportOptionsControl;
+
+            if (control != null)
+            {
+                Options = control.ReportOptions;
+            }
+
+            DialogResult = DialogResult.OK;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(NotesReportOptionsDialog));
+            this.elementHost1 = new System.Windows.Forms.Integration.ElementHost();
+            this.notesReportOptionsControl1 = new NotesReportOptionsControl();
+            this.SuspendLayout();
+            // 
+            // elementHost1
+            // 
+            this.elementHost1.Location = new System.Drawing.Point(-2, 1);
+            this.elementHost1.Name = "elementHost1";
+            this.elementHost1.Size = new System.Drawing.Size(1008, 680);
+            this.elementHost1.TabIndex = 0;
+            this.elementHost1.Text = "elementHost1";
+            this.elementHost1.Child = this.notesReportOptionsControl1;
+            // 
+            // NotesReportOptionsDialog
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(9F, 20F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.ClientSize = new System.Drawing.Size(1004, 680);
+            this.Controls.Add(this.elementHost1);
+            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
+            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.Name = "NotesReportOptionsDialog";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+            this.Text = "Notes Report Options";
+            this.Load += new System.EventHandler(this.NotesReportOptionsDialog_Load);
+            this.ResumeLayout(false);
+        }
+    }
+}
