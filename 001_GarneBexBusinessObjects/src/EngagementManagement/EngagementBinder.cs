@@ -1031,7 +1031,7 @@ namespace GarneBex.BusinessObjects.EngagementManagement
 
         [IgnoreDataMember]
         public bool HasInfloLink =>
-            InfloStatusId != InfloStatusType.NotLinked && InfloEngagementId.HasValue && InfloEngagementId.Value > 0;
+            InfloStatusId != InfloStatusType.Unlinked && InfloEngagementId.HasValue && InfloEngagementId.Value > 0;
 
         public long? InfloEngagementId
         {
@@ -1211,7 +1211,7 @@ namespace GarneBex.BusinessObjects.EngagementManagement
         protected override void DefineBusinessRules()
         {
             // Unspecified counts as a missing period frequency.
-            AddBusinessRule("PeriodFrequency", BusinessRule.CreateRequiredRule("Period Frequency", () => _periodFrequency != PeriodFrequencyType.Unspecified));
+            AddBusinessRule("PeriodFrequency", BusinessRule.CreateRequiredRule("Period Frequency", () => _periodFrequency != PeriodFrequencyType.None));
             AddBusinessRule("DocumentCompletionDate", BusinessRule.CreateRequiredRule("Document CompletionDate", DocumentCompletionDateRule));
             AddBusinessRule("EngagementEndDate", BusinessRule.CreateRequiredRule("Engagement Ending Date", EngagementEndDateRule));
             AddBusinessRule("ReportReleaseDate", BusinessRule.CreateRequiredRule("Engagement Report Release Date", ReportReleaseDateRule));

@@ -1,4 +1,3 @@
-using GarneBex.SharedResources.Extensions;
 
 namespace GarneBex.BusinessObjects.Enumerations
 {

@@ -1,11 +1,6 @@
-using GarneBex.BusinessObjects.Engagements;
 using GarneBex.BusinessObjects.Enumerations;
 using GarneBex.BusinessObjects.TrialBalance.Filter;
 using GarneBex.BusinessObjects.UserInterface;
-using GarneBex.BusinessObjects.ViewModel.Common;
-using GarneBex.BusinessObjects.ViewModel.Metadata;
-using GarneBex.Resources.Resources;
-using GarneBex.SharedResources.Localization;
 using System.ComponentModel.DataAnnotations;
 
 namespace GarneBex.BusinessObjects.Reports

@@ -1,14 +1,9 @@
 using System.ComponentModel.DataAnnotations;
-using GarneBex.BusinessObjects.Engagements;
 using GarneBex.BusinessObjects.EngagementManagement;
 using GarneBex.BusinessObjects.Enumerations;
 using GarneBex.BusinessObjects.TrialBalance;
 using GarneBex.BusinessObjects.TrialBalance.Filter;
 using GarneBex.BusinessObjects.UserInterface;
-using GarneBex.BusinessObjects.ViewModel.Common;
-using GarneBex.BusinessObjects.ViewModel.Metadata;
-using GarneBex.Resources.Resources;
-using GarneBex.SharedResources.Localization;
 
 namespace GarneBex.BusinessObjects.Reports
 {

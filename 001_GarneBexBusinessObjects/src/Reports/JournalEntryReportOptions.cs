@@ -1,4 +1,4 @@
-using GarneBex.BusinessObjects.JournalEntries.JeTypes;
+using static GarneBex.BusinessObjects.JournalEntries.JeTypes;
 using GarneBex.BusinessObjects.TrialBalance.Filter;
 
 namespace GarneBex.BusinessObjects.Reports

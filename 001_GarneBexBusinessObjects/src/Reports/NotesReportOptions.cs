@@ -1,4 +1,3 @@
-using GarneBex.BusinessObjects.Common;
 using GarneBex.BusinessObjects.Enumerations;
 using GarneBex.BusinessObjects.Roles;
 using GarneBex.BusinessObjects.TrialBalance.Filter;

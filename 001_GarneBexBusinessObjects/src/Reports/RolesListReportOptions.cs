@@ -1,4 +1,5 @@
 using GarneBex.BusinessObjects.Enumerations;
+using GarneBex.BusinessObjects.UserInterface;
 
 namespace GarneBex.BusinessObjects.Reports
 {

@@ -310,7 +310,7 @@ namespace GarneBex.BusinessObjects.TrialBalance.GridConfig
                     // variance type. It points at the last matching column: with display indices
                     // renumbered to 1..n, subtracting 1 gives its list position. For example,
                     // duplicates at display 2 and 5 report ListIndex 4.
-                    if (existingColumnList.Count > 1 && existingColumnList[0].VarianceType == VarianceType.None) //only strict dup checks
+                    if (existingColumnList.Count > 1 && existingColumnList[0].VarianceType == TbVarianceType.None) //only strict dup checks
                     {
                         result = ConstructErrorObject(Strings.TrialBalanceGridConfig_DuplicateColumns, TbGridCfgSetupViewErrorType.DuplicateColumn, existingColumnList[existingColumnList.Count - 1].DetailDisplayIndex - 1); //-1 is instead of RenumberDisplayIndices to start at 1
                         break;

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GarneBex.BusinessObjects.Ledger.AdjustingJournalEntry;
 using GarneBex.BusinessObjects.TrialBalance.Filter;
 using GarneBex.BusinessObjects.Enumerations;
 using GarneBex.BusinessObjects.UserInterface;
-using GarneBex.ClientBusinessObjects.Services;
 
 
 namespace GarneBex.BusinessObjects.TrialBalance.GridConfig

@@ -1,5 +1,4 @@
 using GarneBex.BusinessObjects.UserInterface;
-using GarneBex.ClientBusinessObjects.Services;
 
 
 namespace GarneBex.BusinessObjects.TrialBalance.GridConfig

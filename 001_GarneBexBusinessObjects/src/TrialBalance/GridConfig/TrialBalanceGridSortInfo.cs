@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using GarneBex.BusinessObjects.Enumerations;
-using GarneBex.ClientBusinessObjects.Services;
 
 
 namespace GarneBex.BusinessObjects.TrialBalance.GridConfig
