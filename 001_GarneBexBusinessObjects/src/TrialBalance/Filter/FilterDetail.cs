@@ -386,14 +386,14 @@ namespace GarneBex.BusinessObjects.TrialBalance.Filter
         /// </summary>
         private static string TranslateMatchFilterCharacters(string pattern, FilterFieldComparisonIndex filterFieldComparisonIndex)
         {
-            // Underscores are made literal before ? is turned into _, so only the user's ? marks
-            // act as single-character wildcards.
-            var newPattern = pattern.Replace("_", "[_]");
+            // '[' is made literal first, so the brackets added below stay brackets. Underscores are
+            // made literal before ? is turned into _, so only the user's ? marks act as
+            // single-character wildcards.
+            var newPattern = pattern.Replace("[", "[[]").Replace("_", "[_]");
             newPattern = newPattern.Replace("'", "''");
             if (filterFieldComparisonIndex != FilterFieldComparisonIndex.Is || filterFieldComparisonIndex != FilterFieldComparisonIndex.IsBetween)
             {
                 newPattern = newPattern.Replace("%", "[%]");//replace original wildcard '%' with literal
-                newPattern = newPattern.Replace("[", "[[]");//replace '[' with literal
                 // A literal % is bracketed before * is turned into %, so only the user's * marks
                 // act as multi-character wildcards. For example, "AB*" becomes "AB%".
                 newPattern = newPattern.Replace('*', '%');//replace with sql wildcard
