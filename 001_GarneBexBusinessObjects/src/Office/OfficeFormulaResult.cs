@@ -6,7 +6,6 @@ namespace GarneBex.BusinessObjects.Office
     /// <summary>
     /// This class represents a result of an office formula.
     /// </summary>
-    [Serializable]
     public class OfficeFormulaResult : UserInterface.BusinessObjectBase
     {
         /// <summary>

@@ -22,9 +22,9 @@ namespace GarneBex.Office.Converters
             var op = (OfficeFormulaOperator)value;
             switch (op)
             {
-                case OfficeFormulaOperator.Plus:
+                case OfficeFormulaOperator.Add:
                     return "+";
-                case OfficeFormulaOperator.Minus:
+                case OfficeFormulaOperator.Subtract:
                     return "-";
                 case OfficeFormulaOperator.Multiply:
                     return "*";
@@ -55,10 +55,10 @@ namespace GarneBex.Office.Converters
                 switch (value as string)
                 {
                     case "+":
-                        op = OfficeFormulaOperator.Plus;
+                        op = OfficeFormulaOperator.Add;
                         break;
                     case "-":
-                        op = OfficeFormulaOperator.Minus;
+                        op = OfficeFormulaOperator.Subtract;
                         break;
                     case "*":
                         op = OfficeFormulaOperator.Multiply;

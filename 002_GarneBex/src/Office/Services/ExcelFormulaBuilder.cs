@@ -72,9 +72,9 @@ namespace GarneBex.Office.Services
                     formulaStartIndex = index + 1;
                 }
             }
-            // The last formula has nothing after it, so its slot is forced to '+'. This throws
-            // when numberOfFormulas is zero.
-            fo[numberOfFormulas - 1] = '+';
+            // The last formula has nothing after it, so its slot is forced to '+'.
+            if (numberOfFormulas > 0)
+                fo[numberOfFormulas - 1] = '+';
             return fo;
         }
 
@@ -86,7 +86,7 @@ namespace GarneBex.Office.Services
         /// <param name="engagementStructureType">engagement structure type</param>
         /// <param name="divisions"> list of divisions</param>
         /// <returns>Array of individual Formulas</returns>
-        public static ObservableCollection<OfficeFormulaSummary> GetMultipleFormulas(string cellFormulaText, EngagementStructureType engagementStructureType = EngagementStructureType.Default, List<Division> divisions = null)
+        public static ObservableCollection<OfficeFormulaSummary> GetMultipleFormulas(string cellFormulaText, EngagementStructureType engagementStructureType = EngagementStructureType.None, List<Division> divisions = null)
         {
             var formulaListReturn = new ObservableCollection<OfficeFormulaSummary>();
             var converter = new OperatorSymbolConverter();
@@ -104,7 +104,7 @@ namespace GarneBex.Office.Services
                 {
                     var formula = OfficeFormulaFactory.GetOfficeFormula(singleFormulaParts[1]);
                     formula.EngagementStructure = engagementStructureType;
-                    if (engagementStructureType == EngagementStructureType.ByDivision)
+                    if (engagementStructureType == EngagementStructureType.Divisional)
                         formula.Divisions = divisions;
                     formula.ParseClauses();
                     formula.DeepParse();
@@ -149,14 +149,14 @@ namespace GarneBex.Office.Services
         /// <param name="engagementStructureType">engagement structure type</param>
         /// <param name="divisions">list of divisions</param>
         /// <returns>formula object that can be used to populate the UI</returns>
-        public static OfficeFormulaSummary ConvertTextFormulaToSummary(string formula, EngagementStructureType engagementStructureType = EngagementStructureType.Default, List<Division> divisions = null)
+        public static OfficeFormulaSummary ConvertTextFormulaToSummary(string formula, EngagementStructureType engagementStructureType = EngagementStructureType.None, List<Division> divisions = null)
         {
             var singleFormulaParts = formula.Split('\"');
             if (singleFormulaParts.Length >= 2)
             {
                 var officeFormula = OfficeFormulaFactory.GetOfficeFormula(singleFormulaParts[1]);
                 officeFormula.EngagementStructure = engagementStructureType;
-                if (engagementStructureType == EngagementStructureType.ByDivision)
+                if (engagementStructureType == EngagementStructureType.Divisional)
                     officeFormula.Divisions = divisions;
                 officeFormula.ParseClauses();
                 officeFormula.DeepParse();
@@ -194,7 +194,7 @@ namespace GarneBex.Office.Services
 
             var indexOfFirstTilda = formula.IndexOf("~");
             var indexOfLastTilda = formula.LastIndexOf("~");
-            return indexOfFirstTilda == -1 || indexOfLastTilda == -1 ? string.Empty : formula.Substring(indexOfFirstTilda + 1, indexOfLastTilda - indexOfFirstTilda - 1);
+            return indexOfFirstTilda == indexOfLastTilda ? string.Empty : formula.Substring(indexOfFirstTilda + 1, indexOfLastTilda - indexOfFirstTilda - 1);
         }
 
         private static string NormalizeFormulaResult(string formulaResult)
@@ -229,7 +229,7 @@ namespace GarneBex.Office.Services
             selectedSource.Append("<");
             switch (formula.DataSourceInfo.DataSourceType)
             {
-                case FormulaDataSourceTypes.AccountGroup:
+                case FormulaDataSourceTypes.AccountGrouping:
                     selectedSource.Append(WebUtility.HtmlEncode(formula.DataSourceInfo.Description));
                     selectedSource.Append("'");
                     selectedSource.Append(GetAccountGroupingCodeSubcode(formula));
@@ -238,21 +238,21 @@ namespace GarneBex.Office.Services
                     selectedSource.Append(GetAccountNumber(formula));
                     break;
                 case FormulaDataSourceTypes.Workpaper:
-                case FormulaDataSourceTypes.Balancing:
-                case FormulaDataSourceTypes.Completion:
-                case FormulaDataSourceTypes.Finalisation:
+                case FormulaDataSourceTypes.Binder:
+                case FormulaDataSourceTypes.Client:
+                case FormulaDataSourceTypes.Firm:
                     selectedSource.Append(WebUtility.HtmlEncode(formula.Name) + "'");
                     break;
-                case FormulaDataSourceTypes.Subsidiary:
+                case FormulaDataSourceTypes.ConsolidatedBinder:
                     selectedSource.Append(WebUtility.HtmlEncode(formula.Name) + "'");
                     break;
-                case FormulaDataSourceTypes.Division:
+                case FormulaDataSourceTypes.DivisionBinder:
                     selectedSource.Append(WebUtility.HtmlEncode(formula.Name) + "'");
                     break;
                 case FormulaDataSourceTypes.TaxCode:
                     selectedSource.Append(GetTaxCodeSubcode(formula));
                     break;
-                case FormulaDataSourceTypes.Mapped3rdParty:
+                case FormulaDataSourceTypes.M3TaxCode:
                     selectedSource.Append(GetTaxCodeSubcode(formula));
                     break;
             }
@@ -260,13 +260,13 @@ namespace GarneBex.Office.Services
             // apostrophe.
             selectedSource.Append(formula.ResultType);
 
-            if (formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.Subsidiary)
+            if (formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.ConsolidatedBinder)
             {
                 selectedSource.Append("'");
                 selectedSource.Append(WebUtility.HtmlEncode(formula.SubsidiaryName));
             }
 
-            if (!string.IsNullOrEmpty(formula.DivisionDisplayName) && formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.Division)
+            if (!string.IsNullOrEmpty(formula.DivisionDisplayName) && formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.DivisionBinder)
             {
                 selectedSource.Append("'");
                 selectedSource.Append(WebUtility.HtmlEncode(formula.DivisionDisplayName));
@@ -289,7 +289,7 @@ namespace GarneBex.Office.Services
             selectedSource.Append("<");
             switch (formula.DataSourceInfo.DataSourceType)
             {
-                case FormulaDataSourceTypes.AccountGroup:
+                case FormulaDataSourceTypes.AccountGrouping:
                     selectedSource.Append(WebUtility.HtmlEncode(formula.DataSourceInfo.Description));
                     selectedSource.Append("'");
                     selectedSource.Append(GetAccountGroupingCodeSubcode(formula));
@@ -300,13 +300,13 @@ namespace GarneBex.Office.Services
                 case FormulaDataSourceTypes.TaxCode:
                     selectedSource.Append(GetTaxCodeSubcode(formula));
                     break;
-                case FormulaDataSourceTypes.Mapped3rdParty:
+                case FormulaDataSourceTypes.M3TaxCode:
                     selectedSource.Append(GetTaxCodeSubcode(formula));
                     break;
                 case FormulaDataSourceTypes.AccountType:
                     selectedSource.Append(GetAccountType(formula));
                     break;
-                case FormulaDataSourceTypes.SpecialNetIncome:
+                case FormulaDataSourceTypes.NetIncome:
                     selectedSource.Append(GetNetIncome(formula));
                     break;
                 case FormulaDataSourceTypes.Fund:
@@ -467,29 +467,29 @@ namespace GarneBex.Office.Services
         {
             switch (formula.DataSourceInfo.DataSourceType)
             {
-                case FormulaDataSourceTypes.AccountGroup:
+                case FormulaDataSourceTypes.AccountGrouping:
                     return "AG";
                 case FormulaDataSourceTypes.Account:
                     return "AN";
                 case FormulaDataSourceTypes.Workpaper:
                     return "WP";
-                case FormulaDataSourceTypes.Balancing:
+                case FormulaDataSourceTypes.Binder:
                     return "BP";
-                case FormulaDataSourceTypes.Completion:
+                case FormulaDataSourceTypes.Client:
                     return "CP";
-                case FormulaDataSourceTypes.Finalisation:
+                case FormulaDataSourceTypes.Firm:
                     return "FP";
-                case FormulaDataSourceTypes.Subsidiary:
+                case FormulaDataSourceTypes.ConsolidatedBinder:
                     return "SP";
                 case FormulaDataSourceTypes.TaxCode:
                     return "TC";
-                case FormulaDataSourceTypes.Mapped3rdParty:
+                case FormulaDataSourceTypes.M3TaxCode:
                     return "M3";
                 case FormulaDataSourceTypes.AccountType:
                     return "AT";
-                case FormulaDataSourceTypes.SpecialNetIncome:
+                case FormulaDataSourceTypes.NetIncome:
                     return "NI";
-                case FormulaDataSourceTypes.Division:
+                case FormulaDataSourceTypes.DivisionBinder:
                     return "DP";
                 case FormulaDataSourceTypes.Fund:
                     return "FN";
@@ -540,7 +540,7 @@ namespace GarneBex.Office.Services
             filter.Append(WebUtility.HtmlEncode(formula.FilterCondition));
             // Only a range comparison carries a second bound, written as "'to'" followed by the
             // upper value.
-            if (formula.FilterType.Index == FilterFieldComparisonIndex.Range)
+            if (formula.FilterType.Index == FilterFieldComparisonIndex.IsBetween)
             {
                 filter.Append("'");
                 filter.Append("to");
@@ -587,15 +587,15 @@ namespace GarneBex.Office.Services
         {
             switch (filterFieldComparisonIndex)
             {
-                case FilterFieldComparisonIndex.Equal:
+                case FilterFieldComparisonIndex.Is:
                     return "is";
-                case FilterFieldComparisonIndex.TextContainsString:
+                case FilterFieldComparisonIndex.StartsWith:
                     return "starts";
-                case FilterFieldComparisonIndex.TextNotContainsString:
+                case FilterFieldComparisonIndex.Contains:
                     return "contains";
-                case FilterFieldComparisonIndex.TextContainsPattern:
+                case FilterFieldComparisonIndex.MatchesPattern:
                     return "pattern";
-                case FilterFieldComparisonIndex.Range:
+                case FilterFieldComparisonIndex.IsBetween:
                     return "range";
                 default:
                     return string.Empty;

@@ -23,9 +23,9 @@ namespace GarneBex.Presenters.Web
         private readonly BaseUrlType _baseUrlType;
 
         /// <summary>
-        /// With no type given, requests go to the Melbetix base address.
+        /// With no type given, requests go to the Melbetix base address (BaseUrlType.GoFileRoom).
         /// </summary>
-        public RestServiceGetOperation(string authorizationGuid, BaseUrlType type = BaseUrlType.Melbetix)
+        public RestServiceGetOperation(string authorizationGuid, BaseUrlType type = BaseUrlType.GoFileRoom)
             : base(authorizationGuid)
         {
             _baseUrlType = type;
@@ -35,7 +35,7 @@ namespace GarneBex.Presenters.Web
         /// The event handler is passed to the base class and receives the typed result of the
         /// callback Get.
         /// </summary>
-        public RestServiceGetOperation(string authorizationGuid, EventHandler<GarneBex.BusinessObjects.Events.GenericEventArgs<TResponseType>> eventHandler, BaseUrlType type = BaseUrlType.Melbetix)
+        public RestServiceGetOperation(string authorizationGuid, EventHandler<GarneBex.BusinessObjects.Events.GenericEventArgs<TResponseType>> eventHandler, BaseUrlType type = BaseUrlType.GoFileRoom)
             : base(authorizationGuid, eventHandler)
         {
             _baseUrlType = type;
@@ -237,22 +237,22 @@ namespace GarneBex.Presenters.Web
             // relativeUrl onto that service's root.
             switch (_baseUrlType)
             {
-                case BaseUrlType.Rest:
+                case BaseUrlType.GarneBex:
                     url = UrlBuilder.Instance.GenerateRestUri(relativeUrl);
                     break;
 
-                case BaseUrlType.App:
+                case BaseUrlType.GarneBexApp:
                     url = UrlBuilder.Instance.GenerateAppUri(relativeUrl);
                     break;
 
-                case BaseUrlType.Melbetix:
+                case BaseUrlType.GoFileRoom:
                     url = UrlBuilder.Instance.GenerateMelbetixRestUri(relativeUrl);
                     break;
                 case BaseUrlType.Smart:
                     url = UrlBuilder.Instance.GenerateSmartRestUri(relativeUrl);
                     break;
 
-                case BaseUrlType.Inflo:
+                case BaseUrlType.InfloWebServices:
                     url = UrlBuilder.Instance.GenerateInfloRestUri(relativeUrl);
                     break;
 
@@ -260,14 +260,13 @@ namespace GarneBex.Presenters.Web
                     url = UrlBuilder.Instance.GenerateInfloAuthenticationUri(relativeUrl);
                     break;
 
-                // For these two types relativeUrl has to be a complete absolute address, because
+                // For this type relativeUrl has to be a complete absolute address, because
                 // new Uri throws UriFormatException on a relative string.
-                case BaseUrlType.InfloQuestionnaires:
-                case BaseUrlType.Custom:
+                case BaseUrlType.InfloAbsolute:
                     url = new Uri(relativeUrl);
                     break;
 
-                case BaseUrlType.Apigee:
+                case BaseUrlType.ApigeeWebServices:
                     url = UrlBuilder.Instance.GenerateApigeeRestUri(relativeUrl);
                     break;
 
@@ -277,19 +276,19 @@ namespace GarneBex.Presenters.Web
                     url = UrlBuilder.Instance.GenerateApigeeAuthenticationUri();
                     break;
 
-                case BaseUrlType.ConfirmationService:
+                case BaseUrlType.Confirmation:
                     url = UrlBuilder.Instance.GenerateConfirmationUri(relativeUrl);
                     break;
 
-                case BaseUrlType.MelbetixApi:
+                case BaseUrlType.MELBETIXApi:
                     url = UrlBuilder.Instance.GenerateMELBETIXApiUri(relativeUrl);
                     break;
 
-                case BaseUrlType.ClientCollaboration:
+                case BaseUrlType.ClientCollaborationApigeeWebservices:
                     url = UrlBuilder.Instance.GenerateClientCollaborationApigeeUri(relativeUrl);
                     break;
 
-                case BaseUrlType.MelbetixMemberService:
+                case BaseUrlType.MELBETIXMemberServiceApi:
                     url = UrlBuilder.Instance.GenerateMELBETIXMemberServiceApiUri(relativeUrl);
                     break;
 
@@ -299,12 +298,15 @@ namespace GarneBex.Presenters.Web
                 case BaseUrlType.ValidisWebServices:
                     url = UrlBuilder.Instance.GenerateValidisWebServicesUri(relativeUrl);
                     break;
-                case BaseUrlType.MelbetixFirmFlowApi:
+                case BaseUrlType.MELBETIXWeb:
+                    url = UrlBuilder.Instance.GenerateMELBETIXWebUri(relativeUrl);
+                    break;
+                case BaseUrlType.MELBETIXFirmFlowApi:
                     url = UrlBuilder.Instance.GenerateMELBETIXFirmFlowApiUri(relativeUrl);
                     break;
 
-                // Types with no case here, such as MelbetixWeb, throw when the request is built, before
-                // anything is sent.
+                // Types with no base here (None, GoFileRoomLotus) throw when the request is built,
+                // before anything is sent.
                 default:
                     throw new ArgumentException();
             }
@@ -345,38 +347,41 @@ namespace GarneBex.Presenters.Web
         protected override GarneBexError HandleCannotReachService(Uri uri, Exception exception)
         {
             // Always throws, so the declared return value is never produced. Types with no branch
-            // here, such as ConfirmationService, Custom and MelbetixFirmFlowApi, map to Unknown. All
-            // three Inflo types share one error type. The message records the absolute address and
+            // here, such as MELBETIXWeb, map to General. All three Inflo types share one error type. The message records the absolute address and
             // the original exception message.
-            throw new GarneBexException(new GarneBexError(_baseUrlType == BaseUrlType.Rest
-                ? GarneBexErrorType.CannotConnectToRestServerError
-                : _baseUrlType == BaseUrlType.App
-                    ? GarneBexErrorType.CannotConnectToVlcServerError
-                    : _baseUrlType == BaseUrlType.Melbetix
-                        ? GarneBexErrorType.CannotConnectToMelbetixRestServerError
+            throw new GarneBexException(new GarneBexError(_baseUrlType == BaseUrlType.GarneBex
+                ? GarneBexErrorType.AfWebServiceCannotBeReached
+                : _baseUrlType == BaseUrlType.GarneBexApp
+                    ? GarneBexErrorType.AfAppServiceCannotBeReached
+                    : _baseUrlType == BaseUrlType.GoFileRoom
+                        ? GarneBexErrorType.MelbetixWebServiceError
                         : _baseUrlType == BaseUrlType.Smart
-                            ? GarneBexErrorType.CannotConnectToSmartRestServerError
-                            : _baseUrlType == BaseUrlType.Inflo
-                                ? GarneBexErrorType.CannotConnectToInfloRestServerError
+                            ? GarneBexErrorType.SmartWebServiceError
+                            : _baseUrlType == BaseUrlType.InfloWebServices
+                                ? GarneBexErrorType.InfloWebServiceError
                                 : _baseUrlType == BaseUrlType.InfloAuthentication
-                                    ? GarneBexErrorType.CannotConnectToInfloRestServerError
-                                    : _baseUrlType == BaseUrlType.InfloQuestionnaires
-                                        ? GarneBexErrorType.CannotConnectToInfloRestServerError
-                                        : _baseUrlType == BaseUrlType.Apigee
-                                            ? GarneBexErrorType.CannotConnectToApigeeRestServerError
+                                    ? GarneBexErrorType.InfloWebServiceError
+                                    : _baseUrlType == BaseUrlType.InfloAbsolute
+                                        ? GarneBexErrorType.InfloWebServiceError
+                                        : _baseUrlType == BaseUrlType.ApigeeWebServices
+                                            ? GarneBexErrorType.ApigeeWebServiceError
                                             : _baseUrlType == BaseUrlType.ApigeeAuthentication
-                                                ? GarneBexErrorType.CannotConnectToApigeeAuthenticationServerError
-                                                : _baseUrlType == BaseUrlType.MelbetixApi
-                                                    ? GarneBexErrorType.CannotConnectToMELBETIXApiServerError
-                                                    : _baseUrlType == BaseUrlType.ClientCollaboration
-                                                    ? GarneBexErrorType.CannotConnectToClientCollaborationServerError
-                                                    : _baseUrlType == BaseUrlType.MelbetixMemberService
-                                                    ? GarneBexErrorType.CannotConnectToMELBETIXNewServerError
+                                                ? GarneBexErrorType.ApigeeAuthenticationError
+                                                : _baseUrlType == BaseUrlType.MELBETIXApi
+                                                    ? GarneBexErrorType.MELBETIXApi
+                                                    : _baseUrlType == BaseUrlType.ClientCollaborationApigeeWebservices
+                                                    ? GarneBexErrorType.ClientCollaborationApigeeWebserviceError
+                                                    : _baseUrlType == BaseUrlType.MELBETIXMemberServiceApi
+                                                    ? GarneBexErrorType.MELBETIXMemberServiceApiError
                                                     : _baseUrlType == BaseUrlType.GarneBexRedisCacheService
-                                                    ? GarneBexErrorType.CannotConnectToGarneBexRedisCacheServiceServerError
+                                                    ? GarneBexErrorType.GarneBexRedisCacheServiceError
                                                     : _baseUrlType == BaseUrlType.ValidisWebServices
-                                                    ? GarneBexErrorType.CannotConnectToValidisWebServicesServerError
-                                                    : GarneBexErrorType.Unknown, exception, string.Format("Url: {0}, Message: {1}", uri.AbsoluteUri, exception.Message)));
+                                                    ? GarneBexErrorType.ValidisWebServicesError
+                                                    : _baseUrlType == BaseUrlType.Confirmation
+                                                    ? GarneBexErrorType.Confirmation
+                                                    : _baseUrlType == BaseUrlType.MELBETIXFirmFlowApi
+                                                    ? GarneBexErrorType.MelbetixFirmFlowApiError
+                                                    : GarneBexErrorType.General, exception, string.Format("Url: {0}, Message: {1}", uri.AbsoluteUri, exception.Message)));
         }
 
     }

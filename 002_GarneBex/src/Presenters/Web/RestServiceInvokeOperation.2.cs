@@ -22,16 +22,16 @@ namespace GarneBex.Presenters.Web
     {
         private readonly BaseUrlType _baseUrlType;
         /// <summary>
-        /// When no type is given, requests go to the GarneBexAzureFunctionNew base URL.
+        /// When no type is given, requests go to the Melbetix base URL (BaseUrlType.GoFileRoom).
         /// </summary>
-        public RestServiceInvokeOperation(string authorizationGuid, BaseUrlType type = BaseUrlType.GarneBexAzureFunctionNew)
+        public RestServiceInvokeOperation(string authorizationGuid, BaseUrlType type = BaseUrlType.GoFileRoom)
             : base(authorizationGuid)
         {
             _baseUrlType = type;
         }
 
         public RestServiceInvokeOperation(string authorizationGuid,
-            EventHandler<GenericEventArgs<TResponseType>> eventHandler, BaseUrlType type = BaseUrlType.GarneBexAzureFunctionNew)
+            EventHandler<GenericEventArgs<TResponseType>> eventHandler, BaseUrlType type = BaseUrlType.GoFileRoom)
             : base(authorizationGuid, eventHandler)
         {
             _baseUrlType = type;
@@ -154,56 +154,56 @@ namespace GarneBex.Presenters.Web
             Uri uri;
             switch (_baseUrlType)
             {
-                case BaseUrlType.GarneBexRest:
+                case BaseUrlType.GarneBex:
                     uri = UrlBuilder.Instance.GenerateRestUri(relativeUrl);
                     break;
                 case BaseUrlType.GarneBexApp:
                     uri = UrlBuilder.Instance.GenerateAppUri(relativeUrl);
                     break;
-                case BaseUrlType.GarneBexAzureFunctionNew:
+                case BaseUrlType.GoFileRoom:
                     uri = UrlBuilder.Instance.GenerateMelbetixRestUri(relativeUrl);
                     break;
-                case BaseUrlType.GarneBexAzureFunction:
+                case BaseUrlType.Smart:
                     uri = UrlBuilder.Instance.GenerateSmartRestUri(relativeUrl);
                     break;
-                case BaseUrlType.GarneBexAzureFunctionTMS:
+                case BaseUrlType.InfloWebServices:
                     uri = UrlBuilder.Instance.GenerateInfloRestUri(relativeUrl);
                     break;
-                case BaseUrlType.GarneBexAzureFunctionTMSAuthenticationUri:
+                case BaseUrlType.InfloAuthentication:
                     uri = UrlBuilder.Instance.GenerateInfloAuthenticationUri(relativeUrl);
                     break;
-                case BaseUrlType.GarneBexAzureFunctionSpecialUri:
+                case BaseUrlType.InfloAbsolute:
                     // relativeUrl must already be absolute. The Uri constructor throws
                     // UriFormatException for a relative string.
                     uri = new Uri(relativeUrl);
                     break;
-                case BaseUrlType.ApigeeAzureFunctionTMS:
+                case BaseUrlType.ApigeeWebServices:
                     uri = UrlBuilder.Instance.GenerateApigeeRestUri(relativeUrl);
                     break;
-                case BaseUrlType.ApigeeAzureFunctionTMSAuthenticationUri:
+                case BaseUrlType.ApigeeAuthentication:
                     // relativeUrl is ignored. The authentication endpoint is fixed.
                     uri = UrlBuilder.Instance.GenerateApigeeAuthenticationUri();
                     break;
-                case BaseUrlType.ConfirmationUri:
+                case BaseUrlType.Confirmation:
                     uri = UrlBuilder.Instance.GenerateConfirmationUri(relativeUrl);
                     break;
-                case BaseUrlType.GarneBexApi:
+                case BaseUrlType.MELBETIXApi:
                     uri = UrlBuilder.Instance.GenerateMELBETIXApiUri(relativeUrl);
                     break;
 
-                case BaseUrlType.ApigeeClientCollaboration:
+                case BaseUrlType.ClientCollaborationApigeeWebservices:
                     uri = UrlBuilder.Instance.GenerateClientCollaborationApigeeUri(relativeUrl);
                     break;
-                case BaseUrlType.GarneBexMemberService:
+                case BaseUrlType.MELBETIXMemberServiceApi:
                     uri = UrlBuilder.Instance.GenerateMELBETIXMemberServiceApiUri(relativeUrl);
                     break;
-                case BaseUrlType.GarneBexRedisCache:
+                case BaseUrlType.GarneBexRedisCacheService:
                     uri = UrlBuilder.Instance.GenerateGarneBexRedisCacheServiceUri(relativeUrl);
                     break;
-                case BaseUrlType.MELBETIXWebUri:
+                case BaseUrlType.MELBETIXWeb:
                     uri = UrlBuilder.Instance.GenerateMELBETIXWebUri(relativeUrl);
                     break;
-                case BaseUrlType.ValidisWebservices:
+                case BaseUrlType.ValidisWebServices:
                     uri = UrlBuilder.Instance.GenerateValidisWebServicesUri(relativeUrl);
                     break;
                 case BaseUrlType.MELBETIXFirmFlowApi:
@@ -223,18 +223,19 @@ namespace GarneBex.Presenters.Web
         }
 
         /// <summary>
-        /// This always throws and never returns. ConfirmationUri, MELBETIXWebUri,
-        /// MELBETIXFirmFlowApi and any other unlisted type report Unspecified. The three TMS
-        /// variants share one code.
+        /// This always throws and never returns. MELBETIXWeb and any other unlisted type report
+        /// General. The three Inflo variants share one code.
         /// </summary>
         protected override GarneBexError HandleCannotReachService(Uri uri, Exception exception)
         {
 
-            var errorCode = _baseUrlType == BaseUrlType.GarneBexRest ? GarneBexErrorType.RestServicesCannotBeReached : _baseUrlType == BaseUrlType.GarneBexApp ? GarneBexErrorType.AppCannotBeReached : _baseUrlType == BaseUrlType.GarneBexAzureFunctionNew ? GarneBexErrorType.MELBETIXAzureFunctionCannotBeReached : _baseUrlType == BaseUrlType.GarneBexAzureFunction ? GarneBexErrorType.AzureFunctionCannotBeReached : _baseUrlType == BaseUrlType.GarneBexAzureFunctionTMS ? GarneBexErrorType.TMSAzureFunctionCannotBeReached : _baseUrlType == BaseUrlType.GarneBexAzureFunctionTMSAuthenticationUri ? GarneBexErrorType.TMSAzureFunctionCannotBeReached : _baseUrlType == BaseUrlType.GarneBexAzureFunctionSpecialUri ? GarneBexErrorType.TMSAzureFunctionCannotBeReached : _baseUrlType == BaseUrlType.ApigeeAzureFunctionTMS ? GarneBexErrorType.ApigeeTMSAzureFunctionCannotBeReached : _baseUrlType == BaseUrlType.ApigeeAzureFunctionTMSAuthenticationUri ? GarneBexErrorType.ApigeeTMSAuthenticationAzureFunctionCannotBeReached : _baseUrlType == BaseUrlType.GarneBexApi ? GarneBexErrorType.MELBETIXApiCheckSections :
-                                        _baseUrlType == BaseUrlType.ApigeeClientCollaboration ? GarneBexErrorType.MELBETIXClientCollaborationApiFailed :
-                                        _baseUrlType == BaseUrlType.GarneBexMemberService ? GarneBexErrorType.MemberServiceHealthCheckFailed :
-                                        _baseUrlType == BaseUrlType.GarneBexRedisCache ? GarneBexErrorType.MELBETIXAzureRedisCacheHealthCheckFail :
-                                        _baseUrlType == BaseUrlType.ValidisWebservices ? GarneBexErrorType.ValidisWebservicesCannotBeReached : GarneBexErrorType.Unspecified;
+            var errorCode = _baseUrlType == BaseUrlType.GarneBex ? GarneBexErrorType.AfWebServiceCannotBeReached : _baseUrlType == BaseUrlType.GarneBexApp ? GarneBexErrorType.AfAppServiceCannotBeReached : _baseUrlType == BaseUrlType.GoFileRoom ? GarneBexErrorType.MelbetixWebServiceError : _baseUrlType == BaseUrlType.Smart ? GarneBexErrorType.SmartWebServiceError : _baseUrlType == BaseUrlType.InfloWebServices ? GarneBexErrorType.InfloWebServiceError : _baseUrlType == BaseUrlType.InfloAuthentication ? GarneBexErrorType.InfloWebServiceError : _baseUrlType == BaseUrlType.InfloAbsolute ? GarneBexErrorType.InfloWebServiceError : _baseUrlType == BaseUrlType.ApigeeWebServices ? GarneBexErrorType.ApigeeWebServiceError : _baseUrlType == BaseUrlType.ApigeeAuthentication ? GarneBexErrorType.ApigeeAuthenticationError : _baseUrlType == BaseUrlType.MELBETIXApi ? GarneBexErrorType.MELBETIXApi :
+                                        _baseUrlType == BaseUrlType.ClientCollaborationApigeeWebservices ? GarneBexErrorType.ClientCollaborationApigeeWebserviceError :
+                                        _baseUrlType == BaseUrlType.MELBETIXMemberServiceApi ? GarneBexErrorType.MELBETIXMemberServiceApiError :
+                                        _baseUrlType == BaseUrlType.GarneBexRedisCacheService ? GarneBexErrorType.GarneBexRedisCacheServiceError :
+                                        _baseUrlType == BaseUrlType.ValidisWebServices ? GarneBexErrorType.ValidisWebServicesError :
+                                        _baseUrlType == BaseUrlType.Confirmation ? GarneBexErrorType.Confirmation :
+                                        _baseUrlType == BaseUrlType.MELBETIXFirmFlowApi ? GarneBexErrorType.MelbetixFirmFlowApiError : GarneBexErrorType.General;
 
             // The absolute URL and the inner message are put in the error text so the failing
             // endpoint can be identified.

@@ -21,7 +21,7 @@ namespace GarneBex.Presenters.Web
     {
         private readonly BaseUrlType _baseUrlType;
 
-        public RestServiceInvokeOperation(string authorizationGuid, BaseUrlType type = BaseUrlType.Melbetix)
+        public RestServiceInvokeOperation(string authorizationGuid, BaseUrlType type = BaseUrlType.GoFileRoom)
             : base(authorizationGuid)
         {
             _baseUrlType = type;
@@ -31,7 +31,7 @@ namespace GarneBex.Presenters.Web
         /// The handler receives only a bool result, since invoke operations return no typed
         /// payload.
         /// </summary>
-        public RestServiceInvokeOperation(string authorizationGuid, EventHandler<GenericEventArgs<bool>> eventHandler, BaseUrlType type = BaseUrlType.Melbetix)
+        public RestServiceInvokeOperation(string authorizationGuid, EventHandler<GenericEventArgs<bool>> eventHandler, BaseUrlType type = BaseUrlType.GoFileRoom)
             : base(authorizationGuid, eventHandler)
         {
             _baseUrlType = type;
@@ -272,27 +272,26 @@ namespace GarneBex.Presenters.Web
         {
             Uri url;
 
-            // Unlike the GET version, this switch has a case for MelbetixWeb and none for Custom,
-            // ConfirmationService or MelbetixFirmFlowApi beyond those listed; unlisted types throw when
-            // the request is built.
+            // One case per base of UrlBuilder; None and GoFileRoomLotus throw when the request is
+            // built.
             switch (_baseUrlType)
             {
-                case BaseUrlType.Rest:
+                case BaseUrlType.GarneBex:
                     url = UrlBuilder.Instance.GenerateRestUri(relativeUrl);
                     break;
 
-                case BaseUrlType.App:
+                case BaseUrlType.GarneBexApp:
                     url = UrlBuilder.Instance.GenerateAppUri(relativeUrl);
                     break;
 
-                case BaseUrlType.Melbetix:
+                case BaseUrlType.GoFileRoom:
                     url = UrlBuilder.Instance.GenerateMelbetixRestUri(relativeUrl);
                     break;
                 case BaseUrlType.Smart:
                     url = UrlBuilder.Instance.GenerateSmartRestUri(relativeUrl);
                     break;
 
-                case BaseUrlType.Inflo:
+                case BaseUrlType.InfloWebServices:
                     url = UrlBuilder.Instance.GenerateInfloRestUri(relativeUrl);
                     break;
 
@@ -301,11 +300,11 @@ namespace GarneBex.Presenters.Web
                     break;
 
                 // relativeUrl has to be an absolute address here, or new Uri throws.
-                case BaseUrlType.InfloQuestionnaires:
+                case BaseUrlType.InfloAbsolute:
                     url = new Uri(relativeUrl);
                     break;
 
-                case BaseUrlType.Apigee:
+                case BaseUrlType.ApigeeWebServices:
                     url = UrlBuilder.Instance.GenerateApigeeRestUri(relativeUrl);
                     break;
 
@@ -313,30 +312,33 @@ namespace GarneBex.Presenters.Web
                     url = UrlBuilder.Instance.GenerateApigeeAuthenticationUri();
                     break;
 
-                case BaseUrlType.ConfirmationService:
+                case BaseUrlType.Confirmation:
                     url = UrlBuilder.Instance.GenerateConfirmationUri(relativeUrl);
                     break;
 
-                case BaseUrlType.MelbetixApi:
+                case BaseUrlType.MELBETIXApi:
                     url = UrlBuilder.Instance.GenerateMELBETIXApiUri(relativeUrl);
                     break;
 
-                case BaseUrlType.ClientCollaboration:
+                case BaseUrlType.ClientCollaborationApigeeWebservices:
                     url = UrlBuilder.Instance.GenerateClientCollaborationApigeeUri(relativeUrl);
                     break;
 
-                case BaseUrlType.MelbetixMemberService:
+                case BaseUrlType.MELBETIXMemberServiceApi:
                     url = UrlBuilder.Instance.GenerateMELBETIXMemberServiceApiUri(relativeUrl);
                     break;
 
                 case BaseUrlType.GarneBexRedisCacheService:
                     url = UrlBuilder.Instance.GenerateGarneBexRedisCacheServiceUri(relativeUrl);
                     break;
-                case BaseUrlType.MelbetixWeb:
+                case BaseUrlType.MELBETIXWeb:
                     url = UrlBuilder.Instance.GenerateMELBETIXWebUri(relativeUrl);
                     break;
                 case BaseUrlType.ValidisWebServices:
                     url = UrlBuilder.Instance.GenerateValidisWebServicesUri(relativeUrl);
+                    break;
+                case BaseUrlType.MELBETIXFirmFlowApi:
+                    url = UrlBuilder.Instance.GenerateMELBETIXFirmFlowApiUri(relativeUrl);
                     break;
 
                 default:
@@ -374,37 +376,40 @@ namespace GarneBex.Presenters.Web
         /// <param name="exception">The caught exception</param>
         protected override GarneBexError HandleCannotReachService(Uri uri, Exception exception)
         {
-            // Always throws. MelbetixWeb and ConfirmationService have no branch here and map to
-            // Unknown.
-            throw new GarneBexException(new GarneBexError(_baseUrlType == BaseUrlType.Rest
-                ? GarneBexErrorType.CannotConnectToRestServerError
-                : _baseUrlType == BaseUrlType.App
-                    ? GarneBexErrorType.CannotConnectToVlcServerError
-                    : _baseUrlType == BaseUrlType.Melbetix
-                        ? GarneBexErrorType.CannotConnectToMelbetixRestServerError
+            // Always throws. MELBETIXWeb has no branch here and maps to General.
+            throw new GarneBexException(new GarneBexError(_baseUrlType == BaseUrlType.GarneBex
+                ? GarneBexErrorType.AfWebServiceCannotBeReached
+                : _baseUrlType == BaseUrlType.GarneBexApp
+                    ? GarneBexErrorType.AfAppServiceCannotBeReached
+                    : _baseUrlType == BaseUrlType.GoFileRoom
+                        ? GarneBexErrorType.MelbetixWebServiceError
                         : _baseUrlType == BaseUrlType.Smart
-                            ? GarneBexErrorType.CannotConnectToSmartRestServerError
-                            : _baseUrlType == BaseUrlType.Inflo
-                                ? GarneBexErrorType.CannotConnectToInfloRestServerError
+                            ? GarneBexErrorType.SmartWebServiceError
+                            : _baseUrlType == BaseUrlType.InfloWebServices
+                                ? GarneBexErrorType.InfloWebServiceError
                                 : _baseUrlType == BaseUrlType.InfloAuthentication
-                                    ? GarneBexErrorType.CannotConnectToInfloRestServerError
-                                    : _baseUrlType == BaseUrlType.InfloQuestionnaires
-                                        ? GarneBexErrorType.CannotConnectToInfloRestServerError
-                                        : _baseUrlType == BaseUrlType.Apigee
-                                            ? GarneBexErrorType.CannotConnectToApigeeRestServerError
+                                    ? GarneBexErrorType.InfloWebServiceError
+                                    : _baseUrlType == BaseUrlType.InfloAbsolute
+                                        ? GarneBexErrorType.InfloWebServiceError
+                                        : _baseUrlType == BaseUrlType.ApigeeWebServices
+                                            ? GarneBexErrorType.ApigeeWebServiceError
                                             : _baseUrlType == BaseUrlType.ApigeeAuthentication
-                                                ? GarneBexErrorType.CannotConnectToApigeeAuthenticationServerError
-                                                : _baseUrlType == BaseUrlType.MelbetixApi
-                                                ? GarneBexErrorType.CannotConnectToMELBETIXApiServerError
-                                                : _baseUrlType == BaseUrlType.ClientCollaboration
-                                                ? GarneBexErrorType.CannotConnectToClientCollaborationServerError
-                                                : _baseUrlType == BaseUrlType.MelbetixMemberService
-                                                ? GarneBexErrorType.CannotConnectToMELBETIXNewServerError
+                                                ? GarneBexErrorType.ApigeeAuthenticationError
+                                                : _baseUrlType == BaseUrlType.MELBETIXApi
+                                                ? GarneBexErrorType.MELBETIXApi
+                                                : _baseUrlType == BaseUrlType.ClientCollaborationApigeeWebservices
+                                                ? GarneBexErrorType.ClientCollaborationApigeeWebserviceError
+                                                : _baseUrlType == BaseUrlType.MELBETIXMemberServiceApi
+                                                ? GarneBexErrorType.MELBETIXMemberServiceApiError
                                                 : _baseUrlType == BaseUrlType.GarneBexRedisCacheService
-                                                ? GarneBexErrorType.CannotConnectToGarneBexRedisCacheServiceServerError
+                                                ? GarneBexErrorType.GarneBexRedisCacheServiceError
                                                 : _baseUrlType == BaseUrlType.ValidisWebServices
-                                                ? GarneBexErrorType.CannotConnectToValidisWebServicesServerError
-                                                : GarneBexErrorType.Unknown, exception, string.Format("Url: {0}, Message: {1}", uri.AbsoluteUri, exception.Message)));
+                                                ? GarneBexErrorType.ValidisWebServicesError
+                                                : _baseUrlType == BaseUrlType.Confirmation
+                                                ? GarneBexErrorType.Confirmation
+                                                : _baseUrlType == BaseUrlType.MELBETIXFirmFlowApi
+                                                ? GarneBexErrorType.MelbetixFirmFlowApiError
+                                                : GarneBexErrorType.General, exception, string.Format("Url: {0}, Message: {1}", uri.AbsoluteUri, exception.Message)));
         }
 
         private void SendRequest(WebRequest request, TRequestType requestData, bool ignoreResponseContent = false)

@@ -103,7 +103,7 @@ namespace GarneBex.Presenters.Web
                         }
                         catch (Exception exception)
                         {
-                            error = new GarneBexError(GarneBexErrorType.Unspecified, exception);
+                            error = new GarneBexError(GarneBexErrorType.General, exception);
                         }
                     }
                     else
@@ -116,7 +116,7 @@ namespace GarneBex.Presenters.Web
                         }
                         catch (Exception exception)
                         {
-                            error = new GarneBexError(GarneBexErrorType.Unspecified, exception);
+                            error = new GarneBexError(GarneBexErrorType.General, exception);
                         }
                     }
 

@@ -12,8 +12,7 @@ namespace GarneBex.Presenters.Web
 {
     /// <summary>
     /// Synchronous helpers for one request or response type per closed generic; every failed call
-    /// is rethrown as a GarneBexException tagged by service, except QuotePreferencesService, whose
-    /// failures are rethrown unchanged.
+    /// is rethrown as a GarneBexException.
     /// </summary>
     public static class RestServiceSyncMethods<TRequestOrResponseType>
     {
@@ -66,63 +65,8 @@ namespace GarneBex.Presenters.Web
             }
             catch (Exception e)
             {
-                // This mapping has no ApplicationInsightsLogQueryService case, so that service
-                // falls to UnknownException here but not in GetWebResponse.
-                GarneBexErrorType errorType;
-                switch (urlType)
-                {
-                    case BaseUrlType.DataMigrationService:
-                        errorType = GarneBexErrorType.DataMigrationServiceException;
-                        break;
-                    case BaseUrlType.PolicyFinancing:
-                        errorType = GarneBexErrorType.PolicyFinancingServiceException;
-                        break;
-                    case BaseUrlType.VolunteerBranding:
-                        errorType = GarneBexErrorType.VolunteerBrandingServiceException;
-                        break;
-                    case BaseUrlType.Multitenant:
-                        errorType = GarneBexErrorType.MultiTenantServiceException;
-                        break;
-                    case BaseUrlType.NetSuite:
-                        errorType = GarneBexErrorType.SelfServeNetSuiteException;
-                        break;
-                    case BaseUrlType.ReportingService:
-                        errorType = GarneBexErrorType.ReportingServiceException;
-                        break;
-                    case BaseUrlType.DataExtractService:
-                        errorType = GarneBexErrorType.DataExtractServiceException;
-                        break;
-                    // QueryService and SubmissionConfigurationMaps share the DocumentARMSTAGE1
-                    // error type.
-                    case BaseUrlType.QueryService:
-                        errorType = GarneBexErrorType.DocumentARMSTAGE1ServiceException;
-                        break;
-                    case BaseUrlType.SubmissionConfigurationMaps:
-                        errorType = GarneBexErrorType.DocumentARMSTAGE1ServiceException;
-                        break;
-                    case BaseUrlType.SubmissionPipeline:
-                        errorType = GarneBexErrorType.SubmissionPipelineServiceException;
-                        break;
-                    case BaseUrlType.DocumentARMSTAGE1:
-                        errorType = GarneBexErrorType.DocumentARMSTAGE1ServiceException;
-                        break;
-                    case BaseUrlType.Presentation:
-                        errorType = GarneBexErrorType.PresentationServiceException;
-                        break;
-                    case BaseUrlType.Service:
-                        errorType = GarneBexErrorType.ServiceException;
-                        break;
-                    default:
-                        errorType = GarneBexErrorType.UnknownException;
-                        break;
-                }
-
-                // The switch runs first but its result is discarded for this service, which sees
-                // the raw exception.
-                if (urlType == BaseUrlType.QuotePreferencesService)
-                {
-                    throw e;
-                }
+                // A failure is reported as a general error whatever the service.
+                GarneBexErrorType errorType = GarneBexErrorType.General;
 
                 throw new GarneBexException(
                     new GarneBexError(errorType, e, $"Url: {request.RequestUri.AbsoluteUri}, Message: {e.Message}"));
@@ -156,55 +100,7 @@ namespace GarneBex.Presenters.Web
             }
             catch (Exception e)
             {
-                GarneBexErrorType errorType;
-                switch (urlType)
-                {
-                    case BaseUrlType.DataMigrationService:
-                        errorType = GarneBexErrorType.DataMigrationServiceException;
-                        break;
-                    case BaseUrlType.PolicyFinancing:
-                        errorType = GarneBexErrorType.PolicyFinancingServiceException;
-                        break;
-                    case BaseUrlType.VolunteerBranding:
-                        errorType = GarneBexErrorType.VolunteerBrandingServiceException;
-                        break;
-                    case BaseUrlType.Multitenant:
-                        errorType = GarneBexErrorType.MultiTenantServiceException;
-                        break;
-                    case BaseUrlType.NetSuite:
-                        errorType = GarneBexErrorType.SelfServeNetSuiteException;
-                        break;
-                    case BaseUrlType.ReportingService:
-                        errorType = GarneBexErrorType.ReportingServiceException;
-                        break;
-                    case BaseUrlType.DataExtractService:
-                        errorType = GarneBexErrorType.DataExtractServiceException;
-                        break;
-                    case BaseUrlType.ApplicationInsightsLogQueryService:
-                        errorType = GarneBexErrorType.ApplicationInsightsLogQueryParsingError;
-                        break;
-                    case BaseUrlType.QueryService:
-                        errorType = GarneBexErrorType.DocumentARMSTAGE1ServiceException;
-                        break;
-                    case BaseUrlType.SubmissionConfigurationMaps:
-                        errorType = GarneBexErrorType.DocumentARMSTAGE1ServiceException;
-                        break;
-                    case BaseUrlType.SubmissionPipeline:
-                        errorType = GarneBexErrorType.SubmissionPipelineServiceException;
-                        break;
-                    case BaseUrlType.DocumentARMSTAGE1:
-                        errorType = GarneBexErrorType.DocumentARMSTAGE1ServiceException;
-                        break;
-                    case BaseUrlType.Presentation:
-                        errorType = GarneBexErrorType.PresentationServiceException;
-                        break;
-                    case BaseUrlType.Service:
-                        errorType = GarneBexErrorType.ServiceException;
-                        break;
-                    default:
-                        errorType = GarneBexErrorType.UnknownException;
-                        break;
-                }
+                GarneBexErrorType errorType = GarneBexErrorType.General;
 
                 // Only WebException can carry an HTTP response, so 401 and 403 are detected only
                 // on that path.
@@ -219,12 +115,11 @@ namespace GarneBex.Presenters.Web
                         // The cast runs before the null check; it is only dereferenced once
                         // errResp is known to be non-null.
                         var httpResponse = (HttpWebResponse)errResp;
-                        // 401 and 403 override the per-service error type, and they take
-                        // precedence over the QuotePreferencesService passthrough.
+                        // 401 and 403 override the general error type, so callers can sign in again.
                         if (errResp != null && httpResponse.StatusCode == HttpStatusCode.Unauthorized)
                         {
                             var response2 = new HttpResponseMessage(HttpStatusCode.Unauthorized);
-                            errorType = GarneBexErrorType.Unauthorized;
+                            errorType = GarneBexErrorType.InvalidAuthenticationGuid;
 
                             throw new GarneBexException(
                                 new GarneBexError(errorType, e, $"Url: {request.RequestUri.AbsoluteUri}, Message: {e.Message}"));
@@ -232,29 +127,18 @@ namespace GarneBex.Presenters.Web
                         else if (errResp != null && httpResponse.StatusCode == HttpStatusCode.Forbidden)
                         {
                             var response2 = new HttpResponseMessage(HttpStatusCode.Forbidden);
-                            errorType = GarneBexErrorType.Forbidden;
+                            errorType = GarneBexErrorType.UserAuthenticationFailed;
 
                             throw new GarneBexException(
                                 new GarneBexError(errorType, e, $"Url: {request.RequestUri.AbsoluteUri}, Message: {e.Message}"));
                         }
-                        // For every other status, such as 404 or 500, the service-specific error
-                        // type from the switch is used.
-                        if (urlType == BaseUrlType.QuotePreferencesService)
-                        {
-                            throw e;
-                        }
-
+                        // Every other status, such as 404 or 500, is a general error.
                         throw new GarneBexException(
                             new GarneBexError(errorType, e, $"Url: {request.RequestUri.AbsoluteUri}, Message: {e.Message}"));
                     }
                 }
                 else
                 {
-                    if (urlType == BaseUrlType.QuotePreferencesService)
-                    {
-                        throw e;
-                    }
-
                     throw new GarneBexException(
                         new GarneBexError(errorType, e, $"Url: {request.RequestUri.AbsoluteUri}, Message: {e.Message}"));
                 }
@@ -282,18 +166,7 @@ namespace GarneBex.Presenters.Web
                 // The service marks a reported error with this header even on a successful status,
                 // so it must be checked before the body is parsed as TRequestOrResponseType.
                 bool errorHeaderWasSet = response.Headers["Engagement-Manager-Error"] == "true";
-                // For these two services a string type parameter returns the raw text, skipping
-                // JSON parsing and the error header check.
-                if (typeof(TRequestOrResponseType) == typeof(string)
-                    && (urlType == BaseUrlType.StaticDataApplicationErrorLogging ||
-                        urlType == BaseUrlType.DataMigrationAutomation))
-                {
-                    responseContent = (TRequestOrResponseType)(object)responseStr;
-                }
-                else
-                {
-                    responseContent = ReadJsonContent(responseStr, urlType, errorHeaderWasSet, ignoreResponseContent);
-                }
+                responseContent = ReadJsonContent(responseStr, urlType, errorHeaderWasSet, ignoreResponseContent);
             }
 
             return responseContent;
@@ -341,36 +214,27 @@ namespace GarneBex.Presenters.Web
         {
             TRequestOrResponseType responseContent = default(TRequestOrResponseType);
 
-            // An empty body, or ignoreResponseContent, returns the default value even if the error
-            // header was set.
-            if (!string.IsNullOrWhiteSpace(content) && !ignoreResponseContent)
+            // An empty body returns the default value; ignoreResponseContent skips the body but not
+            // a reported error.
+            if (!string.IsNullOrWhiteSpace(content) && (errorHeaderWasSet || !ignoreResponseContent))
             {
                 if (errorHeaderWasSet)
                 {
                     var errorSerializer = new GenericJsonSerializer<GarneBexError>();
-                    // Only these two services return a body in the GarneBexError shape; for others
-                    // the body is discarded and a generic error is thrown.
-                    if (urlType == BaseUrlType.Presentation || urlType == BaseUrlType.Service)
+                    GarneBexError errorResponse = null;
+                    try
                     {
-                        GarneBexError errorResponse = null;
-                        try
-                        {
-                            // If the error body itself is not valid JSON, the parse failure
-                            // becomes the inner exception of an UnknownException.
-                            errorResponse = errorSerializer.Deserialize(content);
-                        }
-                        catch (Exception e)
-                        {
-                            errorResponse = new GarneBexError(GarneBexErrorType.UnknownException, e, null);
-                        }
-                        // Thrown outside the try so that this exception is not caught and
-                        // rewrapped by the catch above.
-                        throw new GarneBexException(errorResponse);
+                        // If the error body itself is not valid JSON, the parse failure
+                        // becomes the inner exception of a general error.
+                        errorResponse = errorSerializer.Deserialize(content);
                     }
-                    else
+                    catch (Exception e)
                     {
-                        throw new GarneBexException(new GarneBexError(GarneBexErrorType.UnknownException, new Exception("There was a problem deserializing the error message."), null));
+                        errorResponse = new GarneBexError(GarneBexErrorType.General, e, null);
                     }
+                    // Thrown outside the try so that this exception is not caught and
+                    // rewrapped by the catch above.
+                    throw new GarneBexException(errorResponse);
                 }
                 else
                 {
@@ -379,12 +243,12 @@ namespace GarneBex.Presenters.Web
                     try
                     {
                         // Any parse failure, including a type mismatch, surfaces as
-                        // UnknownException with the parser's exception inside.
+                        // General with the parser's exception inside.
                         responseContent = objSerializer.Deserialize(content);
                     }
                     catch (Exception e)
                     {
-                        throw new GarneBexException(new GarneBexError(GarneBexErrorType.UnknownException, e, null));
+                        throw new GarneBexException(new GarneBexError(GarneBexErrorType.General, e, null));
                     }
                 }
             }

@@ -52,7 +52,7 @@ namespace GarneBex.Services.Reports
             {
                 // Re-setting the value as Text keeps the contents a literal string before the "@"
                 // text format is applied.
-                cell.SetValue(cell.Value).SetDataType(XLCellValues.Text);
+                cell.SetValue(cell.Value).SetDataType(XLDataType.Text);
                 cell.Style.NumberFormat.Format = "@";
                 cell.Style.Alignment.SetHorizontal(XLAlignmentHorizontalValues.Left);
             }
@@ -68,15 +68,15 @@ namespace GarneBex.Services.Reports
             }
 
             var rowType = GetRowType(curRow);
-            // The last detail column of a plain detail row is styled as a check row, which gives
+            // The last detail column of a plain detail row is styled as a last-detail row, which gives
             // it the single underline.
-            if (rowType == ReportRowType.DetailRow && columnIsLastDetail)
-                rowType = ReportRowType.DetailCheck;
+            if (rowType == ReportRowType.Detail && columnIsLastDetail)
+                rowType = ReportRowType.LastDetail;
 
             switch (rowType)
             {
-                case ReportRowType.DetailFooter:
-                case ReportRowType.StatementSummary:
+                case ReportRowType.Footer:
+                case ReportRowType.Total:
                     cell.Style.Font.Bold = true;
                     if ((colType == typeof(double) || colType == typeof(decimal)))
                     {
@@ -90,8 +90,8 @@ namespace GarneBex.Services.Reports
                         cell.Style.Font.Underline = XLFontUnderlineValues.DoubleAccounting;
                     }
                     break;
-                case ReportRowType.DetailCheck:
-                case ReportRowType.Classification:
+                case ReportRowType.LastDetail:
+                case ReportRowType.SingleUnderline:
                     // "Net Income Effect" is left without an underline on check and classification
                     // rows.
                     if ((colType == typeof(double) || colType == typeof(decimal)) && curRow.Table.Columns[colIndex].ColumnName != "Net Income Effect")
@@ -104,8 +104,8 @@ namespace GarneBex.Services.Reports
                         cell.Style.Font.Underline = XLFontUnderlineValues.SingleAccounting;
                     }
                     break;
-                case ReportRowType.HeaderRow:
-                case ReportRowType.ParentHeaderRow:
+                case ReportRowType.Header:
+                case ReportRowType.Merge:
                     cell.Style.Font.Bold = true;
                     break;
             }
@@ -121,7 +121,7 @@ namespace GarneBex.Services.Reports
             // A missing RwTp column or a DBNull value counts as a detail row; other values are
             // converted through Int32 so that Int64 column data casts to the enum.
             return !curRow.Table.Columns.Contains("RwTp") || curRow["RwTp"] == DBNull.Value
-                                          ? ReportRowType.DetailRow
+                                          ? ReportRowType.Detail
                                           : (ReportRowType)Convert.ToInt32(curRow["RwTp"]);
         }
 
@@ -145,7 +145,7 @@ namespace GarneBex.Services.Reports
                     // names from being parsed as numbers or dates.
                     cell.Value = "'" + dataTable.Columns[i].ColumnName;
                     // sets it to a string indicated with a ' so the application doesn't try to parse the string into a number
-                    cell.SetValue(cell.Value).SetDataType(XLCellValues.Text);
+                    cell.SetValue(cell.Value).SetDataType(XLDataType.Text);
                     cell.Style.NumberFormat.Format = "@";
                     cell.Style.Font.Bold = true;
                     cell.Style.Border.SetBottomBorder(XLBorderStyleValues.Thin);
