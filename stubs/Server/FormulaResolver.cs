@@ -4,11 +4,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
-using GarneBex.BusinessObjects.Enumerations;
 using GarneBex.BusinessObjects.Office;
 using GarneBex.BusinessObjects.TrialBalance;
 using GarneBex.BusinessObjects.TrialBalance.AccountGroupings;
-using GarneBex.BusinessObjects.TrialBalance.GridConfig;
 using GarneBex.Services.Office;
 
 namespace GarneBex.Stubs.Server

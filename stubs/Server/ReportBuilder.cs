@@ -8,7 +8,6 @@ using System.Linq;
 using GarneBex.BusinessObjects.Enumerations;
 using GarneBex.BusinessObjects.Reports;
 using GarneBex.BusinessObjects.TrialBalance;
-using GarneBex.BusinessObjects.TrialBalance.AccountGroupings;
 using GarneBex.BusinessObjects.TrialBalance.GridConfig;
 
 namespace GarneBex.Stubs.Server

@@ -9,7 +9,6 @@ using GarneBex.BusinessObjects.History;
 using GarneBex.BusinessObjects.Roles;
 using GarneBex.BusinessObjects.TrialBalance;
 using GarneBex.BusinessObjects.TrialBalance.AccountGroupings;
-using GarneBex.BusinessObjects.TrialBalance.GridConfig;
 using Newtonsoft.Json;
 
 namespace GarneBex.Stubs.Server
