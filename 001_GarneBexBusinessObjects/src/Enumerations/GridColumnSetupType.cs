@@ -21,6 +21,13 @@ namespace GarneBex.BusinessObjects.Enumerations
         FundBalanceReportSubfund = 10,
         TrialBalanceDivisionalReport = 11,
         AccountGroupFundSetReport = 12,
-        FundListingReport = 13
+        FundListingReport = 13,
+        TaxCodeSetup = 14,
+        CustomExcel = 15,
+        CustomWord = 16,
+        GainsAndLosses = 17,
+        DeferredTaxSupport = 18,
+        DeferredTaxSupportNoTax = 19,
+        DeferredTaxSupportNoTaxNoBal = 20
     }
 }

@@ -179,14 +179,14 @@ namespace GarneBex.OfficeCommon.Controls
                     bool found = false;
                     switch (this.ReportFormat)
                     {
-                        case GrpSchedRptFormat.SelfFiling:
-                        case GrpSchedRptFormat.SelfReporting:
+                        case GrpSchedRptFormat.CodeSummary:
+                        case GrpSchedRptFormat.CodeAcctDetail:
                             // Code-only formats: an option entry is skipped when any selected item
                             // already has the same CodeKey, whatever its subcode.
                             found = this.SelectedCodeSubcodes.Any(selectedcodeSubcode => selectedcodeSubcode.CodeKey == selectedCodeSubcode.CodeKey);
                             break;
-                        case GrpSchedRptFormat.SelfFilingSubcodes:
-                        case GrpSchedRptFormat.SelfReportingSubcodes:
+                        case GrpSchedRptFormat.SubcodeSummary:
+                        case GrpSchedRptFormat.SubcodeAcctDetail:
                             found = this.SelectedCodeSubcodes.Any(selectedcodeSubcode => selectedcodeSubcode.CodeKey == selectedCodeSubcode.CodeKey && selectedcodeSubcode.SubcodeKey == selectedCodeSubcode.SubcodeKey);
                             break;
                     }
@@ -223,14 +223,14 @@ namespace GarneBex.OfficeCommon.Controls
                     sb.Append(code);
                     // In the subcode formats each item is shown as a code;subcode pair, so two
                     // items read "code;sub;code;sub".
-                    if (this.ReportFormat == GrpSchedRptFormat.SelfFilingSubcodes || this.ReportFormat == GrpSchedRptFormat.SelfReportingSubcodes)
+                    if (this.ReportFormat == GrpSchedRptFormat.SubcodeSummary || this.ReportFormat == GrpSchedRptFormat.SubcodeAcctDetail)
                     {
                         string subcode = ((string.IsNullOrEmpty(item.SubcodeText) || item.SubcodeText == " ") ? "<none>" : item.SubcodeText) + ";";
                         sb.Append(subcode);
                     }
                 }
 
-                if (this.ReportFormat == GrpSchedRptFormat.SelfFilingSubcodes || this.ReportFormat == GrpSchedRptFormat.SelfReportingSubcodes)
+                if (this.ReportFormat == GrpSchedRptFormat.SubcodeSummary || this.ReportFormat == GrpSchedRptFormat.SubcodeAcctDetail)
                 {
                     prefix = "Subcodes :";
                 }

@@ -255,8 +255,8 @@ namespace GarneBex.OfficeCommon.Controls
             {
                 if (!string.IsNullOrEmpty(codeSubcode.CodeText))
                 {
-                    if (selectedreportFormat == GrpSchedRptFormat.AccountBalanceSubcode ||
-                        selectedreportFormat == GrpSchedRptFormat.DualSubcode)
+                    if (selectedreportFormat == GrpSchedRptFormat.SubcodeSummary ||
+                        selectedreportFormat == GrpSchedRptFormat.SubcodeAcctDetail)
                     {
                         // Both an empty subcode text and the single-space placeholder from
                         // GetCombinationCollection mean "no subcode" here.
@@ -348,8 +348,8 @@ namespace GarneBex.OfficeCommon.Controls
 
             // AllCodes follows the format: subcode formats get the list with subcode rows, and the
             // others get codes only.
-            if (CurrentOptions.ReportFormat != GrpSchedRptFormat.AccountBalanceSubcode &&
-                CurrentOptions.ReportFormat != GrpSchedRptFormat.DualSubcode)
+            if (CurrentOptions.ReportFormat != GrpSchedRptFormat.SubcodeSummary &&
+                CurrentOptions.ReportFormat != GrpSchedRptFormat.SubcodeAcctDetail)
             {
                 CurrentOptions.AllCodes = _combinations;
             }
@@ -576,8 +576,8 @@ namespace GarneBex.OfficeCommon.Controls
             CurrentOptions = reportOptions;
             DataContext = CurrentOptions;
 
-            if (CurrentOptions.ReportFormat == GrpSchedRptFormat.AccountBalanceSubcode ||
-                CurrentOptions.ReportFormat == GrpSchedRptFormat.DualSubcode)
+            if (CurrentOptions.ReportFormat == GrpSchedRptFormat.SubcodeSummary ||
+                CurrentOptions.ReportFormat == GrpSchedRptFormat.SubcodeAcctDetail)
             {
                 CurrentOptions.AllCodes = _combinationsWithSubcodes;
             }
@@ -606,12 +606,12 @@ namespace GarneBex.OfficeCommon.Controls
                     GroupingCodeSubcode codeSubcode = null;
                     switch (CurrentOptions.ReportFormat)
                     {
-                        case GrpSchedRptFormat.AccountBalance:
-                        case GrpSchedRptFormat.DualAccount:
+                        case GrpSchedRptFormat.CodeSummary:
+                        case GrpSchedRptFormat.CodeAcctDetail:
                             codeSubcode = _staticSelectedCodesSubcodes.FirstOrDefault(codeSubcode2 => codeSubcode2.CodeKey == code.GroupingCodeKey);
                             break;
-                        case GrpSchedRptFormat.AccountBalanceSubcode:
-                        case GrpSchedRptFormat.DualSubcode:
+                        case GrpSchedRptFormat.SubcodeSummary:
+                        case GrpSchedRptFormat.SubcodeAcctDetail:
                             List<GroupingCodeSubcode> orderedCodeSubcodecollection = new List<GroupingCodeSubcode>();
                             // The code-only entry gets an index one past the subcode count, so it
                             // sorts after that code's subcodes. Example: a code with 3 subcodes
@@ -644,8 +644,8 @@ namespace GarneBex.OfficeCommon.Controls
                             break;
                         default: break;
                     }
-                    if (codeSubcode != null && !(CurrentOptions.ReportFormat == GrpSchedRptFormat.AccountBalanceSubcode ||
-                                                 CurrentOptions.ReportFormat == GrpSchedRptFormat.DualSubcode))
+                    if (codeSubcode != null && !(CurrentOptions.ReportFormat == GrpSchedRptFormat.SubcodeSummary ||
+                                                 CurrentOptions.ReportFormat == GrpSchedRptFormat.SubcodeAcctDetail))
                     {
                         codeSubcode.DisplayIndex = code.DisplayIndex;
                         if (CurrentOptions.SelectedCodeSubcodes != null)
@@ -671,7 +671,7 @@ namespace GarneBex.OfficeCommon.Controls
                     return;
                 }
 
-                if (CurrentOptions.ReportFormat != GrpSchedRptFormat.Unspecified)
+                if (CurrentOptions.ReportFormat != GrpSchedRptFormat.None)
                 {
                     ComboBoxFormat.SelectedValue = CurrentOptions.ReportFormat;
                 }
@@ -726,8 +726,8 @@ namespace GarneBex.OfficeCommon.Controls
             }
             if (CurrentOptions != null)
             {
-                if ((GrpSchedRptFormat)ComboBoxFormat.SelectedValue == GrpSchedRptFormat.DualSubcode ||
-                    (GrpSchedRptFormat)ComboBoxFormat.SelectedValue == GrpSchedRptFormat.AccountBalanceSubcode)
+                if ((GrpSchedRptFormat)ComboBoxFormat.SelectedValue == GrpSchedRptFormat.SubcodeAcctDetail ||
+                    (GrpSchedRptFormat)ComboBoxFormat.SelectedValue == GrpSchedRptFormat.SubcodeSummary)
                 {
                     
                     // The subcode list is rebuilt only when it is empty. It also starts out empty
@@ -755,10 +755,10 @@ namespace GarneBex.OfficeCommon.Controls
         /// </summary>
         private void ResetSelections()
         {
-            if ((GrpSchedRptFormat)ComboBoxFormat.SelectedValue == GrpSchedRptFormat.AccountBalance ||
-                (GrpSchedRptFormat)ComboBoxFormat.SelectedValue == GrpSchedRptFormat.DualAccount)
+            if ((GrpSchedRptFormat)ComboBoxFormat.SelectedValue == GrpSchedRptFormat.CodeSummary ||
+                (GrpSchedRptFormat)ComboBoxFormat.SelectedValue == GrpSchedRptFormat.CodeAcctDetail)
             {
-                if (_codeFormat == GrpSchedRptFormat.DualSubcode || _codeFormat == GrpSchedRptFormat.AccountBalanceSubcode)
+                if (_codeFormat == GrpSchedRptFormat.SubcodeAcctDetail || _codeFormat == GrpSchedRptFormat.SubcodeSummary)
                 {
                     if (RadioButtonRange.IsChecked == false)
                     {
@@ -770,10 +770,10 @@ namespace GarneBex.OfficeCommon.Controls
                     }
                 }
             }
-            else if ((GrpSchedRptFormat)ComboBoxFormat.SelectedValue == GrpSchedRptFormat.DualSubcode ||
-                     (GrpSchedRptFormat)ComboBoxFormat.SelectedValue == GrpSchedRptFormat.AccountBalanceSubcode)
+            else if ((GrpSchedRptFormat)ComboBoxFormat.SelectedValue == GrpSchedRptFormat.SubcodeAcctDetail ||
+                     (GrpSchedRptFormat)ComboBoxFormat.SelectedValue == GrpSchedRptFormat.SubcodeSummary)
             {
-                if (_codeFormat == GrpSchedRptFormat.AccountBalance || _codeFormat == GrpSchedRptFormat.DualAccount)
+                if (_codeFormat == GrpSchedRptFormat.CodeSummary || _codeFormat == GrpSchedRptFormat.CodeAcctDetail)
                 {
                     if (RadioButtonRange.IsChecked == false)
                     {
@@ -798,16 +798,16 @@ namespace GarneBex.OfficeCommon.Controls
         {
             switch ((GrpSchedRptFormat)ComboBoxFormat.SelectedValue)
             {
-                case GrpSchedRptFormat.AccountBalance:
-                case GrpSchedRptFormat.AccountBalanceSubcode:
+                case GrpSchedRptFormat.CodeSummary:
+                case GrpSchedRptFormat.SubcodeSummary:
                     CheckIncludeJournalEntryDetail.Visibility = Visibility.Collapsed;
                     CheckJeDetailGridRow.Height = new GridLength(0);
                     CheckIncludeCodeswithZeroBal.Content = "Include codes with zero balances";
                     RadioButtonCodesActivity.Content = "Codes with Activity";
                     RadioButtonAllCodes.Content = "All codes";
                     break;
-                case GrpSchedRptFormat.DualAccount:
-                case GrpSchedRptFormat.DualSubcode:
+                case GrpSchedRptFormat.CodeAcctDetail:
+                case GrpSchedRptFormat.SubcodeAcctDetail:
                     CheckIncludeJournalEntryDetail.Visibility = Visibility.Visible;
                     CheckJeDetailGridRow.Height = new GridLength(30);
                     CheckIncludeCodeswithZeroBal.Content = "Include accounts with zero balances";

@@ -222,7 +222,7 @@ namespace GarneBex.OfficeCommon.Controls
 				ReportOptions = new GrpSchedReportOptions
 				{
 					GrpSchedAcctIndex = 1,
-					ReportFormat = GrpSchedRptFormat.QuestorFormat,
+					ReportFormat = GrpSchedRptFormat.CodeAcctDetail,
 					IncludeEmptyCodes = false,
 					IncludeZeroBalance = false,
 					IncludeAccGrpsWithActivity = true,
@@ -241,13 +241,13 @@ namespace GarneBex.OfficeCommon.Controls
 			{
 				ReportOptions.ReportConfigDetails =
 				GridColumnSetupService.GetDefaultConfigForType(
-					GridColumnSetupType.AccountGroupingReport, TrialBalanceKey, CurrentBinder.IsConsolidated);
+					GridColumnSetupType.AcctGrpReportCodeDetail, TrialBalanceKey, CurrentBinder.IsConsolidated);
 				ReportOptions.ReportConfigDetails.GenerateSetupViewColumnListText();
 			}
 
 			GroupingControl.SetReportOptions(ReportOptions);
 			ViewDetailControl.CurrentGridConfig = ReportOptions.ReportConfigDetails;
-			ViewDetailControl.ColumnSetupType = GridColumnSetupType.AccountGroupingReport;
+			ViewDetailControl.ColumnSetupType = GridColumnSetupType.AcctGrpReportCodeDetail;
 			ViewDetailControl.CurrentBinder = CurrentBinder;
 			ViewDetailControl.ReportOptions = Options;
 

@@ -243,16 +243,16 @@ namespace GarneBex.OfficeCommon.Controls
             bool isCodePresent = false;
             switch (ReportFormat)
             {
-                case GrpSchedRptFormat.CodesOnly:
-                case GrpSchedRptFormat.CodesOnlyGrandTotal:
+                case GrpSchedRptFormat.CodeSummary:
+                case GrpSchedRptFormat.CodeAcctDetail:
                     // In code-only formats a saved entry with the same code key counts as present
                     // whatever its subcode. In code-and-subcode formats the code and subcode keys
                     // must both match. Any other format leaves isCodePresent false, so nothing is
                     // removed, and a checked row is added again on every pass.
                     isCodePresent = CurrentOptions.SelectedCodeSubcodes.Any(selectedcodeSubcode => selectedcodeSubcode.CodeKey == item.CodeKey);
                     break;
-                case GrpSchedRptFormat.CodesSubcodes:
-                case GrpSchedRptFormat.CodesSubcodesGrandTotal:
+                case GrpSchedRptFormat.SubcodeSummary:
+                case GrpSchedRptFormat.SubcodeAcctDetail:
                     isCodePresent = CurrentOptions.SelectedCodeSubcodes.Any(selectedcodeSubcode => selectedcodeSubcode.CodeKey == item.CodeKey && selectedcodeSubcode.SubcodeKey == item.SubcodeKey);
                     break;
             }
@@ -278,12 +278,12 @@ namespace GarneBex.OfficeCommon.Controls
                 GroupingCodeSubcode codeToRemove = null;
                 switch (ReportFormat)
                 {
-                    case GrpSchedRptFormat.CodesOnly:
-                    case GrpSchedRptFormat.CodesOnlyGrandTotal:
+                    case GrpSchedRptFormat.CodeSummary:
+                    case GrpSchedRptFormat.CodeAcctDetail:
                         codeToRemove = CurrentOptions.SelectedCodeSubcodes.FirstOrDefault(selectedcodeSubcode => selectedcodeSubcode.CodeKey == item.CodeKey);
                         break;
-                    case GrpSchedRptFormat.CodesSubcodes:
-                    case GrpSchedRptFormat.CodesSubcodesGrandTotal:
+                    case GrpSchedRptFormat.SubcodeSummary:
+                    case GrpSchedRptFormat.SubcodeAcctDetail:
                         codeToRemove = CurrentOptions.SelectedCodeSubcodes.FirstOrDefault(selectedcodeSubcode => selectedcodeSubcode.CodeKey == item.CodeKey && selectedcodeSubcode.SubcodeKey == item.SubcodeKey);
                         break;
                 }
@@ -402,13 +402,13 @@ namespace GarneBex.OfficeCommon.Controls
                 // subcode text. Code-and-subcode formats get one row per subcode and then the
                 // code's own row labelled "No Subcode". If the format is neither, no rows are
                 // added.
-                if (ReportFormat == GrpSchedRptFormat.CodesOnlyGrandTotal || ReportFormat == GrpSchedRptFormat.CodesOnly)
+                if (ReportFormat == GrpSchedRptFormat.CodeAcctDetail || ReportFormat == GrpSchedRptFormat.CodeSummary)
                 {
                     _combinations.Add(combination);
                 }
                 else
                 {
-                    if (ReportFormat == GrpSchedRptFormat.CodesSubcodesGrandTotal || ReportFormat == GrpSchedRptFormat.CodesSubcodes)
+                    if (ReportFormat == GrpSchedRptFormat.SubcodeAcctDetail || ReportFormat == GrpSchedRptFormat.SubcodeSummary)
                     {
                         // be sure to look at subcodes for a given code to build all possible combinations
                         foreach (var groupingSubcode in groupingCode.Subcodes)
@@ -470,7 +470,7 @@ namespace GarneBex.OfficeCommon.Controls
                               CurrentOptions.SelectedCodeSubcodes.FirstOrDefault(cs => cs.CodeKey == combo.CodeKey && cs.SubcodeKey == combo.SubcodeKey);
                         if (code != null)
                         {
-                            if (CurrentOptions.ReportFormat == GrpSchedRptFormat.CodesSubcodesGrandTotal || CurrentOptions.ReportFormat == GrpSchedRptFormat.CodesSubcodes)
+                            if (CurrentOptions.ReportFormat == GrpSchedRptFormat.SubcodeAcctDetail || CurrentOptions.ReportFormat == GrpSchedRptFormat.SubcodeSummary)
                             {
                                 // Selection here also depends on the subcode text of the saved
                                 // entry matching the row's text, so a key match with different
@@ -499,7 +499,7 @@ namespace GarneBex.OfficeCommon.Controls
         /// <returns></returns>
         private bool IsCodeReport()
         {
-            return CurrentOptions.ReportFormat == GrpSchedRptFormat.CodesOnly || CurrentOptions.ReportFormat == GrpSchedRptFormat.CodesOnlyGrandTotal;
+            return CurrentOptions.ReportFormat == GrpSchedRptFormat.CodeSummary || CurrentOptions.ReportFormat == GrpSchedRptFormat.CodeAcctDetail;
         }
 
         /// <summary>
@@ -540,7 +540,7 @@ namespace GarneBex.OfficeCommon.Controls
         /// </summary>
         private void ShowGridColumns()
         {
-            if (ReportFormat == GrpSchedRptFormat.CodesOnlyGrandTotal || ReportFormat == GrpSchedRptFormat.CodesOnly)
+            if (ReportFormat == GrpSchedRptFormat.CodeAcctDetail || ReportFormat == GrpSchedRptFormat.CodeSummary)
             {
                 foreach (var column in GridResults.Columns)
                 {

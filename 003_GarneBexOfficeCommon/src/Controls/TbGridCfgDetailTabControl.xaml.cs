@@ -145,8 +145,20 @@ namespace GarneBex.OfficeCommon.Controls
             }
             else
             {
-                _dataManager.LoadTbGridConfigDetails(CurrentTrialBalanceKey);
+                LoadGridConfigs();
             }
+        }
+
+        /// <summary>
+        /// The data manager loads, and adds a default when none exist, through this control's
+        /// provider, trial balance and binder.
+        /// </summary>
+        private void LoadGridConfigs()
+        {
+            _dataManager.DataProvider = DataProvider;
+            _dataManager.TrialBalanceKey = CurrentTrialBalanceKey;
+            _dataManager.IsConsolidatedBinder = CurrentBinder.IsConsolidated;
+            _dataManager.LoadTbGridConfigDetails(CurrentTrialBalanceKey);
         }
 
         #endregion
@@ -353,7 +365,7 @@ namespace GarneBex.OfficeCommon.Controls
 
         private void OnConfigDeleted(object sender , EventArgs args)
         {
-            _dataManager.LoadTbGridConfigDetails(CurrentTrialBalanceKey);
+            LoadGridConfigs();
         }
 
         private void ListColumns_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -442,7 +454,7 @@ namespace GarneBex.OfficeCommon.Controls
         /// </summary>
         private bool IsReportColumnType(GridColumnSetupType columnSetupType)
         {
-            return columnSetupType != GridColumnSetupType.TbGridView;
+            return columnSetupType != GridColumnSetupType.TrialBalanceGrid;
         }
 
         private void PopulateContextList()
@@ -659,7 +671,7 @@ namespace GarneBex.OfficeCommon.Controls
 
             if (showableData.ColumnType == TbFieldType.Account && ReportOptions != null
                 && (ReportOptions.ReportId == 1 || ReportOptions.ReportId == 8 || ReportOptions.ReportId == 4 || ReportOptions.ReportId == 13)
-                && ColumnSetupType != GridColumnSetupType.TbGridView)
+                && ColumnSetupType != GridColumnSetupType.TrialBalanceGrid)
             {
                 FillFieldsOfAccountsFilterControl();
                 _accountFilterControl.Visibility = Visibility.Visible;

@@ -140,7 +140,7 @@ namespace GarneBex.OfficeCommon.Controls
             // balances, keyed by TrialBalanceKey and whether the engagement is consolidated.
             if (ReportOptions.ReportConfigDetails == null || ReportOptions.ReportConfigDetails.Details == null || ReportOptions.ReportConfigDetails.Details.Count == 0)
             {
-                ReportOptions.ReportConfigDetails = GridColumnSetupService.GetDefaultConfigForType(GridColumnSetupType.TrialBalanceDivisional, TrialBalanceKey, CurrentBinder.IsConsolidated);
+                ReportOptions.ReportConfigDetails = GridColumnSetupService.GetDefaultConfigForType(GridColumnSetupType.TrialBalanceDivisionalReport, TrialBalanceKey, CurrentBinder.IsConsolidated);
 
                 ReportOptions.ReportConfigDetails.GenerateSetupViewColumnListText();
             }
@@ -150,7 +150,7 @@ namespace GarneBex.OfficeCommon.Controls
             TrialBalanceDivisionalControl.SetReportOptions(ReportOptions);
 
             ViewDetailControl.CurrentGridConfig = ReportOptions.ReportConfigDetails;
-            ViewDetailControl.ColumnSetupType = GridColumnSetupType.TrialBalanceDivisional;
+            ViewDetailControl.ColumnSetupType = GridColumnSetupType.TrialBalanceDivisionalReport;
             ViewDetailControl.CurrentBinder = CurrentBinder;
             ViewDetailControl.ReportOptions = Options;
 

@@ -106,13 +106,13 @@ namespace GarneBex.OfficeCommon.Controls
                 // Defaults are only built when there are no column details. A saved layout with at
                 // least one column is kept as it is. This line dereferences CurrentBinder, so the
                 // binder must be set before Load runs.
-                ReportOptions.ReportConfigDetails = GridColumnSetupService.GetDefaultConfigForType(GridColumnSetupType.TrialBalance, TrialBalanceKey, CurrentBinder.IsConsolidated);
+                ReportOptions.ReportConfigDetails = GridColumnSetupService.GetDefaultConfigForType(GridColumnSetupType.TrialBalanceReport, TrialBalanceKey, CurrentBinder.IsConsolidated);
                 ReportOptions.ReportConfigDetails.GenerateSetupViewColumnListText();
             }
             
             tbControl.SetReportOptions(ReportOptions);
             ViewDetailControl.CurrentGridConfig = ReportOptions.ReportConfigDetails;
-            ViewDetailControl.ColumnSetupType = GridColumnSetupType.TrialBalance;
+            ViewDetailControl.ColumnSetupType = GridColumnSetupType.TrialBalanceReport;
             ViewDetailControl.CurrentBinder = CurrentBinder;
             ViewDetailControl.ReportOptions = Options;
             

@@ -22,24 +22,24 @@ namespace GarneBex.OfficeCommon.Services
             // its own case.
             switch (columnSetupType)
             {
-                case GridColumnSetupType.FinalTrialBalance:
+                case GridColumnSetupType.TrialBalanceGrid:
                     // Only the final trial balance grid uses the tax code flag, vendor and entity
                     // type. The report types ignore them.
                     return GetGridSetupColumns(includeTaxCodeColumns, vendor, entityType);
 
-                case GridColumnSetupType.BindingUnadjustedCode:
-                case GridColumnSetupType.BindingSupportingCode:
+                case GridColumnSetupType.TrialBalanceReport:
+                case GridColumnSetupType.TrialBalanceDivisionalReport:
                     return GetTrialBalanceReportColumns();
 
-                case GridColumnSetupType.BindingAcctGrpCodeUnadj:
-                case GridColumnSetupType.BindingAcctGrpCodeSupp:
+                case GridColumnSetupType.AcctGrpReportCodeSummary:
+                case GridColumnSetupType.AcctGrpReportCodeDetail:
                     // The code and unadjusted/supporting variants of a report share one choice
                     // list, as do the subcode variants. Only isCustomWorkpaper changes what they
                     // offer.
                     return GetAcctGrpCodeReportColumns(isCustomWorkpaper);
 
-                case GridColumnSetupType.BindingAcctGrpSubcodeUnadj: 
-                case GridColumnSetupType.BindingAcctGrpSubcodeSupp: 
+                case GridColumnSetupType.AcctGrpReportSubcodeSummary: 
+                case GridColumnSetupType.AcctGrpReportSubcodeDetail: 
                     return GetAcctGrpSubcodeReportColumns(isCustomWorkpaper);
 
                 default:
@@ -55,24 +55,24 @@ namespace GarneBex.OfficeCommon.Services
         public static TrialBalanceGridConfig GetDefaultConfigForType(GridColumnSetupType columnSetupType, int trialBalanceKey, bool isConsolidated = false)
         {
             // The grouping code and subcode report types all share one default layout, even though
-            // their choice lists differ. An unknown type gets an empty config with no details.
+            // their choice lists differ. An unknown type gets a config with no columns.
             switch (columnSetupType)
             {
-                case GridColumnSetupType.BindingUnadjustedCode:
-                case GridColumnSetupType.BindingSupportingCode:
+                case GridColumnSetupType.TrialBalanceReport:
+                case GridColumnSetupType.TrialBalanceDivisionalReport:
                     return CreateTrialBalanceReportCodeDetailDefault(trialBalanceKey, isConsolidated);
 
-                case GridColumnSetupType.FinalTrialBalance:
+                case GridColumnSetupType.TrialBalanceGrid:
                     return CreateTrialBalanceViewDefault(trialBalanceKey);
 
-                case GridColumnSetupType.BindingAcctGrpCodeUnadj:
-                case GridColumnSetupType.BindingAcctGrpCodeSupp:
-                case GridColumnSetupType.BindingAcctGrpSubcodeSupp:
-                case GridColumnSetupType.BindingAcctGrpSubcodeUnadj:
+                case GridColumnSetupType.AcctGrpReportCodeSummary:
+                case GridColumnSetupType.AcctGrpReportCodeDetail:
+                case GridColumnSetupType.AcctGrpReportSubcodeDetail:
+                case GridColumnSetupType.AcctGrpReportSubcodeSummary:
                     return CreateAcctGrpReportCodeDetailDefault(trialBalanceKey, isConsolidated);
                
                 default:
-                    return new TrialBalanceGridConfig();
+                    return new TrialBalanceGridConfig { Details = new List<TrialBalanceGridConfigDetail>() };
             }
         }
 
@@ -98,7 +98,7 @@ namespace GarneBex.OfficeCommon.Services
         public static TrialBalanceGridConfig CreateTrialBalanceViewDefault(int trialBalanceKey)
         {
             // The minimal grid default holds just the account number, which is the only field
-            // required for FinalTrialBalance. NextColumnId is one past the highest UniqueColumnId
+            // required for TrialBalanceGrid. NextColumnId is one past the highest UniqueColumnId
             // used, so a column added later gets id 2.
             return new TrialBalanceGridConfig
             {
@@ -135,20 +135,20 @@ namespace GarneBex.OfficeCommon.Services
             // the matching default config, so a default layout always passes this check.
             switch (colSetupType)
             {
-                case GridColumnSetupType.FinalTrialBalance:
+                case GridColumnSetupType.TrialBalanceGrid:
                     return fieldType == TbFieldType.AccountNumber;
-                case GridColumnSetupType.BindingUnadjustedCode:
-                case GridColumnSetupType.BindingSupportingCode:
+                case GridColumnSetupType.TrialBalanceReport:
+                case GridColumnSetupType.TrialBalanceDivisionalReport:
                     return fieldType == TbFieldType.AccountNumber
-                           || fieldType == TbFieldType.Description
+                           || fieldType == TbFieldType.AccountDescription
                            || fieldType == TbFieldType.AccountType;
-                case GridColumnSetupType.BindingAcctGrpCodeUnadj:
-                case GridColumnSetupType.BindingAcctGrpCodeSupp:
-                case GridColumnSetupType.BindingAcctGrpSubcodeSupp:
-                case GridColumnSetupType.BindingAcctGrpSubcodeUnadj:
+                case GridColumnSetupType.AcctGrpReportCodeSummary:
+                case GridColumnSetupType.AcctGrpReportCodeDetail:
+                case GridColumnSetupType.AcctGrpReportSubcodeDetail:
+                case GridColumnSetupType.AcctGrpReportSubcodeSummary:
                     return fieldType == TbFieldType.Code
                            || fieldType == TbFieldType.AccountNumber
-                           || fieldType == TbFieldType.Description;
+                           || fieldType == TbFieldType.AccountDescription;
             }
 
             // Setup types without a case here still require the account number, the same as the
@@ -193,7 +193,7 @@ namespace GarneBex.OfficeCommon.Services
                     {
                         TrialBalanceKey = trialBalanceKey,
                         BalanceDefinitionKey = -1,
-                        ColumnType = TbFieldType.Description,
+                        ColumnType = TbFieldType.AccountDescription,
                         Description = Enumerations.TbFieldType_Description,
                         DisplayIndex = 2,
                         DisplaySepDebitCredit = false,
@@ -296,7 +296,7 @@ namespace GarneBex.OfficeCommon.Services
                     {
                         TrialBalanceKey = trialBalanceKey,
                         BalanceDefinitionKey = -1,
-                        ColumnType = TbFieldType.Description,
+                        ColumnType = TbFieldType.AccountDescription,
                         Description = Enumerations.TbFieldType_Description,
                         DisplayIndex = 3,
                         DisplaySepDebitCredit = false,
@@ -370,7 +370,7 @@ namespace GarneBex.OfficeCommon.Services
                     {
                         TrialBalanceKey = trialBalanceKey,
                         BalanceDefinitionKey = -1,
-                        ColumnType = TbFieldType.Description,
+                        ColumnType = TbFieldType.AccountDescription,
                         DisplayIndex = 2,
                         DisplaySepDebitCredit = false,
                         IncludeTotals = false,
@@ -468,7 +468,7 @@ namespace GarneBex.OfficeCommon.Services
                     {
                         TrialBalanceKey = trialBalanceKey,
                         BalanceDefinitionKey = -1,
-                        ColumnType = TbFieldType.Description,
+                        ColumnType = TbFieldType.AccountDescription,
                         DisplayIndex = 2,
                         DisplaySepDebitCredit = false,
                         IncludeTotals = false,
@@ -564,7 +564,7 @@ namespace GarneBex.OfficeCommon.Services
             return new List<KeyValuePair<TbFieldType, string>>
             {
                 new KeyValuePair<TbFieldType, string>(TbFieldType.AccountNumber, Enumerations.TbFieldType_AccountNumber),
-                new KeyValuePair<TbFieldType, string>(TbFieldType.Description, Enumerations.TbFieldType_Description),
+                new KeyValuePair<TbFieldType, string>(TbFieldType.AccountDescription, Enumerations.TbFieldType_Description),
                 new KeyValuePair<TbFieldType, string>(TbFieldType.AccountType, Enumerations.TbFieldType_AccountType),
                 new KeyValuePair<TbFieldType, string>(TbFieldType.Balance, Enumerations.TbFieldType_Balance),
                 new KeyValuePair<TbFieldType, string>(TbFieldType.Tickmark, Enumerations.TbFieldType_Tickmark),
@@ -584,7 +584,7 @@ namespace GarneBex.OfficeCommon.Services
             {
                 new KeyValuePair<TbFieldType, string>(TbFieldType.Code, Enumerations.TbFieldType_Code),
                 new KeyValuePair<TbFieldType, string>(TbFieldType.AccountNumber, Enumerations.TbFieldType_AccountNumber),
-                new KeyValuePair<TbFieldType, string>(TbFieldType.Description, Enumerations.TbFieldType_Description),
+                new KeyValuePair<TbFieldType, string>(TbFieldType.AccountDescription, Enumerations.TbFieldType_Description),
                 new KeyValuePair<TbFieldType, string>(TbFieldType.Balance, Enumerations.TbFieldType_Balance),
             };
 
@@ -615,7 +615,7 @@ namespace GarneBex.OfficeCommon.Services
             {
                 new KeyValuePair<TbFieldType, string>(TbFieldType.Subcode, Enumerations.TbFieldType_Subcode),
                 new KeyValuePair<TbFieldType, string>(TbFieldType.AccountNumber, Enumerations.TbFieldType_AccountNumber),
-                new KeyValuePair<TbFieldType, string>(TbFieldType.Description, Enumerations.TbFieldType_Description),
+                new KeyValuePair<TbFieldType, string>(TbFieldType.AccountDescription, Enumerations.TbFieldType_Description),
                 new KeyValuePair<TbFieldType, string>(TbFieldType.Balance, Enumerations.TbFieldType_Balance),
             };
 
@@ -644,7 +644,7 @@ namespace GarneBex.OfficeCommon.Services
             if (includeTaxCodeColumn)
             {
                 columns.Add(new KeyValuePair<TbFieldType, string>(TbFieldType.AccountNumber, Enumerations.TbFieldType_AccountNumber));
-                columns.Add(new KeyValuePair<TbFieldType, string>(TbFieldType.Description, Enumerations.TbFieldType_Description));
+                columns.Add(new KeyValuePair<TbFieldType, string>(TbFieldType.AccountDescription, Enumerations.TbFieldType_Description));
                 columns.Add(new KeyValuePair<TbFieldType, string>(TbFieldType.AccountType, Enumerations.TbFieldType_AccountType));
                 columns.Add(new KeyValuePair<TbFieldType, string>(TbFieldType.GroupingCode, Enumerations.TbFieldType_GroupingCode));
                 columns.Add(new KeyValuePair<TbFieldType, string>(TbFieldType.GroupingSubcode, Enumerations.TbFieldType_GroupingSubcode));
@@ -670,7 +670,7 @@ namespace GarneBex.OfficeCommon.Services
             {
                 // Without tax code columns, the grid offers nine fixed choices.
                 columns.Add(new KeyValuePair<TbFieldType, string>(TbFieldType.AccountNumber, Enumerations.TbFieldType_AccountNumber));
-                columns.Add(new KeyValuePair<TbFieldType, string>(TbFieldType.Description, Enumerations.TbFieldType_Description));
+                columns.Add(new KeyValuePair<TbFieldType, string>(TbFieldType.AccountDescription, Enumerations.TbFieldType_Description));
                 columns.Add(new KeyValuePair<TbFieldType, string>(TbFieldType.AccountType, Enumerations.TbFieldType_AccountType));
                 columns.Add(new KeyValuePair<TbFieldType, string>(TbFieldType.GroupingCode, Enumerations.TbFieldType_GroupingCode));
                 columns.Add(new KeyValuePair<TbFieldType, string>(TbFieldType.GroupingSubcode, Enumerations.TbFieldType_GroupingSubcode));

@@ -34,7 +34,7 @@ namespace GarneBex.OfficeCommon.Services
                 new GrpSchedRptFormatPair
                 {
                     Description = "Code with Account Detail",
-                    Format = GrpSchedRptFormat.CodeAccountDetail
+                    Format = GrpSchedRptFormat.CodeAcctDetail
                 },
                 new GrpSchedRptFormatPair
                 {
@@ -44,7 +44,7 @@ namespace GarneBex.OfficeCommon.Services
                 new GrpSchedRptFormatPair
                 {
                     Description = "Subcode with Account Detail",
-                    Format = GrpSchedRptFormat.SubcodeAccountDetail
+                    Format = GrpSchedRptFormat.SubcodeAcctDetail
                 }
             };
         }

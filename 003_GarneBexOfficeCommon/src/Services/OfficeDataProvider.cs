@@ -1798,8 +1798,8 @@ namespace GarneBex.OfficeCommon.Services
             // Authorization and insufficient-security errors are treated as an expired sign-in.
             // The token is cleared and the user is sent back to sign in. Every other error is
             // logged and displayed. e.Error is read here before the null checks below.
-            if (e.Error.ErrorType == GarneBexErrorType.Authorization ||
-                e.Error.ErrorType == GarneBexErrorType.SecurityInsufficient)
+            if (e.Error.ErrorType == GarneBexErrorType.InvalidAuthenticationGuid ||
+                e.Error.ErrorType == GarneBexErrorType.UserAuthenticationFailed)
             {
                 if (e.Error != null && e.Error.ClientMessage != null)
                 {
@@ -1835,8 +1835,8 @@ namespace GarneBex.OfficeCommon.Services
             // Same split as ProcessGarneBexException, but the auth branch skips the
             // expired-credentials message box. It only clears the token and prompts a fresh
             // sign-in.
-            if (e.Error.ErrorType == GarneBexErrorType.Authorization ||
-                e.Error.ErrorType == GarneBexErrorType.SecurityInsufficient)
+            if (e.Error.ErrorType == GarneBexErrorType.InvalidAuthenticationGuid ||
+                e.Error.ErrorType == GarneBexErrorType.UserAuthenticationFailed)
             {
                 if (e.Error != null && e.Error.ClientMessage != null)
                 {

@@ -105,19 +105,19 @@ namespace GarneBex.OfficeCommon.Services
             
             switch (type)
             {
-                case PeriodFrequencyType.OneTimePerYear:
+                case PeriodFrequencyType.Annual:
                     newDate = currentPeriodDate.AddYears(-1);
                     break;
-                case PeriodFrequencyType.TwiceAYear:
+                case PeriodFrequencyType.SemiAnnual:
                     newDate = currentPeriodDate.AddMonths(-6);
                     break;
-                case PeriodFrequencyType.FourTimesAYear:
+                case PeriodFrequencyType.Quarterly:
                     newDate = currentPeriodDate.AddMonths(-3);
                     break;
-                case PeriodFrequencyType.TwelveTimesAYear:
+                case PeriodFrequencyType.Monthly:
                     newDate = currentPeriodDate.AddMonths(-1);
                     break;
-                case PeriodFrequencyType.ThirteenTimesAYear:
+                case PeriodFrequencyType.ThirteenPeriods:
                     newDate = currentPeriodDate.AddDays(-28);
                     break;
                 default:
@@ -126,7 +126,7 @@ namespace GarneBex.OfficeCommon.Services
 
             // Four-weekly dates drift against calendar months by design, so only month-based
             // frequencies are snapped.
-            if(type != PeriodFrequencyType.ThirteenTimesAYear)
+            if(type != PeriodFrequencyType.ThirteenPeriods)
             {
                 // A month-end year end keeps every period on a month end. Example: 30 Jun minus
                 // one month is 30 May, which becomes 31 May.
@@ -182,19 +182,19 @@ namespace GarneBex.OfficeCommon.Services
 
             switch (type)
             {
-                case PeriodFrequencyType.OneTimePerYear:
+                case PeriodFrequencyType.Annual:
                     numberPeriodsPerYear = 1;
                     break;
-                case PeriodFrequencyType.TwiceAYear:
+                case PeriodFrequencyType.SemiAnnual:
                     numberPeriodsPerYear = 2;
                     break;
-                case PeriodFrequencyType.FourTimesAYear:
+                case PeriodFrequencyType.Quarterly:
                     numberPeriodsPerYear = 4;
                     break;
-                case PeriodFrequencyType.TwelveTimesAYear:
+                case PeriodFrequencyType.Monthly:
                     numberPeriodsPerYear = 12;
                     break;
-                case PeriodFrequencyType.ThirteenTimesAYear:
+                case PeriodFrequencyType.ThirteenPeriods:
                     numberPeriodsPerYear = 13;
                     break;
                 default:
@@ -374,26 +374,26 @@ namespace GarneBex.OfficeCommon.Services
 
             switch (type)
             {
-                case PeriodFrequencyType.OneTimePerYear:
+                case PeriodFrequencyType.Annual:
                     newDate = currentPeriodDate.AddYears(1);
                     break;
-                case PeriodFrequencyType.TwiceAYear:
+                case PeriodFrequencyType.SemiAnnual:
                     newDate = currentPeriodDate.AddMonths(6);
                     break;
-                case PeriodFrequencyType.FourTimesAYear:
+                case PeriodFrequencyType.Quarterly:
                     newDate = currentPeriodDate.AddMonths(3);
                     break;
-                case PeriodFrequencyType.TwelveTimesAYear:
+                case PeriodFrequencyType.Monthly:
                     newDate = currentPeriodDate.AddMonths(1);
                     break;
-                case PeriodFrequencyType.ThirteenTimesAYear:
+                case PeriodFrequencyType.ThirteenPeriods:
                     newDate = currentPeriodDate.AddDays(28);
                     break;
                 default:
                     throw new Exception("Invalid period frequency type specified!");
             }
 
-            if (type != PeriodFrequencyType.ThirteenTimesAYear)
+            if (type != PeriodFrequencyType.ThirteenPeriods)
             {
                 if (isYearEndTheLastDayOfTheMonth)
                     newDate = FindLastDayOfMonth(newDate);
@@ -432,7 +432,7 @@ namespace GarneBex.OfficeCommon.Services
             {
                 // A four-weekly year is 13 × 28 = 364 days, so the year end moves by that amount
                 // and not by a calendar year.
-                newPeriod.YearEndDate = periodFrequency == PeriodFrequencyType.ThirteenTimesAYear
+                newPeriod.YearEndDate = periodFrequency == PeriodFrequencyType.ThirteenPeriods
                     ? newPeriod.YearEndDate.AddDays(364) : newPeriod.YearEndDate.AddYears(1);
             }
 
