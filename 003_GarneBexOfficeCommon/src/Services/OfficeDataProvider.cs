@@ -1477,6 +1477,8 @@ namespace GarneBex.OfficeCommon.Services
         {
             try
             {
+                // As for an update, the service keeps the columns in their serialized form.
+                config.PopulateDetailsXml();
                 return new RestServiceInvokeOperation<TrialBalanceGridConfig, int>(SecurityService.Instance.GetCurrAuthToken())
                     .PostSync("TrialBalance/GridConfig/TrialBalanceGridConfigAdd", config);
             }

@@ -411,7 +411,7 @@ namespace GarneBex.OfficeCommon.Services
 
             if (saveToDb)
             {
-                DataProvider.AddNewTbGridConfig(defaultCfg);
+                defaultCfg.TbGridConfigKey = DataProvider.AddNewTbGridConfig(defaultCfg);
             }
 
             return defaultCfg;
