@@ -169,7 +169,7 @@ namespace GarneBex.OfficeCommon.Controls
         /// </summary>
         private void PopulateComboBaseValues()
         {
-            if (CurrentBinder == null || CurrentBinder.PeriodFrequency == PeriodFrequencyType.NoPeriod || BalanceDefinitions == null)
+            if (CurrentBinder == null || CurrentBinder.PeriodFrequency == PeriodFrequencyType.None || BalanceDefinitions == null)
                 return;
             this.Populating = true;
             var periodsPerYear = PeriodsService.FindNumberOfPeriodsPerYear(CurrentBinder.PeriodFrequency);
