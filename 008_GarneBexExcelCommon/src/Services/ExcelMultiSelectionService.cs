@@ -17,7 +17,7 @@ namespace GarneBex.ExcelCommon.Services
     {
         public IEnumerable<Range> Cells { get; set; }
 
-        public override bool ParseMultipleFormulas(BusinessObjects.Enumerations.EngagementStructureType engagementStructureType = BusinessObjects.Enumerations.EngagementStructureType.Default,
+        public override bool ParseMultipleFormulas(BusinessObjects.Enumerations.EngagementStructureType engagementStructureType = BusinessObjects.Enumerations.EngagementStructureType.None,
                                                    List<BusinessObjects.TrialBalance.Division> divisions = null)
         {
             // The cast assumes every cell holds a single-cell formula string; a multi-cell Range
@@ -27,7 +27,7 @@ namespace GarneBex.ExcelCommon.Services
             return base.ParseMultipleFormulas(formulaRange, engagementStructureType, divisions);
         }
 
-        public override void UpdateFormulas(OfficeFormulaSummary diffSummary, BusinessObjects.Enumerations.EngagementStructureType engagementStructureType = BusinessObjects.Enumerations.EngagementStructureType.Default,
+        public override void UpdateFormulas(OfficeFormulaSummary diffSummary, BusinessObjects.Enumerations.EngagementStructureType engagementStructureType = BusinessObjects.Enumerations.EngagementStructureType.None,
                                             List<BusinessObjects.TrialBalance.Division> divisions = null)
         {
             OfficeFormulaSummary summaryModel;
@@ -79,12 +79,12 @@ namespace GarneBex.ExcelCommon.Services
 
                     // Division and fund fields are copied even when empty, so a blank value in
                     // diffSummary clears them for that structure type.
-                    if (engagementStructureType == BusinessObjects.Enumerations.EngagementStructureType.BusinessSegment)
+                    if (engagementStructureType == BusinessObjects.Enumerations.EngagementStructureType.Divisional)
                     {
                         summaryModel.DivisionDisplayName = diffSummary.DivisionDisplayName;
                     }
 
-                    if (engagementStructureType == BusinessObjects.Enumerations.EngagementStructureType.Fund)
+                    if (engagementStructureType == BusinessObjects.Enumerations.EngagementStructureType.FundGroup)
                     {
                         summaryModel.FundFilterType = diffSummary.FundFilterType;
                         summaryModel.FundName = diffSummary.FundName;
