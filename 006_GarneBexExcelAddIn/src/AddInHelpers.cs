@@ -84,7 +84,7 @@ namespace GarneBex.ExcelAddIn
                 try
                 {
                     var serviceOperation = new RestServiceInvokeOperation<string, GarneBex.BusinessObjects.Office.OfficeTargetBinderInfo>(
-                        SecurityService.Instance.GetCurrAuthToken(), BaseUrlType.Api);
+                        SecurityService.Instance.GetCurrAuthToken(), BaseUrlType.GoFileRoom);
                     GarneBex.BusinessObjects.Office.OfficeTargetBinderInfo targetBinderInfo = serviceOperation.PostSync("DocumentManagement/GetDocInfoFromToken", csvToken);
                     dataProvider.TargetBinderInfo = targetBinderInfo;
                     return true;
@@ -145,7 +145,7 @@ namespace GarneBex.ExcelAddIn
         /// </summary>
         public static ExcelMultiSelectionService GetMultipleSelections(
             Range selection,
-            EngagementStructureType engagementStructureType = EngagementStructureType.Financial,
+            EngagementStructureType engagementStructureType = EngagementStructureType.None,
             List<Division> divisions = null)
         {
             var range = new Collection<Range>();
@@ -260,7 +260,7 @@ namespace GarneBex.ExcelAddIn
 
                         // After unlisting the table, we need to format
                         Range formatRange = sheet.Range[sheet.Cells[listRow, listCol],
-                            sheet.Cells[listRow, listCol + listCount]];
+                            sheet.Cells[listRow, listCol + listCount - 1]];
                         formatRange.ClearFormats();
 
                         // Bold titles
@@ -304,7 +304,7 @@ namespace GarneBex.ExcelAddIn
                     range.Select();
                     // For a standard clear the call toggles: a cell without a comment gets the
                     // roll-forward comment, and any existing comment is removed instead.
-                    if (commentType == CommentType.StandardClear)
+                    if (commentType == CommentType.AddClear)
                     {
                         if (range.Comment == null)
                         {
@@ -327,7 +327,7 @@ namespace GarneBex.ExcelAddIn
                             range.Comment.Delete();
                         }
                     }
-                    else if(commentType == CommentType.Custom)
+                    else if(commentType == CommentType.Add)
                     {
                         if (range.Comment != null)
                         {

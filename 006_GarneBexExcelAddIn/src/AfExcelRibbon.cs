@@ -39,6 +39,14 @@ namespace GarneBex.ExcelAddIn
 		internal RibbonGroup _groupCustom;
 		internal RibbonButton _btnOptions;
 
+		public AfExcelRibbon() : base(Globals.Factory.GetRibbonFactory())
+		{
+			InitializeComponent();
+			// Must run after InitializeComponent, because it inserts into _groupTickmarks, which
+			// is created there.
+			CreateTickmarkPlaceholderButtons();
+		}
+
 		public void EnableAll(bool enable, bool includeLogoutButton, bool isCustomWorkpaper = false)
 		{
 			_btnRefresh.Enabled = enable;
@@ -66,7 +74,7 @@ namespace GarneBex.ExcelAddIn
 
 			var getTickmarksOp = new RestServiceGetOperation<Collection<Tickmark>>(
 				SecurityService.Instance.GetCurrAuthToken(),
-				GarneBex.BusinessObjects.Enumerations.BaseUrlType.WebApp);
+				GarneBex.BusinessObjects.Enumerations.BaseUrlType.GoFileRoom);
 
 			_tickmarks = getTickmarksOp.GetSync("TrialBalance/Tickmarks/GetTickmarks");
 
@@ -75,13 +83,11 @@ namespace GarneBex.ExcelAddIn
 			if (_tickmarks.Count == 0)
 				return;
 
-			int i = 1;
+			int i = 0;
 			foreach (Tickmark t in _tickmarks)
 			{
-				// Tickmark buttons are read from index 1 on, so the first tickmark lands at index
-				// 1 and the last at index Count. This assumes the placeholders sit after the load
-				// button in the group and that no more than NumTickmarks tickmarks come back; an
-				// extra tickmark would index past the group's items.
+				// The placeholders sit at indexes 0 to NumTickmarks - 1, before the load button,
+				// so the first tickmark lands at index 0 and the last at index Count - 1.
 				RibbonButton tickmarkButton = _groupTickmarks.Items[i++] as RibbonButton;
 
 				byte[] imageData = t.TickmarkImage;
@@ -111,6 +117,10 @@ namespace GarneBex.ExcelAddIn
 		}
 
 		private void ApplicationWorkbookActivate(Workbook wb)
+		{
+		}
+
+		private void AfExcelRibbonLoad(object sender, RibbonUIEventArgs e)
 		{
 		}
 
@@ -204,7 +214,7 @@ namespace GarneBex.ExcelAddIn
 		{
 			Microsoft.Office.Interop.Excel.Application xlApp = GarneBexAddIn.ThisApplication;
 			Range cell = xlApp.ActiveCell;
-			AddInHelpers.AddClearCommentDuringRollForward(CommentType.Common, cell);
+			AddInHelpers.AddClearCommentDuringRollForward(CommentType.AddClear, cell);
 
 		}
 
@@ -224,7 +234,7 @@ namespace GarneBex.ExcelAddIn
 			// Places the picture 1 point right of the range's left edge and aligned with its top.
 			// Width and height of -1 keep the picture's own size. The picture is embedded, not
 			// linked.
-			sheet.Shapes.AddPicture(fileName, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoTrue, Left: range.Left + 1, Top: range.Top, Width: -1, Height: -1);
+			sheet.Shapes.AddPicture(fileName, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoTrue, Left: (float)(range.Left + 1), Top: (float)range.Top, Width: -1, Height: -1);
 		}
 
 		/// <summary>

@@ -1,9 +1,6 @@
-using GarneBex.ClientBusinessObjects.BusinessObjects.Enumerations;
-using GarneBex.ClientBusinessObjects.Helpers;
 using GarneBex.Office;
 using GarneBex.OfficeCommon.BusinessObjects;
 using GarneBex.OfficeCommon.BusinessObjects.Enumerations;
-using GarneBex.OfficeCommon.Helpers;
 using Microsoft.Office.Interop.Excel;
 using System;
 using Microsoft.VisualStudio.Tools.Applications.Runtime;
@@ -90,7 +87,7 @@ namespace GarneBex.ExcelAddIn
                     }
                     if (data.Item4.HasComment)
                     {
-                        AddInHelpers.AddClearCommentDuringRollForward(CommentType.GroupLevel, cell, data.Item4);
+                        AddInHelpers.AddClearCommentDuringRollForward(CommentType.Add, cell, data.Item4);
                     }
                 }
                 if (currentUserDefinedColumnItem.UserDefinedShapeColumnMap.Count > 0)
@@ -119,8 +116,8 @@ namespace GarneBex.ExcelAddIn
                             shape.Top = (float)shapeCell.Top + userDefinedColumnShapeItem.TopOffset;
                             shape.Left = (float)shapeCell.Left + userDefinedColumnShapeItem.LeftOffset;
                         }
-                        HideColumn(sheet, UserDefinedGuidColumnIndex, flag: true);
-                        HideRow(sheet, 1, flag: true);
+                        HideColumn(sheet, UserDefinedGuidColumnIndex, hide: true);
+                        HideRow(sheet, 1, hide: true);
                     }
                 }
                 if (currentUserDefinedColumnItem.UserDefinedHyperlinkColumnMap.Count > 0)

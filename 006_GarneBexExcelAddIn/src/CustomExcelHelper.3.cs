@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using GarneBex.BusinessObjects.TrialBalance.GridConfig;
-using GarneBex.ExcelAddIn.Model;
-using GarneBex.ExcelAddIn.TrialBalance;
 using Microsoft.Office.Interop.Excel;
 using Excel = Microsoft.Office.Interop.Excel;
 using GarneBex.ExcelAddIn.BusinessObjects;

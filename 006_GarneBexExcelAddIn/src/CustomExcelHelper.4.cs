@@ -192,12 +192,12 @@ namespace GarneBex.ExcelAddIn
 
             var reportOptic = _officeDataProvider.GetBaseReportOptions();
             TrialBalanceGridConfig reportConfig = null;
-            if (reportOptic.RptType == ReportType.GrpSched)
+            if (reportOptic.RptType == ReportType.AccountGrouping)
             {
                 reportConfig = _officeDataProvider.GetGrpSchedReportOptions().ReportConfigDetails;
             }
 
-            if (reportOptic.RptType == ReportType.TaxCode || reportOptic.RptType == ReportType.TaxCodeSummary)
+            if (reportOptic.RptType == ReportType.TaxCode || reportOptic.RptType == ReportType.TaxCodeByEngagement)
             {
                 reportConfig = _officeDataProvider.GetTaxCodeReportOptions().ReportConfigDetails;
             }

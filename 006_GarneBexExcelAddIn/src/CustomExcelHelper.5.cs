@@ -1,11 +1,9 @@
 namespace GarneBex.ExcelAddIn
 {
     using GarneBex.BusinessObjects;
-    using GarneBex.BusinessObjects.Exceptions;
     using GarneBex.ExcelAddIn.BusinessObjects;
     using GarneBex.ExcelCommon;
     using GarneBex.OfficeCommon;
-    using GarneBex.OfficeCommon.SharepointService;
     using Microsoft.Office.Interop.Excel;
     using System;
     using GarneBex.Office;

@@ -1,13 +1,8 @@
-using GarneBex.ClientBusinessObjects;
-
 namespace GarneBex.ExcelAddIn
 {
     using GarneBex.BusinessObjects;
     using GarneBex.BusinessObjects.UserInterface;
-    using GarneBex.Controls;
-    using GarneBex.Controls.DataGridView;
     using GarneBex.ExcelCommon;
-    using GarneBex.ExcelCommon.Constants;
     using GarneBex.ExcelAddIn.BusinessObjects;
     using GarneBex.Office;
     using GarneBex.OfficeCommon;
@@ -17,7 +12,6 @@ namespace GarneBex.ExcelAddIn
     using Microsoft.Office.Interop.Excel;
     using Microsoft.Office.Tools;
     using Application = Microsoft.Office.Interop.Excel.Application;
-    using ClientBusinessObjects;
     public partial class CustomExcelHelper
     {
         /// <summary>

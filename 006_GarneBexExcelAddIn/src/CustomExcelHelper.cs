@@ -1,6 +1,4 @@
-using GarneBex.ClientBusinessObjects;
 using GarneBex.ExcelAddIn.BusinessObjects;
-using GarneBex.OfficeCommon.Constants;
 using GarneBex.OfficeCommon.Services;
 using ClosedXML.Excel;
 using Microsoft.Office.Core;

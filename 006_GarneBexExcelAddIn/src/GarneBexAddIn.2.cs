@@ -29,7 +29,6 @@ using GarneBex.Office.Services;
 using GarneBex.OfficeCommon.Controls;
 using GarneBex.OfficeCommon.Dialogs;
 using GarneBex.OfficeCommon.Services;
-using GarneBex.OfficeCommon.ValidationRules;
 using GarneBex.Presenters.Web;
 using GarneBex.Services.Reports;
 using ClosedXML.Excel;
@@ -203,7 +202,7 @@ namespace GarneBex.ExcelAddIn
 
 				if (selection.Count > 1)
 				{
-					var engagementStructure = EngagementStructureType.Entity;
+					var engagementStructure = EngagementStructureType.None;
 
 					List<Division> activeDivisions = null;
 
@@ -396,7 +395,7 @@ namespace GarneBex.ExcelAddIn
 				return;
 			}
 
-			if (workpaper.Type == WorkpaperType.Binder)
+			if (workpaper.Type == WorkpaperType.Document)
 			{
 				StartProcess(new Uri($"{UrlBuilder.Instance.BaseWebsiteUrl}/ViewWorkpaper/{workpaper.Id}?sess={HttpUtility.UrlEncode(SecurityService.Instance.GetCurrAuthToken())}"));
 			}
@@ -1073,7 +1072,7 @@ namespace GarneBex.ExcelAddIn
 					}
 					else if (_officeDataProvider != null && _officeDataProvider.TargetBinderInfo != null)
 					{
-						if (_officeDataProvider.TargetBinderInfo.EngagementStructure == EngagementStructureType.Fund && _officeDataProvider.TargetBinderInfo.FundGroupGrouping != null)
+						if (_officeDataProvider.TargetBinderInfo.EngagementStructure == EngagementStructureType.FundGroup && _officeDataProvider.TargetBinderInfo.FundGroupGrouping != null)
 						{
 							if (options != null && options.IncludeGroupByFund)
 							{
@@ -1508,7 +1507,7 @@ namespace GarneBex.ExcelAddIn
 								reportDataTables = GetReportDataTables();
 							}
 						}
-						else if (baseReportOptions.RptType == ReportType.TaxCode || baseReportOptions.RptType == ReportType.SpecialTaxCode)
+						else if (baseReportOptions.RptType == ReportType.TaxCode || baseReportOptions.RptType == ReportType.TaxCodeByEngagement)
 						{
 							var taxCodeReportOptions = _officeDataProvider.GetTaxCodeReportOptions();
 
@@ -1540,7 +1539,7 @@ namespace GarneBex.ExcelAddIn
 			}
 			else if (_officeDataProvider != null && _officeDataProvider.TargetBinderInfo != null)
 			{
-				if (_officeDataProvider.TargetBinderInfo.EngagementStructure == EngagementStructureType.Fund && _officeDataProvider.TargetBinderInfo.FundGroupGrouping != null)
+				if (_officeDataProvider.TargetBinderInfo.EngagementStructure == EngagementStructureType.FundGroup && _officeDataProvider.TargetBinderInfo.FundGroupGrouping != null)
 				{
 					if (_officeDataProvider.TargetBinderInfo.ReportOptionKey > 0)
 					{
@@ -1715,7 +1714,7 @@ namespace GarneBex.ExcelAddIn
 				cell.Value = (reportTable.Columns[index].ColumnName);
 
 				cell.Font.Bold = true;
-				cell.Borders[(XlBordersIndex)XlConstants.xlBottom].LineStyle = XlLineStyle.xlContinuous;
+				cell.Borders[(XlBordersIndex)Constants.xlBottom].LineStyle = XlLineStyle.xlContinuous;
 				cell.WrapText = true;
 			}
 
@@ -1847,7 +1846,7 @@ namespace GarneBex.ExcelAddIn
 				cell.Value = (reportTable.Columns[colIndexOffset].ColumnName);
 
 				cell.Font.Bold = true;
-				cell.Borders[(XlBordersIndex)XlConstants.xlBottom].LineStyle = XlLineStyle.xlContinuous;
+				cell.Borders[(XlBordersIndex)Constants.xlBottom].LineStyle = XlLineStyle.xlContinuous;
 				cell.WrapText = true;
 			}
 
@@ -2032,7 +2031,7 @@ namespace GarneBex.ExcelAddIn
 
 			DataTable reportTable = new DataTable();
 
-			StreamReader streamReader = new StreamReader(new MemoryStream(Encoding.ASCII.GetBytes(data)));
+			StreamReader streamReader = new StreamReader(new MemoryStream(Encoding.UTF8.GetBytes(data)));
 			reportTable.ReadXml(streamReader);
 
 			reportTable.TableName = tableName;
@@ -2051,7 +2050,7 @@ namespace GarneBex.ExcelAddIn
 				{
 					DataTable reportTable = new DataTable();
 
-					StreamReader streamReader = new StreamReader(new MemoryStream(Encoding.ASCII.GetBytes(reportData)));
+					StreamReader streamReader = new StreamReader(new MemoryStream(Encoding.UTF8.GetBytes(reportData)));
 					// Each payload becomes one table. ReadXml is expected to restore its
 					// TableName, which callers match against worksheet names.
 					reportTable.ReadXml(streamReader);
@@ -2256,7 +2255,7 @@ namespace GarneBex.ExcelAddIn
 					HandleAcctGrpExcel(binder);
 					break;
 				case ReportType.TaxCode:
-				case ReportType.SpecialTaxCode:
+				case ReportType.TaxCodeByEngagement:
 					try
 					{
 						ThisApplication.CalculateFull();
