@@ -1,0 +1,106 @@
+using System.Collections.Generic;
+using GarneBex.BusinessObjects.Enumerations;
+using GarneBex.BusinessObjects.TrialBalance.GridConfig;
+using GarneBex.ExcelAddIn;
+using GarneBex.OfficeCommon.BusinessObjects.Enumerations;
+using GarneBex.OfficeCommon.Services;
+using Microsoft.Office.Interop.Excel;
+using Xunit;
+
+namespace GarneBex.Tests
+{
+    /// <summary>
+    /// The Excel add-in's helpers as its ribbon and report refresh call them, on stand-in workbooks.
+    /// </summary>
+    [Collection("Service")]
+    public class ExcelAddInTests
+    {
+        private const string Cash = "AN<1010'Balance><Amount'Final'CP'C'>";
+        private const string Payables = "AN<2010'Balance><Amount'Final'CP'C'>";
+        private readonly ServiceFixture _service;
+
+        public ExcelAddInTests(ServiceFixture service) => _service = service;
+
+        private static Worksheet NewSheet()
+        {
+            return new Application().Workbooks.Open("Book1.xlsx").ActiveSheet;
+        }
+
+        [Fact]
+        public void CheckmarkIsAWingdingsCharacterKeptAsText()
+        {
+            Range cell = NewSheet().Cells[2, 3];
+
+            AddInHelpers.InsertCheckmark(cell);
+
+            Assert.Equal("\u00fc", cell.Value2);
+            Assert.Equal("Wingdings", cell.Font.Name);
+            Assert.Equal("@", cell.NumberFormat);
+        }
+
+        [Fact]
+        public void ClearDuringRollForwardTogglesItsComment()
+        {
+            Range cell = NewSheet().Cells[4, 2];
+
+            AddInHelpers.AddClearCommentDuringRollForward(CommentType.AddClear, cell);
+            Assert.Equal(AddInHelpers.TextClearDuringRollForward, cell.Comment.Text());
+            Assert.Equal(130f, cell.Comment.Shape.Width);
+            Assert.Equal(24f, cell.Comment.Shape.Height);
+
+            AddInHelpers.AddClearCommentDuringRollForward(CommentType.AddClear, cell);
+            Assert.Null(cell.Comment);
+        }
+
+        [Fact]
+        public void RecalculateCollectsTheKeyOfEachLinkFormula()
+        {
+            Worksheet sheet = NewSheet();
+            sheet.Cells[1, 1].Formula = "=AfAmount(\"" + Cash + "\")";
+            sheet.Cells[2, 1].Formula = "=AfText(\"BP<Engagement Name'Description><Text>~Acme~\")";
+            sheet.Cells[3, 1].Formula = "=AfAmount(\"" + Cash + "\")+AfAmount(\"" + Payables + "\")";
+            sheet.Cells[4, 1].Formula = "=SUM(A1:A3)";
+            sheet.Cells[5, 1].Value2 = "AfAmount(\"" + Cash + "\")";
+
+            Assert.Equal(new[] { Cash, "BP<Engagement Name'Description><Text>", Cash, Payables }, AddInHelpers.GetSpecialCellContent(sheet));
+        }
+
+        [Fact]
+        public void UserDefinedColumnsFollowTheirRowsThroughARefresh()
+        {
+            OfficeDataProvider provider = _service.Provider("acme-grouping");
+            var options = provider.GetGrpSchedReportOptions();
+            options.ReportConfigDetails = new TrialBalanceGridConfig
+            {
+                Details = new List<TrialBalanceGridConfigDetail> { new TrialBalanceGridConfigDetail { ColumnType = TbFieldType.UserDefined, UserDefinedColumnLabel = "Notes" } }
+            };
+            provider.SaveGrpSchedReportOptions(options);
+
+            var app = new Application();
+            Worksheet sheet = app.Workbooks.Open("Book1.xlsx").ActiveSheet;
+            Range report = sheet.Range["A1", "C3"];
+            report.Value2 = Rows("g1", "g2");
+            sheet.Cells[3, 2].Value2 = "confirmed";
+            AddInHelpers.AddClearCommentDuringRollForward(CommentType.AddClear, sheet.Cells[3, 2]);
+            var helper = new CustomExcelHelper(provider) { ThisApplication = app, OriginalNamedRange = report };
+            Assert.True(helper.GetUserDefinedColumnInformation(report, sheet).Item1);
+
+            // The refresh writes the rows again, in another order and without what the user added.
+            report.Clear();
+            report.Value2 = Rows("g2", "g1");
+            helper.AddUserDefinedColumnInformation(report, sheet, true);
+            helper.HideUserDefinedColumn(sheet);
+            helper.ClearUserdefinedGuidIndex();
+
+            Assert.Equal("confirmed", sheet.Cells[2, 2].Value2);
+            Assert.Equal(AddInHelpers.TextClearDuringRollForward, sheet.Cells[2, 2].Comment.Text());
+            Assert.Null(sheet.Cells[3, 2].Value2);
+            Assert.True(sheet.Columns[3].EntireColumn.Hidden);
+        }
+
+        private static object[,] Rows(string first, string second)
+        {
+            return new object[,] { { "Account", "Notes", "System Type" }, { "1010", null, first }, { "1200", null, second } };
+        }
+    }
+}
