@@ -106,8 +106,11 @@ namespace GarneBex.ExcelAddIn
 			GC.WaitForPendingFinalizers();
 
 			// FinalReleaseComObject drops every reference the add-in holds to this workbook
-			// wrapper, so wb must not be used after this.
-			Marshal.FinalReleaseComObject(wb);
+			// wrapper, so wb must not be used after this. Only a COM wrapper has any.
+			if (Marshal.IsComObject(wb))
+			{
+				Marshal.FinalReleaseComObject(wb);
+			}
 		}
 
 		private void ThisApplicationWindowActivate(Workbook wb, Window wn)
@@ -299,7 +302,10 @@ namespace GarneBex.ExcelAddIn
 					GC.Collect();
 					GC.WaitForPendingFinalizers();
 
-					Marshal.FinalReleaseComObject(wb);
+					if (Marshal.IsComObject(wb))
+					{
+						Marshal.FinalReleaseComObject(wb);
+					}
 				}
 			}
 		}
