@@ -1,11 +1,15 @@
 using System.Collections.Generic;
+using System.ComponentModel.Design;
+using System.Linq;
 using GarneBex.BusinessObjects.Enumerations;
 using GarneBex.BusinessObjects.TrialBalance.GridConfig;
 using GarneBex.ExcelAddIn;
 using GarneBex.OfficeCommon.BusinessObjects.Enumerations;
 using GarneBex.OfficeCommon.Services;
 using Microsoft.Office.Interop.Excel;
+using Microsoft.Office.Tools.Ribbon;
 using Xunit;
+using ApplicationFactory = Microsoft.Office.Tools.Excel.ApplicationFactory;
 
 namespace GarneBex.Tests
 {
@@ -96,6 +100,49 @@ namespace GarneBex.Tests
             Assert.Equal(AddInHelpers.TextClearDuringRollForward, sheet.Cells[2, 2].Comment.Text());
             Assert.Null(sheet.Cells[3, 2].Value2);
             Assert.True(sheet.Columns[3].EntireColumn.Hidden);
+        }
+
+        [Fact]
+        public void LoadedTickmarksFillTheRibbonFromItsFirstSlotAndGoOnTheActiveCell()
+        {
+            var app = new Application();
+            Workbook book = app.Workbooks.Open("Book1.xlsx");
+            book.CustomDocumentProperties.Add("DocToken", false, Value: "acme-leadsheet");
+            book.CustomDocumentProperties.Add("UserId", false, Value: ServiceFixture.User);
+            _service.SignIn();
+            var factory = new ApplicationFactory();
+            var host = new ServiceContainer();
+            host.AddService(typeof(Application), app);
+            new GarneBexAddIn(factory, host).RunStartup();
+            RibbonGroup tickmarks = factory.GetRibbonFactory().Ribbons.Single().Tabs[0].Groups.Single(g => g.Label == "Tickmarks");
+
+            ((RibbonButton)tickmarks.Items.Single(b => b.Label == "Load Tickmarks")).PerformClick();
+
+            Assert.Equal(new[] { "Agreed to bank statement", "Footed", "Traced to general ledger", "Recalculated" },
+                tickmarks.Items.Where(b => b.Visible).Cast<RibbonButton>().Select(b => b.Description));
+            Worksheet sheet = book.ActiveSheet;
+            sheet.Cells[3, 2].Select();
+            ((RibbonButton)tickmarks.Items[1]).PerformClick();
+            Assert.Equal(3, sheet.Shapes.Item(1).TopLeftCell.Row);
+            Assert.Equal(2, sheet.Shapes.Item(1).TopLeftCell.Column);
+        }
+
+        [Fact]
+        public void AReportTableBecomesANamedRangeWithOnlyItsHeaderBold()
+        {
+            Worksheet sheet = NewSheet();
+            Workbook book = sheet.Parent;
+            book.CustomDocumentProperties.Add("DocToken", false, Value: "acme-tb");
+            sheet.ListObjects.Add(sheet.Range["B2", "D4"], "AfTable_Report");
+            // The runtime's constructor hands its factory to Globals, where the helpers find it.
+            new GarneBexAddIn(new ApplicationFactory(), null);
+
+            AddInHelpers.UnlistDataTables(book);
+
+            Assert.Empty(sheet.ListObjects);
+            Assert.Equal("=Sheet1!$B$2:$D$4", book.Names.Item("AfTable_Report").Value);
+            Assert.True(sheet.Cells[2, 4].Font.Bold);
+            Assert.False(sheet.Cells[2, 5].Font.Bold);
         }
 
         private static object[,] Rows(string first, string second)
