@@ -7,13 +7,6 @@ namespace GarneBex.WordAddIn
         /// </summary>
         private System.ComponentModel.IContainer components = null;
 
-        [System.Diagnostics.DebuggerNonUserCode()]
-        public AfWordRibbon()
-                : base(Globals.Factory.GetRibbonFactory())
-        {
-            InitializeComponent();
-        }
-
         /// <summary> 
         /// Clean up any resources being used.
         /// </summary>

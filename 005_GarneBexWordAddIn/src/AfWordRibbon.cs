@@ -15,6 +15,9 @@ namespace GarneBex.WordAddIn
 {
     public partial class AfWordRibbon
     {
+        private const int NumTickmarks = 30;
+        private Collection<Tickmark> _tickmarks;
+
         public AfWordRibbon()
             : base(Globals.Factory.GetRibbonFactory())
         {
@@ -52,7 +55,7 @@ namespace GarneBex.WordAddIn
             }
 
 
-            var getOp = new RestServiceGetOperation<Collection<Tickmark>>(SecurityService.Instance.GetCurrAuthToken(), BaseUrlType.Service);
+            var getOp = new RestServiceGetOperation<Collection<Tickmark>>(SecurityService.Instance.GetCurrAuthToken(), BaseUrlType.GoFileRoom);
             _tickmarks = getOp.GetSync("TrialBalance/Tickmarks/GetTickmarks");
 
             // An empty result leaves all placeholders hidden and the load button visible, so the
@@ -220,9 +223,10 @@ namespace GarneBex.WordAddIn
 
             if (range == null) return;
 
-            // The range collapses to its end, so the picture goes after the selection and the
-            // selected text is not replaced.
+            // The range and the selection collapse to their end, so the picture goes after the
+            // selection and the selected text is not replaced.
             range.Start = range.End;
+            selection.Start = selection.End;
             range.InsertParagraph();
             
             // A space is written on each side of the picture and the cursor is stepped back, so

@@ -7,17 +7,8 @@ namespace GarneBex.WordAddIn
 {
     [System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Tools.Office.ProgrammingModel.dll", "17.0.0.0")]
-    internal sealed class ThisRibbonCollection : Microsoft.Office.Tools.Ribbon.RibbonCollectionBase
+    internal sealed partial class ThisRibbonCollection : Microsoft.Office.Tools.Ribbon.RibbonCollectionBase
     {
-        
-        internal AfWordRibbon AfWordRibbon
-        {
-            get
-            {
-                return this.GetRibbon<AfWordRibbon>();
-            }
-        }
-
         internal ThisRibbonCollection(Microsoft.Office.Tools.Ribbon.RibbonFactory factory)
             : base(factory)
         {

@@ -307,7 +307,7 @@ namespace Microsoft.Office.Interop.Word
 		{
 			var at = Range as Range ?? _doc.selection;
 			items.RemoveAll(b => Same(b.Name, Name));
-			var bookmark = new Bookmark(Name, new Range(at.story, at.start, at.end));
+			var bookmark = new Bookmark(this, Name, new Range(at.story, at.start, at.end));
 			items.Add(bookmark);
 			return bookmark;
 		}
@@ -317,14 +317,20 @@ namespace Microsoft.Office.Interop.Word
 
 	public class Bookmark
 	{
-		internal Bookmark(string name, Range range)
+		private readonly Bookmarks _bookmarks;
+
+		internal Bookmark(Bookmarks bookmarks, string name, Range range)
 		{
+			_bookmarks = bookmarks;
 			Name = name;
 			Range = range;
 		}
 
 		public string Name { get; }
 		public Range Range { get; }
+
+		// Removes the bookmark; its text stays.
+		public void Delete() => _bookmarks.items.Remove(this);
 	}
 
 	public class Hyperlinks : StandInList<Hyperlink>
