@@ -156,11 +156,12 @@ namespace GarneBex.WordAddIn
         }
 
         /// <summary>
-        /// Adds a link to the formula at the selection and shows its result.
+        /// Adds a link to the formula at the selection and shows its result. The field gets no
+        /// MERGEFORMAT switch, which would be read back as part of the formula.
         /// </summary>
         public static Field InsertVariable(Document doc, Selection selection, string formula, string numberFormat, OfficeDataProvider dataProvider)
         {
-            Field field = doc.Fields.Add(selection.Range, Text: GetFieldCode(formula, numberFormat));
+            Field field = doc.Fields.Add(selection.Range, Text: GetFieldCode(formula, numberFormat), PreserveFormatting: false);
             ResolveVariables(doc, new List<Field> { field }, dataProvider);
             return field;
         }
