@@ -12,6 +12,8 @@ namespace GarneBex.BusinessObjects.Enumerations
         High = 1,
         Normal = 2,
         Low = 3,
-        All = 4
+        All = 4,
+        Notice = 5,
+        Caution = 6
     }
 }

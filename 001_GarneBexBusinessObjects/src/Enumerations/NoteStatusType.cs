@@ -12,6 +12,7 @@ namespace GarneBex.BusinessObjects.Enumerations
         Open = 1,
         Cleared = 2,
         Reviewed = 3,
-		All = 4
+		All = 4,
+		Closed = 5
     }
 }

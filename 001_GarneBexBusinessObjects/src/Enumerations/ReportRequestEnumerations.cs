@@ -42,6 +42,10 @@ namespace GarneBex.BusinessObjects.Enumerations
 		FundListing = 15,
 		[Description( "ReportType_TaxCodeByEngagement" )]
 		TaxCodeByEngagement = 16,
+		AccountSpreadsheet = 17,
+		TbView = 18,
+		FinancialValidationWorksheet = 19,
+		TbStandard = 20,
 	}
 
 	public enum ReportWorkpaperType

@@ -819,7 +819,7 @@ namespace GarneBex.OfficeCommon.Controls
             // Division engagements show the division options. Fund engagements show the fund grid,
             // whose height of 90 fits its three 30-pixel rows.
             if (CurrentBinder != null &&
-                CurrentBinder.EngagementStructure == EngagementStructureType.Division)
+                CurrentBinder.EngagementStructure == EngagementStructureType.Divisional)
             {
                 CheckGroupByDivision.Visibility = Visibility.Visible; 
                 CheckGoupByDivisionRow.Height = new GridLength(30);
@@ -827,7 +827,7 @@ namespace GarneBex.OfficeCommon.Controls
                 ChkBoxDivisionIncludeMultiSheetsGridRow.Height = new GridLength(30);
             }
             else if (CurrentBinder != null &&
-                     CurrentBinder.EngagementStructure == EngagementStructureType.Fund)
+                     CurrentBinder.EngagementStructure == EngagementStructureType.FundGroup)
             {
                 GridGroupByFund.Visibility = Visibility.Visible;
                 CheckGoupByFundRow.Height = new GridLength(90);
@@ -922,7 +922,7 @@ namespace GarneBex.OfficeCommon.Controls
             ObservableCollection<FundGroupSet> savedFundSets = null;
             if (DataProvider != null && DataProvider.TargetBinderInfo != null &&
                 DataProvider.TargetBinderInfo.EngagementStructure ==
-                EngagementStructureType.Fund &&
+                EngagementStructureType.FundGroup &&
                 DataProvider.TargetBinderInfo.FundGroupGrouping != null)
             {
                 if (CurrentOptions.IncludeGroupByFund && CurrentOptions.GroupByFund)

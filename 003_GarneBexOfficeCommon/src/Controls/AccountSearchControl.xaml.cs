@@ -136,14 +136,14 @@ namespace GarneBex.OfficeCommon.Controls
 		{
 			if (ps.FieldType == SearchFieldType.AccountNumber)
 			{
-				request.AddFilterRequest(AccountColumnType.AccountNumber, GenerateSearchPattern(ps.SearchText));
+				request.AddFilterRequest(AccountColumnType.Account, GenerateSearchPattern(ps.SearchText));
 				// The field not being searched gets "**", so only one column really narrows
 				// results. For "12" the number filter becomes "*12*".
 				request.AddFilterRequest(AccountColumnType.Description, GenerateSearchPattern(string.Empty));
 			}
 			else if (ps.FieldType == SearchFieldType.AccountDescription)
 			{
-				request.AddFilterRequest(AccountColumnType.AccountNumber, GenerateSearchPattern(string.Empty));
+				request.AddFilterRequest(AccountColumnType.Account, GenerateSearchPattern(string.Empty));
 				request.AddFilterRequest(AccountColumnType.Description, GenerateSearchPattern(ps.SearchText));
 			}
 		}

@@ -87,10 +87,10 @@ namespace GarneBex.OfficeCommon.Controls
 
                 switch (filteredWindow.FilterChoice.Action)
                 {
-                    case FilterDetailAction.Cancel:
+                    case FilterDetailAction.None:
                         break;
 
-                    case FilterDetailAction.ApplyChanges:
+                    case FilterDetailAction.ApplyFilter:
 
                         if (ReportOption != null)
                         {

@@ -1,7 +1,5 @@
 using GarneBex.BusinessObjects.Events;
 using GarneBex.BusinessObjects.Roles;
-using GarneBex.BusinessObjects.Services;
-using GarneBex.IBusinessObjects.Services;
 using GarneBex.OfficeCommon.Services;
 using System;
 using System.ComponentModel;

@@ -93,11 +93,11 @@ namespace GarneBex.OfficeCommon.Controls
             // account sort, account type and balance shown, balance column 12 for consolidated
             // binders and 2 otherwise.
             if ((Options == null) || ((CoaReportOptions) Options).SortOrder ==
-                TbFieldType.Unknown)
+                TbFieldType.None)
             {
                 ReportOptions = new CoaReportOptions
                 {
-                    SortOrder = TbFieldType.Account,
+                    SortOrder = TbFieldType.AccountNumber,
                     ShowAccountType = true,
                     ShowBalance = true,
                     BalanceColumnIndex = CurrentBinder.IsConsolidated ? 12 : 2
@@ -114,7 +114,7 @@ namespace GarneBex.OfficeCommon.Controls
             // Resetting to -1 first makes the next assignment raise SelectionChanged even when the
             // index is already the target, so SortOrder is rewritten from the combo.
             _comboSortOrder.SelectedIndex = -1;
-            _comboSortOrder.SelectedIndex = ReportOptions.SortOrder == TbFieldType.Ledger ? 1 : 0;
+            _comboSortOrder.SelectedIndex = ReportOptions.SortOrder == TbFieldType.AccountType ? 1 : 0;
             _comboGroupingType.IsEnabled = ReportOptions.ShowGrouping;
             _comboBalanceType.IsEnabled = ReportOptions.ShowBalance;
             // With no enabled grouping schedules, grouping and its subcode are unchecked and
@@ -184,15 +184,15 @@ namespace GarneBex.OfficeCommon.Controls
                 AccountsFilterForReportsCustomExcelSetFilterDetail;
 
             if (_accountsFilterForReportsCustomExcel.ReportOption.FilterDetail.Action ==
-                FilterDetailAction.Cancel)
+                FilterDetailAction.None)
                 return;
 
-            if (_accountsFilterForReportsCustomExcel.ReportOption.FilterDetail.Action == FilterDetailAction.OK)
+            if (_accountsFilterForReportsCustomExcel.ReportOption.FilterDetail.Action == FilterDetailAction.ApplyFilter)
             {
                 // An OK with an Unknown comparison clears the filter, so a null FilterDetail is
                 // stored and the options are still marked dirty.
                 if (_accountsFilterForReportsCustomExcel.ReportOption.FilterDetail.Comparison.Index ==
-                    FilterFieldComparisonIndex.Unknown)
+                    FilterFieldComparisonIndex.None)
                 {
                     _accountsFilterForReportsCustomExcel.ReportOption.FilterDetail = null;
                 }
@@ -236,7 +236,7 @@ namespace GarneBex.OfficeCommon.Controls
             if ((_comboSortOrder.SelectedIndex == -1) || (ReportOptions == null)) return;
             // Index 0 maps to Account and any other index to Ledger, matching the two entries
             // added in LoadSortOrderOptions.
-            ReportOptions.SortOrder = _comboSortOrder.SelectedIndex == 0 ? TbFieldType.Account : TbFieldType.Ledger;
+            ReportOptions.SortOrder = _comboSortOrder.SelectedIndex == 0 ? TbFieldType.AccountNumber : TbFieldType.AccountType;
         }
 
         private void ActiveDivisionsLoaded(List<Division> e)

@@ -88,23 +88,24 @@ namespace GarneBex.OfficeCommon.Controls
 			var filterFieldComparison = (FilterFieldComparison)_listComparisons.SelectedItem;
 			switch (filterFieldComparison.Index)
 			{
+				case FilterFieldComparisonIndex.StartsWith:
 				case FilterFieldComparisonIndex.Contains:
-				case FilterFieldComparisonIndex.DoesNotContain:
+				case FilterFieldComparisonIndex.MatchesPattern:
 					ShowBaseCriteriaControls();
 					ShowWildcardLegends();
 					break;
-				case FilterFieldComparisonIndex.IsEqualTo:
-				case FilterFieldComparisonIndex.GreaterThan:
-				case FilterFieldComparisonIndex.GreaterThanOrEqualTo:
-				case FilterFieldComparisonIndex.LessThan:
-				case FilterFieldComparisonIndex.LessThanOrEqualTo:
-				case FilterFieldComparisonIndex.IsNotEqualTo:
+				case FilterFieldComparisonIndex.Is:
+				case FilterFieldComparisonIndex.IsGreaterThan:
+				case FilterFieldComparisonIndex.IsGreaterThanOrEqual:
+				case FilterFieldComparisonIndex.IsLessThan:
+				case FilterFieldComparisonIndex.IsLessThanOrEqual:
+				case FilterFieldComparisonIndex.IsNot:
 				// HasNoValue still shows the base box, just like the other single-value
 				// comparisons.
-				case FilterFieldComparisonIndex.HasNoValue:
+				case FilterFieldComparisonIndex.IsBlank:
 					ShowBaseCriteriaControls();
 					break;
-				case FilterFieldComparisonIndex.IsInBetween:
+				case FilterFieldComparisonIndex.IsBetween:
 					ShowRangeCriteriaControls();
 					break;
 			}
@@ -199,11 +200,10 @@ namespace GarneBex.OfficeCommon.Controls
 			_listComparisons.ItemsSource = null;
 			switch (fieldIndex)
 			{
-				case TbFieldType.Account:
+				case TbFieldType.AccountNumber:
 					_ffcCollection = new FilterFieldComparisonCollection().AccountFilterFields;
 					break;
 				case TbFieldType.AccountDescription:
-				case TbFieldType.AccountDescriptionUnicode:
 					_ffcCollection = new FilterFieldComparisonCollection().AccountDescriptionFields;
 					break;
 				case TbFieldType.GroupingCode:
@@ -212,7 +212,7 @@ namespace GarneBex.OfficeCommon.Controls
 				case TbFieldType.GroupingSubcode:
 					_ffcCollection = new FilterFieldComparisonCollection().GroupingSubcodeFilterFields;
 					break;
-				case TbFieldType.Type:
+				case TbFieldType.AccountType:
 					_ffcCollection = new FilterFieldComparisonCollection().AccountTypeFilterFields;
 					break;
 				case TbFieldType.TaxCode:
@@ -221,13 +221,13 @@ namespace GarneBex.OfficeCommon.Controls
 				case TbFieldType.TaxSubcode:
 					_ffcCollection = new FilterFieldComparisonCollection().TaxSubcodeFilterFields;
 					break;
-				case TbFieldType.M3Category:
-				case TbFieldType.M3CategoryUnicode:
+				case TbFieldType.M3TaxCode:
+				case TbFieldType.M3TaxSubcode:
 					_ffcCollection = new FilterFieldComparisonCollection().M3FilterFields;
 					break;
-				case TbFieldType.BalanceAny:
-				case TbFieldType.BalanceIfrs:
-				case TbFieldType.BalanceLocal:
+				case TbFieldType.Balance:
+				case TbFieldType.BalanceDebit:
+				case TbFieldType.BalanceCredit:
 					_ffcCollection = new FilterFieldComparisonCollection().BalanceFields;
 					break;
 			}
@@ -285,7 +285,7 @@ namespace GarneBex.OfficeCommon.Controls
 			{
 				// Delete empties the boxes on screen as well, so both values come back as empty
 				// strings and not null.
-				if (filterDetailAction == FilterDetailAction.Delete)
+				if (filterDetailAction == FilterDetailAction.ClearFilter)
 				{
 					_textCriteriaBase.Text = string.Empty;
 					_textCriteriaLimit.Text = string.Empty;

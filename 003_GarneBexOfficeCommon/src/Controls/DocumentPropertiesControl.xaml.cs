@@ -6,9 +6,9 @@ namespace GarneBex.OfficeCommon.Controls
 {
     public partial class DocumentPropertiesControl : UserControl
     {
-        private BusinessObjects.DocumentManagement.FileSystemDocument _fileSystemDocument;
+        private GarneBex.BusinessObjects.DocumentManagement.FileSystemDocument _fileSystemDocument;
 
-        public BusinessObjects.DocumentManagement.FileSystemDocument Document
+        public GarneBex.BusinessObjects.DocumentManagement.FileSystemDocument Document
         {
             get
             {
@@ -109,7 +109,7 @@ namespace GarneBex.OfficeCommon.Controls
         {
             // The check skips raising the event when nothing is subscribed.
             if (CancelClicked != null)
-                CancelClicked(this, new BusinessObjects.Events.GenericEventArgs<object>());
+                CancelClicked(this, new GarneBex.BusinessObjects.Events.GenericEventArgs<object>());
         }
     }
 }

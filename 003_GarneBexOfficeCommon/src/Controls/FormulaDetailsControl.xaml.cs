@@ -470,12 +470,12 @@ namespace GarneBex.OfficeCommon.Controls
                 CurrentFormula = CurrentFormula,
                 TopMost = true
             };
-            var structure = EngagementStructureType.Single;
+            var structure = EngagementStructureType.None;
             if(DataProvider != null && DataProvider.TargetBinderInfo != null)
                 structure = DataProvider.TargetBinderInfo.EngagementStructure;
             if(structure == EngagementStructureType.Consolidated)
                 dialog.Height = dialog.Height - Convert.ToInt32(Math.Ceiling(0.1*dialog.Height));
-            else if (structure == EngagementStructureType.Multidivisional)
+            else if (structure == EngagementStructureType.Divisional)
                 dialog.Height = dialog.Height - Convert.ToInt32(Math.Ceiling(0.2 * dialog.Height));
             else
                 dialog.Height = dialog.Height - Convert.ToInt32(Math.Ceiling(0.3 * dialog.Height));
@@ -1299,7 +1299,7 @@ namespace GarneBex.OfficeCommon.Controls
             _radioFormula.IsChecked = true;
 
             
-            var structure = EngagementStructureType.Single;
+            var structure = EngagementStructureType.None;
             List<Division> divisions = null;
 
             if (DataProvider.TargetBinderInfo != null)
@@ -1307,7 +1307,7 @@ namespace GarneBex.OfficeCommon.Controls
                 structure = DataProvider.TargetBinderInfo.EngagementStructure;
             }
             
-            if(DataProvider.TargetBinderInfo != null && DataProvider.TargetBinderInfo.EngagementStructure == EngagementStructureType.Multidivisional)
+            if(DataProvider.TargetBinderInfo != null && DataProvider.TargetBinderInfo.EngagementStructure == EngagementStructureType.Divisional)
             {
                      divisions = DataProvider.TargetBinderInfo.ActiveDivisions;        
             }
@@ -1394,7 +1394,7 @@ namespace GarneBex.OfficeCommon.Controls
                     formula.EngagementStructure = DataProvider.TargetBinderInfo.EngagementStructure;
                 }
 
-                if (DataProvider.TargetBinderInfo != null && DataProvider.TargetBinderInfo.EngagementStructure == EngagementStructureType.Multidivisional)
+                if (DataProvider.TargetBinderInfo != null && DataProvider.TargetBinderInfo.EngagementStructure == EngagementStructureType.Divisional)
                 {
                     formula.Divisions = DataProvider.TargetBinderInfo.ActiveDivisions;
                 }
@@ -1516,7 +1516,7 @@ namespace GarneBex.OfficeCommon.Controls
             // the "To" box and narrows the first box from 358 to 165 to make room.
             _TxtFilterCondition.IsEnabled = string1.Index != FilterFieldComparisonIndex.IsBlank;
 
-            if (string1.Index == FilterFieldComparisonIndex.IsEmptyOrInBetween)
+            if (string1.Index == FilterFieldComparisonIndex.IsBetween)
             {
                 _labelToFilterCondition.Visibility = Visibility.Visible;
                 _TxtToFilterCondition.Visibility = Visibility.Visible;

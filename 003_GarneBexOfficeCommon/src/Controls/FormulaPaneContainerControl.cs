@@ -1,5 +1,3 @@
-using GarneBex.BusinessObjects.Billing;
-using GarneBex.BusinessObjects.Common;
 using GarneBex.BusinessObjects.Enumerations;
 using GarneBex.BusinessObjects.Events;
 using GarneBex.BusinessObjects.Office;
@@ -14,7 +12,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
-using GarneBex.BusinessObjects.Office.MetadataDownload;
 
 namespace GarneBex.OfficeCommon.Controls
 {
@@ -210,15 +207,15 @@ namespace GarneBex.OfficeCommon.Controls
 
             // For Division Display Name and FundFilterType/FundName, FundSetName to change, we need to check 
             // the common engagement structure type of the target binder
-            EngagementStructureType commonEngagementStructureType = EngagementStructureType.SingleBinder;
+            EngagementStructureType commonEngagementStructureType = EngagementStructureType.None;
             List<Division> commonDivisions = null;
 
             // With no TargetBinderInfo, neither division nor fund settings are compared or
             // applied.
-            if (DataProvider.TargetBinderInfo != null && DataProvider.TargetBinderInfo.EngagementStructure == EngagementStructureType.MultiBinder)
+            if (DataProvider.TargetBinderInfo != null && DataProvider.TargetBinderInfo.EngagementStructure == EngagementStructureType.Divisional)
             {
                 // MultiDivisions
-                commonEngagementStructureType = EngagementStructureType.MultiBinder;
+                commonEngagementStructureType = EngagementStructureType.Divisional;
                 commonDivisions = DataProvider.TargetBinderInfo.ActiveDivisions;
                 if (MultiSelService.CommonSummary.DivisionDisplayName != formula.DivisionDisplayName)
                 {
@@ -229,7 +226,7 @@ namespace GarneBex.OfficeCommon.Controls
             }
 
             //EngagementType EntityType
-            if (DataProvider.TargetBinderInfo != null && DataProvider.TargetBinderInfo.EngagementStructure == EngagementStructureType.EntityType)
+            if (DataProvider.TargetBinderInfo != null && DataProvider.TargetBinderInfo.EngagementStructure == EngagementStructureType.FundGroup)
             {
                 // FundFilterType
                 if (MultiSelService.CommonSummary.FundFilterType != formula.FundFilterType)

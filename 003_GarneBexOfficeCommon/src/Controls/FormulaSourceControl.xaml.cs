@@ -11,7 +11,7 @@ using System.Windows.Input;
 using GarneBex.BusinessObjects.Enumerations;
 using GarneBex.BusinessObjects.Office;
 using GarneBex.Office.Services;
-using GarneBex.OfficeCommon.Converters;
+using GarneBex.Office.Converters;
 
 #endregion
 
@@ -72,12 +72,12 @@ namespace GarneBex.OfficeCommon.Controls
 		{
 			// Column visibility is set only when the control loads, so EngagementStructure must be
 			// assigned before that. Columns are only ever shown here, never hidden again.
-			if (EngagementStructure == EngagementStructureType.Division)
+			if (EngagementStructure == EngagementStructureType.Divisional)
 			{
 				DivisionTemplateColumn.Visibility = Visibility.Visible;
 			}
 
-			if (EngagementStructure == EngagementStructureType.Fund_Set)
+			if (EngagementStructure == EngagementStructureType.FundGroup)
 			{
 				FundTemplateColumn.Visibility = Visibility.Visible;
 				FundSetTemplateColumn.Visibility = Visibility.Visible;
@@ -235,19 +235,19 @@ namespace GarneBex.OfficeCommon.Controls
 			{
 				// return true if any of the sources is a valid source for filterting.
 				if (Formulas != null)
-					return Formulas.Any(item => item.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.AccountPeriodValueText
-										   || item.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.TotalBudgetsText
-										   || item.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.TotalActualsText
-										   || item.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.NumberDocsText
-								|| item.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.AmountDocsText);
+					return Formulas.Any(item => item.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.AccountGrouping
+										   || item.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.TaxCode
+										   || item.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.M3TaxCode
+										   || item.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.AccountType
+								|| item.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.NetIncome);
 			}
 			else if (formula.DataSourceInfo != null)
 			{
-				if (formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.AccountPeriodValueText
-								|| formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.TotalBudgetsText
-								|| formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.TotalActualsText
-								|| formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.NumberDocsText
-								|| formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.AmountDocsText)
+				if (formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.AccountGrouping
+								|| formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.TaxCode
+								|| formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.M3TaxCode
+								|| formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.AccountType
+								|| formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.NetIncome)
 				{
 					return true;
 				}

@@ -360,7 +360,7 @@ namespace GarneBex.OfficeCommon.Controls
             {
                 if (item.Header != null)
                 {
-                    if (FundFilterType == FundFilterType.Type)
+                    if (FundFilterType == FundFilterType.FundCategory)
                     {
                         if (item.Header.ToString() == "Fund")
                         {
@@ -383,7 +383,7 @@ namespace GarneBex.OfficeCommon.Controls
                             item.Visibility = Visibility.Collapsed;
                         }
                     }
-                    else if (FundFilterType == FundFilterType.Category)
+                    else if (FundFilterType == FundFilterType.FundType)
                     {
                         if (item.Header.ToString() == "Fund")
                         {
@@ -407,7 +407,7 @@ namespace GarneBex.OfficeCommon.Controls
                             item.Visibility = Visibility.Collapsed;
                         }
                     }
-                    else if (FundFilterType == FundFilterType.Subtype && ShowSub == false)
+                    else if (FundFilterType == FundFilterType.FundCodeSubcode && ShowSub == false)
                     {
                         if (item.Header.ToString() == "Fund Description")
                         {

@@ -9,7 +9,7 @@ using static GarneBex.OfficeCommon.Services.EnumService;
 
 namespace GarneBex.OfficeCommon.Controls
 {
-    using BusinessObjects.TrialBalance.GridConfig;
+    using GarneBex.BusinessObjects.TrialBalance.GridConfig;
     public partial class GridViewVarianceDetailControl : GridViewDetailControlBase
     {
         public TrialBalanceGridConfig CurrentGridConfig { get; set; }
@@ -92,7 +92,7 @@ namespace GarneBex.OfficeCommon.Controls
             if (CurrentGridConfig == null)
                 return;
 
-            _balanceDetailCols = (from d in CurrentGridConfig.Details where d.ColumnType == TbFieldType.BalanceColumn select d).ToList();
+            _balanceDetailCols = (from d in CurrentGridConfig.Details where d.ColumnType == TbFieldType.Balance select d).ToList();
 
             // A variance needs two balance columns. With fewer than two, both pickers stay empty
             // and disabled.

@@ -156,14 +156,14 @@ namespace GarneBex.OfficeCommon.Controls
 			EventPropertiesGrid.RowDefinitions.Clear();
 			switch (item.WorkpaperType)
 			{
-				case WorkpaperType.Regular:
+				case WorkpaperType.None:
 					foreach (HistoryEvent.NameValuePair<string, string> entry in item.EventDetails)
 					{
 						AddGridRow(entry.Name, entry.Value);
 					}
 					break;
 
-				case WorkpaperType.FileSystemDocument:
+				case WorkpaperType.Document:
 					LoadDocumentHistoryDetails();
 					break;
 			}
@@ -262,7 +262,7 @@ namespace GarneBex.OfficeCommon.Controls
             foreach (MelbetixDocumentHistoryEntry entry in historyEntries)
             {
                 // Entries of this status type are never listed as rows.
-                if (entry.StatusType == MelbetixDocumentStatusType.UpdateDocumentIndexFieldValues)
+                if (entry.StatusType == MelbetixDocumentStatusType.Indexed)
                 {
                     continue;
                 }
@@ -271,7 +271,7 @@ namespace GarneBex.OfficeCommon.Controls
                         Description = entry.StatusValue == reIndexed ? modifiedProperties : entry.StatusValue,
                         Timestamp = Convert.ToDateTime(entry.DateEntered),
                         UserName = entry.UserIdentifier.Name,
-                        WorkpaperType = WorkpaperType.FileSystemDocument
+                        WorkpaperType = WorkpaperType.Document
                     };
 
                 _historyEvents.Add(item);
@@ -306,9 +306,9 @@ namespace GarneBex.OfficeCommon.Controls
                 {
                     switch (historyEntry.StatusType)
                     {
-                        case MelbetixDocumentStatusType.CheckInFile:
-                        case MelbetixDocumentStatusType.PublishVersion:
-                        case MelbetixDocumentStatusType.UpdateDocumentIndexFields:
+                        case MelbetixDocumentStatusType.Saved:
+                        case MelbetixDocumentStatusType.Published:
+                        case MelbetixDocumentStatusType.ReIndexed:
                             if (Convert.ToDateTime(historyEntry.DateEntered) == item.Timestamp)
                             {
                                 documenthistorykey = valuePair.Key;

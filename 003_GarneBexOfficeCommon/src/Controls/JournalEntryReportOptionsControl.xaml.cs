@@ -96,7 +96,7 @@ namespace GarneBex.OfficeCommon.Controls
                 var defaultToScoped = false;
                 // Jumptable engagements default to the scoped entry types, and every other
                 // structure gets the unscoped set.
-                if (CurrentBinder.EngagementStructure == EngagementStructureType.Jumptable)
+                if (CurrentBinder.EngagementStructure == EngagementStructureType.Consolidated)
                 {
                     defaultToScoped = true;
                 }

@@ -103,18 +103,18 @@ namespace GarneBex.OfficeCommon.Controls
         {                       
             var noteTypes = (from NoteType e in Enum.GetValues(typeof(NoteType)) orderby e.ToString() select e).ToList();
             // Unknown is never offered as a filter choice.
-            noteTypes.Remove(NoteType.Unknown);
+            noteTypes.Remove(NoteType.None);
             TypeComboBox.ItemsSource = noteTypes;
 
             var prioirtyTypes = (from NotePriorityType e in Enum.GetValues(typeof(NotePriorityType)) orderby e.ToString() select e).ToList();
-            prioirtyTypes.Remove(NotePriorityType.Unknown);
+            prioirtyTypes.Remove(NotePriorityType.None);
             // Notice and Caution priorities are left out of the report filter along with Unknown.
             prioirtyTypes.Remove(NotePriorityType.Notice);
             prioirtyTypes.Remove(NotePriorityType.Caution);         
             PriorityComboBox.ItemsSource = prioirtyTypes;
 
             var statusTypes = (from NoteStatusType e in Enum.GetValues(typeof(NoteStatusType)) orderby e.ToString() select e).ToList();
-            statusTypes.Remove(NoteStatusType.Unknown);
+            statusTypes.Remove(NoteStatusType.None);
             // Closed is excluded, so the status filter only offers the remaining statuses,
             // including All.
             statusTypes.Remove(NoteStatusType.Closed);

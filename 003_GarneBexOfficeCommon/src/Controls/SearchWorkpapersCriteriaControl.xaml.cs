@@ -91,7 +91,7 @@ namespace GarneBex.OfficeCommon.Controls
             // Add the Engagement ID search criteria.
             filterRequests.Add(new FilterRequest<WorkpaperGridColumn>(
                 new WorkpaperGridColumn(WorkpaperColumnType.BinderId),
-                BinderId.ToString(), FilterFieldComparisonIndex.Equals));
+                BinderId.ToString(), FilterFieldComparisonIndex.Is));
 
             // Add any other search criteria.
             foreach (KeyValuePair<string, WorkpaperGridColumn> keyValue in _inputFields)
@@ -254,7 +254,7 @@ namespace GarneBex.OfficeCommon.Controls
         {
             switch (workpaperColumn.ColumnType)
             {
-                case WorkpaperColumnType.Workpaper:
+                case WorkpaperColumnType.Id:
                     return "WorkpaperId";
                 case WorkpaperColumnType.BinderId:
                     return "BinderId";
@@ -262,7 +262,7 @@ namespace GarneBex.OfficeCommon.Controls
                     return "Reference";
                 case WorkpaperColumnType.Description:
                     return "Description";
-                case WorkpaperColumnType.Document:
+                case WorkpaperColumnType.DocumentId:
                     return "DocumentId";
                 case WorkpaperColumnType.FileType:
                     return "FileType";
@@ -276,7 +276,7 @@ namespace GarneBex.OfficeCommon.Controls
                     // The sign-off Id is part of the key, so several sign-off columns get distinct
                     // names, such as "SignOff3".
                     return string.Format("SignOff{0}", workpaperColumn.SignOffType.Id);
-                case WorkpaperColumnType.RollForwardType:
+                case WorkpaperColumnType.RollForward:
                     return "RollForward";
                 default:
                     return "";
@@ -287,7 +287,7 @@ namespace GarneBex.OfficeCommon.Controls
         {
             switch (workpaperColumn.ColumnType)
             {
-                case WorkpaperColumnType.Workpaper:
+                case WorkpaperColumnType.Id:
                     return "Workpaper ID";
                 case WorkpaperColumnType.BinderId:
                     return "Engagement ID";
@@ -295,7 +295,7 @@ namespace GarneBex.OfficeCommon.Controls
                     return "Reference";
                 case WorkpaperColumnType.Description:
                     return "Description";
-                case WorkpaperColumnType.Document:
+                case WorkpaperColumnType.DocumentId:
                     return "Document ID";
                 case WorkpaperColumnType.FileType:
                     return "File Type";
@@ -307,7 +307,7 @@ namespace GarneBex.OfficeCommon.Controls
                     return "Folder Path";
                 case WorkpaperColumnType.SignOff:
                     return workpaperColumn.SignOffType.Name;
-                case WorkpaperColumnType.RollForwardType:
+                case WorkpaperColumnType.RollForward:
                     return "Roll Forward";
                 default:
                     return "";

@@ -3,7 +3,6 @@
 using System.Collections.Generic;
 using System.Windows.Controls;
 using GarneBex.BusinessObjects.EngagementManagement;
-using GarneBex.OfficeCommon.Controls.Base;
 
 #endregion
 

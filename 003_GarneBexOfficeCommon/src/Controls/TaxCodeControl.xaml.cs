@@ -53,11 +53,11 @@ namespace GarneBex.OfficeCommon.Controls
 
                // The M3 option is enabled only for these entity types. The check runs only when a
                // different binder is assigned and throws on null.
-               if (_currentBinder.TaxEntityType == TaxCodeEntityType.Client ||
-                  _currentBinder.TaxEntityType == TaxCodeEntityType.Pac ||
-                  _currentBinder.TaxEntityType == TaxCodeEntityType.Engagement ||
-                  _currentBinder.TaxEntityType == TaxCodeEntityType.TaxScheduledoc ||
-                  _currentBinder.TaxEntityType == TaxCodeEntityType.Organizer)
+               if (_currentBinder.TaxEntityType == TaxCodeEntityType.Entity1120 ||
+                  _currentBinder.TaxEntityType == TaxCodeEntityType.Entity1065 ||
+                  _currentBinder.TaxEntityType == TaxCodeEntityType.Entity1120S ||
+                  _currentBinder.TaxEntityType == TaxCodeEntityType.Entity1120F ||
+                  _currentBinder.TaxEntityType == TaxCodeEntityType.Entity1120C)
                {
                   CheckIncludeM3Taxcodes.IsEnabled = true;
 
@@ -198,7 +198,7 @@ namespace GarneBex.OfficeCommon.Controls
          {
             if (!string.IsNullOrEmpty(codeSubcode.CodeText))
             {
-               if (selectedFormat == TaxCodeRptFormat.FormattedWithSubcodes || selectedFormat == TaxCodeRptFormat.Tabbed)
+               if (selectedFormat == TaxCodeRptFormat.TaxSubcodeAcctDetail || selectedFormat == TaxCodeRptFormat.TaxSubcodeSummary)
                {
 
                   // Subcode layouts show "code, subcode" pairs. A blank or single-space subcode is
@@ -236,7 +236,7 @@ namespace GarneBex.OfficeCommon.Controls
          CurrentOptions.IncludeEmptyCodes = false;
          CurrentOptions.ShowRange = true;
 
-         if (CurrentOptions.ReportFormat != TaxCodeRptFormat.FormattedWithSubcodes && CurrentOptions.ReportFormat != TaxCodeRptFormat.Tabbed)
+         if (CurrentOptions.ReportFormat != TaxCodeRptFormat.TaxSubcodeAcctDetail && CurrentOptions.ReportFormat != TaxCodeRptFormat.TaxSubcodeSummary)
          {
             CurrentOptions.AllCodes = _combinations;
          }
@@ -306,7 +306,7 @@ namespace GarneBex.OfficeCommon.Controls
          CurrentOptions = reportOptions;
          DataContext = CurrentOptions;
 
-         if (CurrentOptions.ReportFormat == TaxCodeRptFormat.FormattedWithSubcodes || CurrentOptions.ReportFormat == TaxCodeRptFormat.Tabbed)
+         if (CurrentOptions.ReportFormat == TaxCodeRptFormat.TaxSubcodeAcctDetail || CurrentOptions.ReportFormat == TaxCodeRptFormat.TaxSubcodeSummary)
          {
             CurrentOptions.AllCodes = _combinationsWithSubcodes;
          }
@@ -329,7 +329,7 @@ namespace GarneBex.OfficeCommon.Controls
          // In subcode layouts the saved list is emptied here and rebuilt below from the snapshot,
          // so it is reordered and keeps only combinations still found in TaxCodes. Other layouts
          // keep the saved list as is.
-         if (CurrentOptions.ReportFormat == TaxCodeRptFormat.FormattedWithSubcodes || CurrentOptions.ReportFormat == TaxCodeRptFormat.Tabbed)
+         if (CurrentOptions.ReportFormat == TaxCodeRptFormat.TaxSubcodeAcctDetail || CurrentOptions.ReportFormat == TaxCodeRptFormat.TaxSubcodeSummary)
          {
             if (CurrentOptions.SelectedCodeSubcodes != null)
             {
@@ -344,8 +344,8 @@ namespace GarneBex.OfficeCommon.Controls
             {
                switch (CurrentOptions.ReportFormat)
                {
-                  case TaxCodeRptFormat.Tabbed:
-                  case TaxCodeRptFormat.FormattedWithSubcodes:
+                  case TaxCodeRptFormat.TaxSubcodeSummary:
+                  case TaxCodeRptFormat.TaxSubcodeAcctDetail:
                      #region Subcodes Fetched
 
                      List<CodeSubcodeCombination> fetchedSubcode = new List<CodeSubcodeCombination>();
@@ -435,7 +435,7 @@ namespace GarneBex.OfficeCommon.Controls
             return;
          }
 
-         if ((TaxCodeRptFormat)ComboBoxFormat.SelectedValue == TaxCodeRptFormat.Tabbed || (TaxCodeRptFormat)ComboBoxFormat.SelectedValue == TaxCodeRptFormat.FormattedWithSubcodes)
+         if ((TaxCodeRptFormat)ComboBoxFormat.SelectedValue == TaxCodeRptFormat.TaxSubcodeSummary || (TaxCodeRptFormat)ComboBoxFormat.SelectedValue == TaxCodeRptFormat.TaxSubcodeAcctDetail)
          {
             // The subcode list is rebuilt when it is empty, for example when the TaxCodes setter
             // ran with an empty list.
@@ -601,9 +601,9 @@ namespace GarneBex.OfficeCommon.Controls
          // Moving between the subcode and non-subcode layout families drops a code or subcode
          // selection, since its rows no longer fit the new layout. A chosen range is kept because
          // it holds only code keys.
-         if (((TaxCodeRptFormat)ComboBoxFormat.SelectedValue == TaxCodeRptFormat.Formatted || (TaxCodeRptFormat)ComboBoxFormat.SelectedValue == TaxCodeRptFormat.Columnar))
+         if (((TaxCodeRptFormat)ComboBoxFormat.SelectedValue == TaxCodeRptFormat.TaxCodeAcctDetail || (TaxCodeRptFormat)ComboBoxFormat.SelectedValue == TaxCodeRptFormat.TaxCodeSummary))
          {
-            if (_codeFormat == TaxCodeRptFormat.FormattedWithSubcodes || _codeFormat == TaxCodeRptFormat.Tabbed)
+            if (_codeFormat == TaxCodeRptFormat.TaxSubcodeAcctDetail || _codeFormat == TaxCodeRptFormat.TaxSubcodeSummary)
             {
                if (RadioButtonRange.IsChecked == false)
                {
@@ -615,7 +615,7 @@ namespace GarneBex.OfficeCommon.Controls
                }
             }
          }
-         else if (((TaxCodeRptFormat)ComboBoxFormat.SelectedValue == TaxCodeRptFormat.FormattedWithSubcodes || (TaxCodeRptFormat)ComboBoxFormat.SelectedValue == TaxCodeRptFormat.Tabbed) && (_codeFormat == TaxCodeRptFormat.Formatted || _codeFormat == TaxCodeRptFormat.Columnar) && RadioButtonRange.IsChecked == false)
+         else if (((TaxCodeRptFormat)ComboBoxFormat.SelectedValue == TaxCodeRptFormat.TaxSubcodeAcctDetail || (TaxCodeRptFormat)ComboBoxFormat.SelectedValue == TaxCodeRptFormat.TaxSubcodeSummary) && (_codeFormat == TaxCodeRptFormat.TaxCodeAcctDetail || _codeFormat == TaxCodeRptFormat.TaxCodeSummary) && RadioButtonRange.IsChecked == false)
          {
             ClearSelectedCodes();
             ClearSelectedRange();
@@ -631,8 +631,8 @@ namespace GarneBex.OfficeCommon.Controls
 
          switch ((TaxCodeRptFormat)ComboBoxFormat.SelectedValue)
          {
-            case TaxCodeRptFormat.Columnar:
-            case TaxCodeRptFormat.Tabbed:
+            case TaxCodeRptFormat.TaxCodeSummary:
+            case TaxCodeRptFormat.TaxSubcodeSummary:
                CheckIncludeJournalEntryDetail.Visibility = Visibility.Collapsed;
                // Collapsing the checkbox alone would leave a 30-pixel gap, so the row height is
                // zeroed too and restored for the Formatted layouts.
@@ -643,8 +643,8 @@ namespace GarneBex.OfficeCommon.Controls
 
                break;
 
-            case TaxCodeRptFormat.Formatted:
-            case TaxCodeRptFormat.FormattedWithSubcodes:
+            case TaxCodeRptFormat.TaxCodeAcctDetail:
+            case TaxCodeRptFormat.TaxSubcodeAcctDetail:
                CheckIncludeJournalEntryDetail.Visibility = Visibility.Visible;
                CheckJeDetailGridRow.Height = new GridLength(30);
                CheckIncludeCodeswithZeroBal.Content = "Include accounts with zero balances";
@@ -655,13 +655,13 @@ namespace GarneBex.OfficeCommon.Controls
 
          // Only division binders show the group-by and multi-sheet options. The other cases just
          // collapse the row, so those boxes stay hidden as declared in the XAML.
-         if (CurrentBinder != null && CurrentBinder.EngagementStructure == EngagementStructureType.DivisionNameBinder)
+         if (CurrentBinder != null && CurrentBinder.EngagementStructure == EngagementStructureType.Divisional)
          {
             CheckGroupByDivision.Visibility = Visibility.Visible;
             ChkBoxDivisionIncludeMultiSheets.Visibility = Visibility.Visible;
             ChkBoxDivisionIncludeMultiSheetsGridRow.Height = new GridLength(30);
          }
-         else if (CurrentBinder != null && CurrentBinder.EngagementStructure == EngagementStructureType.EvalBinder)
+         else if (CurrentBinder != null && CurrentBinder.EngagementStructure == EngagementStructureType.FundGroup)
          {
             ChkBoxDivisionIncludeMultiSheetsGridRow.Height = new GridLength(0);
          }

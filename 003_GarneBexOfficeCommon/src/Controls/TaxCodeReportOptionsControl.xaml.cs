@@ -178,7 +178,7 @@ namespace GarneBex.OfficeCommon.Controls
             {
                 ReportOptions = new TaxCodeReportOptions()
                 {
-                    ReportFormat = TaxCodeRptFormat.TransactionsByCode,
+                    ReportFormat = TaxCodeRptFormat.TaxCodeAcctDetail,
                     IncludeEmptyCodes = false,
                     IncludeZeroBalance = false,
                     IncludeCodesWithActivity = true,

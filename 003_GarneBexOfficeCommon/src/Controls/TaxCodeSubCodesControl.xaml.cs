@@ -104,12 +104,12 @@ namespace GarneBex.OfficeCommon.Controls
                     // nothing counts as a duplicate.
                     switch (ReportFormat)
                     {
-                        case TaxCodeRptFormat.BalanceByCode:
-                        case TaxCodeRptFormat.TransactionsByCode:
+                        case TaxCodeRptFormat.TaxCodeSummary:
+                        case TaxCodeRptFormat.TaxCodeAcctDetail:
                             alreadyExists = SelectedCodeSubcodes.Any(selectedcodeSubcode => selectedcodeSubcode.CodeKey == selectedCodeSubcode.CodeKey);
                             break;
-                        case TaxCodeRptFormat.BalanceBySubcode:
-                        case TaxCodeRptFormat.TransactionsBySubcode:
+                        case TaxCodeRptFormat.TaxSubcodeSummary:
+                        case TaxCodeRptFormat.TaxSubcodeAcctDetail:
                             alreadyExists = SelectedCodeSubcodes.Any(selectedcodeSubcode => selectedcodeSubcode.CodeKey == selectedCodeSubcode.CodeKey && selectedcodeSubcode.SubcodeKey == selectedCodeSubcode.SubcodeKey);
                             break;
                     }
@@ -144,14 +144,14 @@ namespace GarneBex.OfficeCommon.Controls
                 {
                     var tmpcode = (string.IsNullOrEmpty(selectedCodeSubcode.CodeText) || selectedCodeSubcode.CodeText == " " ? "<none>" : selectedCodeSubcode.CodeText) + ";";
                     sb.Append(tmpcode);
-                    if (ReportFormat == TaxCodeRptFormat.BalanceBySubcode || ReportFormat == TaxCodeRptFormat.TransactionsBySubcode)
+                    if (ReportFormat == TaxCodeRptFormat.TaxSubcodeSummary || ReportFormat == TaxCodeRptFormat.TaxSubcodeAcctDetail)
                     {
                         var tmpsubcode = (string.IsNullOrEmpty(selectedCodeSubcode.SubcodeText) || selectedCodeSubcode.SubcodeText == " " ? "<none>" : selectedCodeSubcode.SubcodeText) + ";";
                         sb.Append(tmpsubcode);
                     }
                 }
 
-                if (ReportFormat == TaxCodeRptFormat.BalanceBySubcode || ReportFormat == TaxCodeRptFormat.TransactionsBySubcode)
+                if (ReportFormat == TaxCodeRptFormat.TaxSubcodeSummary || ReportFormat == TaxCodeRptFormat.TaxSubcodeAcctDetail)
                 {
                     txtSelectionCodeSubcode = "Subcodes :";
                 }

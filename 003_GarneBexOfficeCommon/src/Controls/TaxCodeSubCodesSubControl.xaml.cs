@@ -148,15 +148,15 @@ namespace GarneBex.OfficeCommon.Controls
 
             switch (ReportFormat)
             {
-                case TaxCodeRptFormat.CodeOnly:
-                case TaxCodeRptFormat.CodesOnlyBreakByBookYear:
+                case TaxCodeRptFormat.TaxCodeSummary:
+                case TaxCodeRptFormat.TaxCodeAcctDetail:
                     // Code-only formats treat a code as already selected when any stored entry has
                     // the same CodeKey, whatever its SubcodeKey.
                     alreadySelected =
                         CurrentOptions.SelectedCodeSubcodes.Any(selectedcodeSubcode => selectedcodeSubcode.CodeKey == item.CodeKey);
                     break;
-                case TaxCodeRptFormat.CodeAndSubCode:
-                case TaxCodeRptFormat.CodeAndSubcodeBreakByBookyear:
+                case TaxCodeRptFormat.TaxSubcodeSummary:
+                case TaxCodeRptFormat.TaxSubcodeAcctDetail:
                     alreadySelected =
                       CurrentOptions.SelectedCodeSubcodes.Any(
                                                               selectedcodeSubcode =>
@@ -182,15 +182,15 @@ namespace GarneBex.OfficeCommon.Controls
                 CodeSubcodeCombination deleteCode = null;
                 switch (ReportFormat)
                 {
-                    case TaxCodeRptFormat.CodeOnly:
-                    case TaxCodeRptFormat.CodesOnlyBreakByBookYear:
+                    case TaxCodeRptFormat.TaxCodeSummary:
+                    case TaxCodeRptFormat.TaxCodeAcctDetail:
                         deleteCode =
                           CurrentOptions.SelectedCodeSubcodes.FirstOrDefault(
                                                                              selectedcodeSubcode =>
                                                                                selectedcodeSubcode.CodeKey == item.CodeKey);
                         break;
-                    case TaxCodeRptFormat.CodeAndSubCode:
-                    case TaxCodeRptFormat.CodeAndSubcodeBreakByBookyear:
+                    case TaxCodeRptFormat.TaxSubcodeSummary:
+                    case TaxCodeRptFormat.TaxSubcodeAcctDetail:
                         deleteCode =
                           CurrentOptions.SelectedCodeSubcodes.FirstOrDefault(
                                                                              selectedcodeSubcode =>
@@ -267,13 +267,13 @@ namespace GarneBex.OfficeCommon.Controls
                 };
 
                 // Formats outside the four handled here add no rows at all.
-                if (ReportFormat == TaxCodeRptFormat.CodeOnly
-                    || ReportFormat == TaxCodeRptFormat.CodesOnlyBreakByBookYear)
+                if (ReportFormat == TaxCodeRptFormat.TaxCodeSummary
+                    || ReportFormat == TaxCodeRptFormat.TaxCodeAcctDetail)
                 {
                     _combinations.Add(codeOnlyCombo);
                 }
-                else if (ReportFormat == TaxCodeRptFormat.CodeAndSubcodeBreakByBookyear
-                         || ReportFormat == TaxCodeRptFormat.CodeAndSubCode)
+                else if (ReportFormat == TaxCodeRptFormat.TaxSubcodeAcctDetail
+                         || ReportFormat == TaxCodeRptFormat.TaxSubcodeSummary)
                 {
                     var unorderedSubcodes = new List<CodeSubcodeCombination>();
 
@@ -379,8 +379,8 @@ namespace GarneBex.OfficeCommon.Controls
 
                     if (found != null)
                     {
-                        if (CurrentOptions.ReportFormat == TaxCodeRptFormat.CodeAndSubcodeBreakByBookyear
-                            || CurrentOptions.ReportFormat == TaxCodeRptFormat.CodeAndSubCode)
+                        if (CurrentOptions.ReportFormat == TaxCodeRptFormat.TaxSubcodeAcctDetail
+                            || CurrentOptions.ReportFormat == TaxCodeRptFormat.TaxSubcodeSummary)
                         {
                             // In subcode formats a match is kept only when the subcode keys agree,
                             // which the lookup above already required for those formats.
@@ -411,8 +411,8 @@ namespace GarneBex.OfficeCommon.Controls
 
         private bool IsCodeReport()
         {
-            return CurrentOptions.ReportFormat == TaxCodeRptFormat.CodeOnly
-                   || CurrentOptions.ReportFormat == TaxCodeRptFormat.CodesOnlyBreakByBookYear;
+            return CurrentOptions.ReportFormat == TaxCodeRptFormat.TaxCodeSummary
+                   || CurrentOptions.ReportFormat == TaxCodeRptFormat.TaxCodeAcctDetail;
         }
 
         private int GetPageStart()
@@ -430,7 +430,7 @@ namespace GarneBex.OfficeCommon.Controls
         /// </summary>
         private void ShowGridColumns()
         {
-            if (ReportFormat == TaxCodeRptFormat.CodeOnly || ReportFormat == TaxCodeRptFormat.CodesOnlyBreakByBookYear)
+            if (ReportFormat == TaxCodeRptFormat.TaxCodeSummary || ReportFormat == TaxCodeRptFormat.TaxCodeAcctDetail)
             {
                 foreach (DataGridColumn item in GridResults.Columns)
                 {

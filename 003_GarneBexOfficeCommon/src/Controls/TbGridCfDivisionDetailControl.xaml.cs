@@ -169,7 +169,7 @@ namespace GarneBex.OfficeCommon.Controls
             // controls are left as they are.
             if (!IsDivision || Divisions == null || (Divisions != null && !Divisions.Any())) return;
 
-            if (ConfigDetail.ColumnType == TbFieldType.Amount || IsCoaReport || IsTrialBalanceDivisionalReport)
+            if (ConfigDetail.ColumnType == TbFieldType.AccountNumber || IsCoaReport || IsTrialBalanceDivisionalReport)
             {
                 // Flags are reset first so divisions ticked in a previous load don't stay ticked.
                 Divisions.ForEach(x => x.IsSelected = false);

@@ -301,7 +301,7 @@ namespace GarneBex.OfficeCommon.Controls
                     }
                     break;
 
-                case TbFieldType.Grouping:
+                case TbFieldType.GroupingCode:
                     GroupingSchedule gsDefault = GetDefaultGroupingSchedule();
                     if (gsDefault == null)
                     {
@@ -309,13 +309,13 @@ namespace GarneBex.OfficeCommon.Controls
                         ComboColumnType.SelectedIndex = -1;
                         return;
                     }
-                    config.ColumnType = TbFieldType.Grouping;
+                    config.ColumnType = TbFieldType.GroupingCode;
                     config.GroupingScheduleKey = gsDefault.GroupingScheduleKey;
                     config.GroupingScheduleDescription = gsDefault.Description;
 
                     break;
 
-                case TbFieldType.Field2:
+                case TbFieldType.GroupingSubcode:
                     GroupingSchedule gsDefaultCS = GetDefaultGroupingSchedule();
                     if (gsDefaultCS == null)
                     {
@@ -323,25 +323,25 @@ namespace GarneBex.OfficeCommon.Controls
                         ComboColumnType.SelectedIndex = -1;
                         return;
                     }
-                    config.ColumnType = TbFieldType.Field2;
+                    config.ColumnType = TbFieldType.GroupingSubcode;
                     config.GroupingScheduleKey = gsDefaultCS.GroupingScheduleKey;
                     config.GroupingScheduleDescription = gsDefaultCS.Description;
 
                     break;
-                case TbFieldType.TaxCode:
+                case TbFieldType.TaxSubcode:
                     // The tax-code cases may insert a parent column at the selected index, which
                     // pushes the edited row down by one.
                     VerifyTaxCodeExists();
                     break;
 
-                case TbFieldType.M3TaxCode:
+                case TbFieldType.M3TaxSubcode:
                     VerifyM3TaxCodeExists();
                     break;
 
                 case TbFieldType.Variance:
                     config.VarianceColumnIdOne = 0;
                     config.VarianceColumnIdTwo = 0;
-                    config.VarianceType = TbVarianceType.PercentageChange;
+                    config.VarianceType = TbVarianceType.Percentage;
                     // The label is read under the user's application language culture, so the
                     // currency text matches that language rather than the thread culture.
                     using (new CultureScope(new CultureInfo(GarneBex.OfficeCommon.Services.SecurityService.Instance.GetAfLanguage())))
@@ -407,7 +407,7 @@ namespace GarneBex.OfficeCommon.Controls
             // itself so that RemoveSubcodesForColumn can still read the column's type and key.
             Int32 iSel = ListColumns.SelectedIndex;
 
-            if (CurrentGridConfig.Details[iSel].ColumnType == TbFieldType.Account)
+            if (CurrentGridConfig.Details[iSel].ColumnType == TbFieldType.AccountNumber)
             {
                 return;
             }
@@ -514,10 +514,10 @@ namespace GarneBex.OfficeCommon.Controls
             Collection<TrialBalanceGridConfigDetail> detailsToRemove = new Collection<TrialBalanceGridConfigDetail>();
             foreach (TrialBalanceGridConfigDetail detail in config.Details)
             {
-                if (detail.ColumnType == TbFieldType.TaxCodeDetail ||
-                    detail.ColumnType == TbFieldType.M3TaxCode ||
-                    detail.ColumnType == TbFieldType.M2TaxCode ||
+                if (detail.ColumnType == TbFieldType.M3TaxCode ||
+                    detail.ColumnType == TbFieldType.M3TaxSubcode ||
                     detail.ColumnType == TbFieldType.TaxCode ||
+                    detail.ColumnType == TbFieldType.TaxSubcode ||
                     detail.ColumnType == (TbFieldType) SubsidiaryBalanceTypeValue)
                 {
                     detailsToRemove.Add(detail);
@@ -575,7 +575,7 @@ namespace GarneBex.OfficeCommon.Controls
             TrialBalanceGridConfigDetail newDetail = new TrialBalanceGridConfigDetail
             {
                 UniqueColumnId = CurrentGridConfig.GetNextColumnId(),
-                ColumnType = TbFieldType.Undefined,
+                ColumnType = TbFieldType.None,
                 BalanceDefinitionKey = -1,
                 GroupingScheduleKey = -1
             };
@@ -669,7 +669,7 @@ namespace GarneBex.OfficeCommon.Controls
             //              4 (Rollforward), 
             //             13 (SUMMARY ADJUSTING/RECLass) 
 
-            if (showableData.ColumnType == TbFieldType.Account && ReportOptions != null
+            if (showableData.ColumnType == TbFieldType.AccountNumber && ReportOptions != null
                 && (ReportOptions.ReportId == 1 || ReportOptions.ReportId == 8 || ReportOptions.ReportId == 4 || ReportOptions.ReportId == 13)
                 && ColumnSetupType != GridColumnSetupType.TrialBalanceGrid)
             {
@@ -700,18 +700,18 @@ namespace GarneBex.OfficeCommon.Controls
                 ? Visibility.Visible : Visibility.Collapsed;
             }
 
-            GroupingDetailControl.Visibility = (showableData.ColumnType == TbFieldType.Grouping || showableData.ColumnType == TbFieldType.Field2) ? Visibility.Visible : Visibility.Collapsed;
+            GroupingDetailControl.Visibility = (showableData.ColumnType == TbFieldType.GroupingCode || showableData.ColumnType == TbFieldType.GroupingSubcode) ? Visibility.Visible : Visibility.Collapsed;
 
             if (CurrentBinder.IsDivision)
             {
-                _divisionDetailControl.Visibility = showableData.ColumnType == TbFieldType.Account ? Visibility.Visible : Visibility.Collapsed;
+                _divisionDetailControl.Visibility = showableData.ColumnType == TbFieldType.AccountNumber ? Visibility.Visible : Visibility.Collapsed;
                 // Hide Divisional filter if Report Type is Accountspreadsheet.
                 if (ReportOptions != null && ReportOptions.RptType.Equals(ReportType.AccountSpreadsheet))
                 {
                     _divisionDetailControl.Visibility = Visibility.Collapsed;
                 }
 
-                TrialBalanceGridConfigDetail accountFilters = CurrentGridConfig.Details.FirstOrDefault(accntdetail => accntdetail.ColumnType == TbFieldType.Account);
+                TrialBalanceGridConfigDetail accountFilters = CurrentGridConfig.Details.FirstOrDefault(accntdetail => accntdetail.ColumnType == TbFieldType.AccountNumber);
                 // Setup Divisional Description
                 if (accountFilters != null)
                 {
@@ -754,7 +754,7 @@ namespace GarneBex.OfficeCommon.Controls
             #region Fund Group Control
             if (CurrentBinder.IsFundGroup)
             {
-                _fundGroupingDetailControl.Visibility = showableData.ColumnType == TbFieldType.Account ? Visibility.Visible : Visibility.Collapsed;
+                _fundGroupingDetailControl.Visibility = showableData.ColumnType == TbFieldType.AccountNumber ? Visibility.Visible : Visibility.Collapsed;
             }
             #endregion
 
@@ -824,10 +824,10 @@ namespace GarneBex.OfficeCommon.Controls
             }
 
             if (_accountsFilterForReportsCustomExcel.FilterDialogIsDirty && _accountsFilterForReportsCustomExcel
-                    .ReportOption.FilterDetail.Action == FilterDetailAction.UseFilter)
+                    .ReportOption.FilterDetail.Action == FilterDetailAction.ApplyFilter)
             {
                 if (_accountsFilterForReportsCustomExcel.ReportOption.FilterDetail.Comparison.Index ==
-                     FilterFieldComparisonIndex.NoCondition)
+                     FilterFieldComparisonIndex.None)
 
                 {
                     // A filter with no condition is stored as null rather than as an empty filter.
@@ -859,7 +859,7 @@ namespace GarneBex.OfficeCommon.Controls
                 return;
             _accountFilterControl._textFilterType.Text = filter.Comparison.ComparisonText;
             // A BetweenInclusive filter shows both bounds, for example "100 to 200".
-            if (filter.Comparison.Index == FilterFieldComparisonIndex.BetweenInclusive)
+            if (filter.Comparison.Index == FilterFieldComparisonIndex.IsBetween)
             {
                 _accountFilterControl._textCondition.Text = string.Format(
                     filter.BaseComparisonValue + " to " + filter.LimitComparisonValue);
@@ -1059,23 +1059,23 @@ namespace GarneBex.OfficeCommon.Controls
             Int32 targetGSKey = 0;
             switch (column.ColumnType)
             {
-                case TbFieldType.Grouping:
-                    subcodeType = TbFieldType.Field2;
+                case TbFieldType.GroupingCode:
+                    subcodeType = TbFieldType.GroupingSubcode;
                     targetGSKey = column.GroupingScheduleKey;
                     break;
-                case TbFieldType.TaxCodeDetail:
-                    subcodeType = TbFieldType.M3TaxCode;
-                    break;
-                case TbFieldType.M2TaxCode:
-                    subcodeType = TbFieldType.TaxCode;
+                case TbFieldType.M3TaxCode:
+                    subcodeType = TbFieldType.M3TaxSubcode;
                     break;
                 case TbFieldType.TaxCode:
+                    subcodeType = TbFieldType.TaxSubcode;
+                    break;
+                case TbFieldType.TaxSubcode:
                     return;
                 default:
                     return;
             }
 
-            if (subcodeType == TbFieldType.Undefined)
+            if (subcodeType == TbFieldType.None)
             {
                 return;
             }
@@ -1084,7 +1084,7 @@ namespace GarneBex.OfficeCommon.Controls
                 .Where(det => det.ColumnType == subcodeType).ToList();
 
             // For tax parents with exactly one subcode, that subcode is removed whatever its key.
-            if (column.ColumnType != TbFieldType.Grouping && subcodes.Count == 1)
+            if (column.ColumnType != TbFieldType.GroupingCode && subcodes.Count == 1)
             {
                 CurrentGridConfig.Details.Remove(subcodes[0]);
                 return;
@@ -1113,7 +1113,7 @@ namespace GarneBex.OfficeCommon.Controls
             TrialBalanceGridConfigDetail defaultM3Config
                 = new TrialBalanceGridConfigDetail
                     {
-                        ColumnType = TbFieldType.TaxCodeDetail,
+                        ColumnType = TbFieldType.M3TaxCode,
                     };
             CurrentGridConfig.Details.Insert(ListColumns.SelectedIndex, defaultM3Config);
         }
@@ -1130,7 +1130,7 @@ namespace GarneBex.OfficeCommon.Controls
             TrialBalanceGridConfigDetail defaultTaxCode =
                 new TrialBalanceGridConfigDetail
                     {
-                       ColumnType = TbFieldType.M2TaxCode
+                       ColumnType = TbFieldType.TaxCode
                     };
 
             CurrentGridConfig.Details.Insert(ListColumns.SelectedIndex, defaultTaxCode);

@@ -142,7 +142,7 @@ namespace GarneBex.OfficeCommon.Controls
             ConfigDetail.ShowSelectedFundCategory = true;
             ConfigDetail.ShowSelectedFundType = false;
             ConfigDetail.ShowSelectedFundCodeSubCode = false;
-            ConfigDetail.FundFilterType = FundFilterType.Category;
+            ConfigDetail.FundFilterType = FundFilterType.FundCategory;
 
             RadioButtonFundCategorySelected.IsChecked = true;
             FundGroupingTypeLookupControl.Text = string.Empty;
@@ -154,7 +154,7 @@ namespace GarneBex.OfficeCommon.Controls
             ConfigDetail.ShowAllFunds = false;
             ConfigDetail.ShowSelectedFundType = true;
             ConfigDetail.ShowSelectedFundCodeSubCode = false;
-            ConfigDetail.FundFilterType = FundFilterType.Type;
+            ConfigDetail.FundFilterType = FundFilterType.FundType;
 
             RadioButtonFundTypeSelected.IsChecked = true;
             FundCategoryLookupControl.Text = string.Empty;
@@ -166,7 +166,7 @@ namespace GarneBex.OfficeCommon.Controls
             ConfigDetail.ShowAllFunds = false;
             ConfigDetail.ShowSelectedFundType = false;
             ConfigDetail.ShowSelectedFundCodeSubCode = true;
-            ConfigDetail.FundFilterType = FundFilterType.CodeSubcode;
+            ConfigDetail.FundFilterType = FundFilterType.FundCodeSubcode;
 
             RadioButtonFundCodeSubcodeSelected.IsChecked = true;
             FundCategoryLookupControl.Text = string.Empty;
@@ -214,9 +214,9 @@ namespace GarneBex.OfficeCommon.Controls
 
             // Saved selections are restored only for account columns or fund reports; other
             // columns keep their current flags and texts.
-            if (ConfigDetail.ColumnType == TbFieldType.Account || IsFundReport) //reports
+            if (ConfigDetail.ColumnType == TbFieldType.AccountNumber || IsFundReport) //reports
             {
-                if (ConfigDetail.FundFilterType == FundFilterType.CodeSubcode)
+                if (ConfigDetail.FundFilterType == FundFilterType.FundCodeSubcode)
                 {
                     // Clears the IsSelected marks left from earlier loads so that only the saved
                     // items show as selected in the dialog.
@@ -250,7 +250,7 @@ namespace GarneBex.OfficeCommon.Controls
                     return;
                 }
 
-                if (ConfigDetail.FundFilterType == FundFilterType.Type)
+                if (ConfigDetail.FundFilterType == FundFilterType.FundType)
                 {
                     //Selected element reset to false
                     AllFundCategoryTypeCombinations
@@ -278,7 +278,7 @@ namespace GarneBex.OfficeCommon.Controls
                     return;
                 }
 
-                if (ConfigDetail.FundFilterType == FundFilterType.Category)
+                if (ConfigDetail.FundFilterType == FundFilterType.FundCategory)
                 {
                     //Selected element reset to false
                     AllFundCategoryCombinations
@@ -350,19 +350,19 @@ namespace GarneBex.OfficeCommon.Controls
 
             ConfigDetail.SavedSelectedFundItems = FundValidationService.GetSavedCodeSubCode(codeSubcodes);
 
-            if (ConfigDetail.FundFilterType == FundFilterType.CodeSubcode)
+            if (ConfigDetail.FundFilterType == FundFilterType.FundCodeSubcode)
             {
                 ConfigDetail.DisplayNameFundItems = FundValidationService.GetDisplayNameSelectedCodeSubCode(codeSubcodes, ShowSub);
                 return;
             }
 
-            if (ConfigDetail.FundFilterType == FundFilterType.Type)
+            if (ConfigDetail.FundFilterType == FundFilterType.FundType)
             {
                 ConfigDetail.DisplayNameFundItems = FundValidationService.GetDisplayNameSelectedType(codeSubcodes);
                 return;
             }
 
-            if (ConfigDetail.FundFilterType == FundFilterType.Category)
+            if (ConfigDetail.FundFilterType == FundFilterType.FundCategory)
             {
                 ConfigDetail.DisplayNameFundItems = FundValidationService.GetDisplayNameSelectedCategoy(codeSubcodes);
             }
@@ -499,15 +499,15 @@ namespace GarneBex.OfficeCommon.Controls
                 this._staticSelectedCodesSubcodes.Add(new FundSelected() { Id = selectedCodeSubcode.Id, CodeText = selectedCodeSubcode.CodeText, SubcodeText = selectedCodeSubcode.SubcodeText});
             }
 
-            if (ConfigDetail.FundFilterType == FundFilterType.CodeSubcode)
+            if (ConfigDetail.FundFilterType == FundFilterType.FundCodeSubcode)
             {
                 FundGroupingCodeSubcodeLookupControl.Text = FundValidationService.GetDisplayNameSelectedCodeSubCode(this.SelectedCodeSubcodes, ShowSub);
             }
-            else if (ConfigDetail.FundFilterType == FundFilterType.Type)
+            else if (ConfigDetail.FundFilterType == FundFilterType.FundType)
             {
                 FundGroupingTypeLookupControl.Text = FundValidationService.GetDisplayNameSelectedType(this.SelectedCodeSubcodes);
             }
-            else if (ConfigDetail.FundFilterType == FundFilterType.Category)
+            else if (ConfigDetail.FundFilterType == FundFilterType.FundCategory)
             {
                 FundCategoryLookupControl.Text = FundValidationService.GetDisplayNameSelectedCategoy(this.SelectedCodeSubcodes);
             }

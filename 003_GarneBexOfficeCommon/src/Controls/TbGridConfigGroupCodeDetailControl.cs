@@ -1,7 +1,6 @@
 using GarneBex.BusinessObjects.TrialBalance.AccountGroupings;
 using GarneBex.BusinessObjects.TrialBalance.GridConfig;
 using GarneBex.Translations;
-using GarneBex.Utility;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
@@ -90,8 +89,8 @@ namespace GarneBex.OfficeCommon.Controls
 
         public override void UpdateControls()
         {
-            if (ConfigDetail == null || (ConfigDetail.ColumnType != BusinessObjects.Enumerations.TbFieldType.GroupingCode
-                && ConfigDetail.ColumnType != BusinessObjects.Enumerations.TbFieldType.VariationComparisonGroupingCode)) // the panel should only be shown if the user has selected Code as the config column data type.
+            if (ConfigDetail == null || (ConfigDetail.ColumnType != GarneBex.BusinessObjects.Enumerations.TbFieldType.GroupingCode
+                && ConfigDetail.ColumnType != GarneBex.BusinessObjects.Enumerations.TbFieldType.GroupingSubcode)) // the panel should only be shown if the user has selected Code as the config column data type.
                 return;
 
             Populating = true;

@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using System.Windows;
 using GarneBex.BusinessObjects.TrialBalance;
-using GarneBex.Office.Controls;
 using GarneBex.SharedResources;
 
 namespace GarneBex.OfficeCommon.Controls

@@ -5,7 +5,6 @@ namespace GarneBex.OfficeCommon.Controls
     using System.Windows.Controls;
     using GarneBex.BusinessObjects.EngagementManagement;
     using GarneBex.BusinessObjects.Enumerations;
-    using GarneBex.BusinessObjects.Files;
     using GarneBex.BusinessObjects.Reports;
     using GarneBex.OfficeCommon.Services;
     #endregion
@@ -52,7 +51,7 @@ namespace GarneBex.OfficeCommon.Controls
             {
                 // Direct and single engagements both collapse the row; the division checkboxes
                 // keep their collapsed visibility from the XAML.
-                if (this.CurrentBinder != null && this.CurrentBinder.EngagementStructure == EngagementStructureType.Direct)
+                if (this.CurrentBinder != null && this.CurrentBinder.EngagementStructure == EngagementStructureType.None)
                 {
                     ChkBoxDivisionIncludeMultiSheetsGridRow.Height = new GridLength(0);
                 }

@@ -254,13 +254,13 @@ namespace GarneBex.OfficeCommon.Controls
                     {
                         Description = "Account Classification",
                         FormulaPrefix = "AG",
-                        DataSourceType = FormulaDataSourceTypes.AccountGroup
+                        DataSourceType = FormulaDataSourceTypes.AccountGrouping
                     },
                     new FormulaDataSourceInfo
                          {
                              Description = "Leadsheet Codes",
                              FormulaPrefix = "AG",
-                             DataSourceType = FormulaDataSourceTypes.AccountGroup
+                             DataSourceType = FormulaDataSourceTypes.AccountGrouping
                          }
 
                 };
@@ -281,7 +281,7 @@ namespace GarneBex.OfficeCommon.Controls
                          {
                              Description = "Engagement Properties",
                              FormulaPrefix = "BP",
-                             DataSourceType = FormulaDataSourceTypes.Engagements
+                             DataSourceType = FormulaDataSourceTypes.Binder
                          },
                     new FormulaDataSourceInfo
                          {
@@ -299,13 +299,13 @@ namespace GarneBex.OfficeCommon.Controls
                          {
                             Description = "Consolidation Properties",
                             FormulaPrefix = "SP",
-                            DataSourceType = FormulaDataSourceTypes.Consolidation
+                            DataSourceType = FormulaDataSourceTypes.ConsolidatedBinder
                          },
                     new FormulaDataSourceInfo
                         {
                             Description = "Division Properties",
                             FormulaPrefix = "DP",
-                            DataSourceType = FormulaDataSourceTypes.Division
+                            DataSourceType = FormulaDataSourceTypes.DivisionBinder
                         }
                 };
 
@@ -434,7 +434,7 @@ namespace GarneBex.OfficeCommon.Controls
             }
 
             CurrentFormula.FundBinder = DataProvider != null &&
-                        DataProvider.TargetBinderInfo != null && (DataProvider.TargetBinderInfo.EngagementStructure == GarneBex.BusinessObjects.Enumerations.EngagementStructureType.Fund);
+                        DataProvider.TargetBinderInfo != null && (DataProvider.TargetBinderInfo.EngagementStructure == GarneBex.BusinessObjects.Enumerations.EngagementStructureType.FundGroup);
 
             if (CurrentFormula.FundBinder)
             {
@@ -546,7 +546,7 @@ namespace GarneBex.OfficeCommon.Controls
             _initializingSourceInfo = true;
 
             // Toggle the name visibility. This action is called by other dialogs than the editor.
-            SetNameComboVisibility(FormulaDataSourceTypes.AccountGroup);
+            SetNameComboVisibility(FormulaDataSourceTypes.AccountGrouping);
 
             _comboSource.ItemsSource = null;
             _comboSourceValueType.ItemsSource = null;
@@ -587,14 +587,14 @@ namespace GarneBex.OfficeCommon.Controls
                         _sourceDataInfo.Add(item);
                     }
                     _sourceDataInfo.Add(new FormulaDataSourceInfo { DataSourceType = FormulaDataSourceTypes.TaxCode, Description = "Tax Code", FormulaPrefix = "TC" });
-                    _sourceDataInfo.Add(new FormulaDataSourceInfo { DataSourceType = FormulaDataSourceTypes.TaxCodeOverLay, Description = "M-3 Tax Code", FormulaPrefix = "M3" });
+                    _sourceDataInfo.Add(new FormulaDataSourceInfo { DataSourceType = FormulaDataSourceTypes.M3TaxCode, Description = "M-3 Tax Code", FormulaPrefix = "M3" });
 
                     if (!textType)
                     {
-                        _sourceDataInfo.Add(new FormulaDataSourceInfo { DataSourceType = FormulaDataSourceTypes.AccountTypes, Description = "Account Type", FormulaPrefix = "AT" });
+                        _sourceDataInfo.Add(new FormulaDataSourceInfo { DataSourceType = FormulaDataSourceTypes.AccountType, Description = "Account Type", FormulaPrefix = "AT" });
                         _sourceDataInfo.Add(new FormulaDataSourceInfo { DataSourceType = FormulaDataSourceTypes.NetIncome, Description = "Net Income", FormulaPrefix = "NI" });
                         if ((CurrentFormula != null && CurrentFormula.FundBinder) ||
-                            (DataProvider != null && DataProvider.TargetBinderInfo != null && DataProvider.TargetBinderInfo.EngagementStructure == GarneBex.BusinessObjects.Enumerations.EngagementStructureType.Fund))
+                            (DataProvider != null && DataProvider.TargetBinderInfo != null && DataProvider.TargetBinderInfo.EngagementStructure == GarneBex.BusinessObjects.Enumerations.EngagementStructureType.FundGroup))
                         {
                             _sourceDataInfo.Add(new FormulaDataSourceInfo { DataSourceType = FormulaDataSourceTypes.Fund, Description = "Fund", FormulaPrefix = "FN" });
                             _sourceDataInfo.Add(new FormulaDataSourceInfo { DataSourceType = FormulaDataSourceTypes.FundSet, Description = "Fund Set", FormulaPrefix = "FS" });
@@ -644,7 +644,7 @@ namespace GarneBex.OfficeCommon.Controls
             switch (CurrentFormula.DataSourceInfo.DataSourceType)
             {
 
-                case FormulaDataSourceTypes.AccountGroup:
+                case FormulaDataSourceTypes.AccountGrouping:
                 {
                     // Name. Populate with the account group codes and subcodes.
                     _comboName.ItemsSource = null;
@@ -703,7 +703,7 @@ namespace GarneBex.OfficeCommon.Controls
                     // Source. Populate with the text types.
                     _comboSourceValueType.ItemsSource = _textVariableTextTypeDataSources;
                     break;
-                case FormulaDataSourceTypes.Engagements:
+                case FormulaDataSourceTypes.Binder:
 
 
                     // Name. Populate with the engagement description options.
@@ -727,23 +727,23 @@ namespace GarneBex.OfficeCommon.Controls
                     // Source. Populate with the text types.
                     _comboSourceValueType.ItemsSource = _textVariableTextTypeDataSources;
                     break;
-                case FormulaDataSourceTypes.Consolidation:
+                case FormulaDataSourceTypes.ConsolidatedBinder:
                     //Source. Populate with the consolidation description options.
 
                     _comboName.ItemsSource = _consolidationPropertyNames;
                     _comboSourceValueType.ItemsSource = _textVariableTextTypeDataSources;
                     _comboSourceValueType.SelectedIndex = 0;
                     break;
-                case FormulaDataSourceTypes.Division:
+                case FormulaDataSourceTypes.DivisionBinder:
                     // Source. Populate with the text types.
                     _comboName.ItemsSource = _divisionPropertyNames;
                     _comboSourceValueType.ItemsSource = _textVariableTextTypeDataSources;
                     break;
 
                 case FormulaDataSourceTypes.TaxCode:
-                case FormulaDataSourceTypes.TaxCodeOverLay:
+                case FormulaDataSourceTypes.M3TaxCode:
                 {
-                    bool m3Codes = CurrentFormula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.TaxCodeOverLay;
+                    bool m3Codes = CurrentFormula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.M3TaxCode;
                     // Name. Populate with the tax codes and subcodes.
                     _comboName.ItemsSource = null;
 
@@ -762,7 +762,7 @@ namespace GarneBex.OfficeCommon.Controls
 
                     break;
                 }
-                case FormulaDataSourceTypes.AccountTypes:
+                case FormulaDataSourceTypes.AccountType:
                 { // Name. Populate with the account group codes and subcodes.
                     _comboName.ItemsSource = null;
                     _comboName.ItemsSource = GetAccountTypes(CurrentFormula.DataSourceInfo.Description);
@@ -940,13 +940,13 @@ namespace GarneBex.OfficeCommon.Controls
             if (DataProvider != null &&
                 DataProvider.TargetBinderInfo != null)
             {
-                List<GroupingSchedule> groupingSchedules = VariableDefinitionDataProvider.GetAccountGroups(DataProvider.TargetBinderInfo.EngagementBinderId);
+                var groupingSchedules = VariableDefinitionDataProvider.GetAccountGroups(DataProvider.TargetBinderInfo.EngagementBinderId);
                 foreach (GroupingSchedule gs in groupingSchedules)
                 {
                    
                     fidiDataSources.Add(new FormulaDataSourceInfo
                     {
-                        DataSourceType = FormulaDataSourceTypes.AccountGroup,
+                        DataSourceType = FormulaDataSourceTypes.AccountGrouping,
                         Description = gs.Description,
                         FormulaPrefix = "AG"
                     });
@@ -1218,7 +1218,7 @@ namespace GarneBex.OfficeCommon.Controls
 
             CurrentFormula.DivisionBinder = DataProvider != null &&
                                                 DataProvider.TargetBinderInfo != null &&
-                                                DataProvider.TargetBinderInfo.EngagementStructure == GarneBex.BusinessObjects.Enumerations.EngagementStructureType.Division;
+                                                DataProvider.TargetBinderInfo.EngagementStructure == GarneBex.BusinessObjects.Enumerations.EngagementStructureType.Divisional;
             if (CurrentFormula.DivisionBinder)
             {
                 if (CurrentFormula.IsTextType && !CurrentFormula.IsDivisionProperties)
@@ -1255,10 +1255,10 @@ namespace GarneBex.OfficeCommon.Controls
             //Divison combo box is applicable only for the datasource types listed below          
             if (formula.DataSourceInfo != null)
             {
-                if ((formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.AccountGroup) ||
+                if ((formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.AccountGrouping) ||
                  (formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.TaxCode) ||
-                 (formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.TaxCodeOverLay) ||
-                 (formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.AccountTypes) ||
+                 (formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.M3TaxCode) ||
+                 (formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.AccountType) ||
                  (formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.NetIncome))
                 {
                     return true;
@@ -1370,7 +1370,7 @@ namespace GarneBex.OfficeCommon.Controls
             _btnSave.DataContext = this;
 
             CurrentFormula.FundBinder = DataProvider != null &&
-                                                DataProvider.TargetBinderInfo != null && DataProvider.TargetBinderInfo.EngagementStructure == GarneBex.BusinessObjects.Enumerations.EngagementStructureType.Fund;
+                                                DataProvider.TargetBinderInfo != null && DataProvider.TargetBinderInfo.EngagementStructure == GarneBex.BusinessObjects.Enumerations.EngagementStructureType.FundGroup;
             if (CurrentFormula.FundBinder)
             {
                 if (CurrentFormula.IsTextType)
@@ -1388,26 +1388,26 @@ namespace GarneBex.OfficeCommon.Controls
                     _comboFundType.DataContext = CurrentFormula;
                     _comboFundType.ItemsSource = null;
                     Dictionary<FundFilterType, string> lso = new Dictionary<FundFilterType, string>();
-                    lso.Add(FundFilterType.All, "All");
+                    lso.Add(FundFilterType.None, "All");
                     if (this._allFundCategoryCombinations != null && _allFundCategoryCombinations.Count > 0)
                     {
-                        lso.Add(FundFilterType.Category, "Category");
+                        lso.Add(FundFilterType.FundCategory, "Category");
                     }
                     if (_allFundCategoryTypeCombinations != null && _allFundCategoryTypeCombinations.Count > 0)
                     {
-                        lso.Add(FundFilterType.Type, "Type");
+                        lso.Add(FundFilterType.FundType, "Type");
                     }
                     if (_allFundCodeCombinations != null && _allFundCodeCombinations.Count > 0)
                     {
-                        lso.Add(FundFilterType.Code, "Fund");
+                        lso.Add(FundFilterType.FundCode, "Fund");
                     }
                     if (_allFundCodeSubcodeCombinations != null && _allFundCodeSubcodeCombinations.Count > 0)
                     {
-                        lso.Add(FundFilterType.SubCode, "Sub Fund");
+                        lso.Add(FundFilterType.FundCodeSubcode, "Sub Fund");
                     }
                     if (_fundGroupSets != null && _fundGroupSets.Count > 0 &&
                         CurrentFormula.DataSourceInfo != null &&
-                        CurrentFormula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.AccountGroup)
+                        CurrentFormula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.AccountGrouping)
                     {
                         lso.Add(FundFilterType.FundSet, "Fund Set");
                     }
@@ -1421,9 +1421,9 @@ namespace GarneBex.OfficeCommon.Controls
                     {
                         if (CurrentFormula.FundFilterType == FundFilterType.FundSet &&
                             CurrentFormula.DataSourceInfo != null &&
-                            CurrentFormula.DataSourceInfo.DataSourceType != FormulaDataSourceTypes.AccountGroup)
+                            CurrentFormula.DataSourceInfo.DataSourceType != FormulaDataSourceTypes.AccountGrouping)
                         {
-                            CurrentFormula.FundFilterType = FundFilterType.All;
+                            CurrentFormula.FundFilterType = FundFilterType.None;
                         }
                         _comboFundType.SelectedValue = CurrentFormula.FundFilterType;
                     }
@@ -1520,15 +1520,15 @@ namespace GarneBex.OfficeCommon.Controls
         {
             _comboFundValue.DataContext = CurrentFormula;
             _comboFundValue.ItemsSource = null;
-            if (CurrentFormula.FundFilterType == FundFilterType.Category
-                || CurrentFormula.FundFilterType == FundFilterType.Type || CurrentFormula.FundFilterType == FundFilterType.Code ||
-                CurrentFormula.FundFilterType == FundFilterType.SubCode || CurrentFormula.FundFilterType == FundFilterType.FundSet)
+            if (CurrentFormula.FundFilterType == FundFilterType.FundCategory
+                || CurrentFormula.FundFilterType == FundFilterType.FundType || CurrentFormula.FundFilterType == FundFilterType.FundCode ||
+                CurrentFormula.FundFilterType == FundFilterType.FundCodeSubcode || CurrentFormula.FundFilterType == FundFilterType.FundSet)
             {
                 // we want all of the fund code/subcode combinations that were previously found to be listed in the combo box
 
                 IEnumerable<FundComboBoxItemSource> fundCodSubcodes = null;
 
-                if (CurrentFormula.FundFilterType == FundFilterType.Category)
+                if (CurrentFormula.FundFilterType == FundFilterType.FundCategory)
                 {
                     if (_allFundCategoryCombinations != null)
                     {
@@ -1536,7 +1536,7 @@ namespace GarneBex.OfficeCommon.Controls
                         _comboFundValue.ItemsSource = fundCodSubcodes;
                     }
                 }
-                else if (CurrentFormula.FundFilterType == FundFilterType.Type)
+                else if (CurrentFormula.FundFilterType == FundFilterType.FundType)
                 {
                     if (_allFundCategoryTypeCombinations != null)
                     {
@@ -1544,7 +1544,7 @@ namespace GarneBex.OfficeCommon.Controls
                         _comboFundValue.ItemsSource = fundCodSubcodes;
                     }
                 }
-                else if (CurrentFormula.FundFilterType == FundFilterType.SubCode)
+                else if (CurrentFormula.FundFilterType == FundFilterType.FundCodeSubcode)
                 {
                     if (_allFundCodeSubcodeCombinations != null)
                     {
@@ -1552,7 +1552,7 @@ namespace GarneBex.OfficeCommon.Controls
                         _comboFundValue.ItemsSource = fundCodSubcodes;
                     }
                 }
-                else if (CurrentFormula.FundFilterType == FundFilterType.Code)
+                else if (CurrentFormula.FundFilterType == FundFilterType.FundCode)
                 {
                     if (_allFundCodeCombinations != null)
                     {
@@ -1620,7 +1620,7 @@ namespace GarneBex.OfficeCommon.Controls
 
             foreach (FundCodeSubcodeCombination item in fundCodeSubcodeCombinations)
             {
-                if (fundFilterType == FundFilterType.Category)
+                if (fundFilterType == FundFilterType.FundCategory)
                 {
                     fundCodSubcodes.Add(new FundComboBoxItemSource
                     {
@@ -1630,7 +1630,7 @@ namespace GarneBex.OfficeCommon.Controls
                         FundDispName = item.CodeText,
                     });
                 }
-                else if (fundFilterType == FundFilterType.Type)
+                else if (fundFilterType == FundFilterType.FundType)
                 {
                     fundCodSubcodes.Add(new FundComboBoxItemSource
                     {
@@ -1640,7 +1640,7 @@ namespace GarneBex.OfficeCommon.Controls
                         FundDispName = item.SubcodeText,
                     });
                 }
-                else if (fundFilterType == FundFilterType.Code)
+                else if (fundFilterType == FundFilterType.FundCode)
                 {
                     fundCodSubcodes.Add(new FundComboBoxItemSource
                     {
@@ -1650,7 +1650,7 @@ namespace GarneBex.OfficeCommon.Controls
                         FundDispName = item.CodeText,
                     });
                 }
-                else if (fundFilterType == FundFilterType.SubCode)
+                else if (fundFilterType == FundFilterType.FundCodeSubcode)
                 {
                     fundCodSubcodes.Add(new FundComboBoxItemSource
                     {
@@ -1669,7 +1669,7 @@ namespace GarneBex.OfficeCommon.Controls
         #endregion Fund binder
         private void SetHeight()
         {
-            if (DataProvider != null && DataProvider.TargetBinderInfo != null && DataProvider.TargetBinderInfo.EngagementStructure == GarneBex.BusinessObjects.Enumerations.EngagementStructureType.Fund)
+            if (DataProvider != null && DataProvider.TargetBinderInfo != null && DataProvider.TargetBinderInfo.EngagementStructure == GarneBex.BusinessObjects.Enumerations.EngagementStructureType.FundGroup)
             {
                 _layoutGrid.RowDefinitions[0].Height = new GridLength(15);
                 _layoutGrid.RowDefinitions[ConsolidationBindergridRowIndex].Height = new GridLength(15);
@@ -1677,7 +1677,7 @@ namespace GarneBex.OfficeCommon.Controls
                 _layoutGrid.RowDefinitions[FundValuegridRowIndex].Height = new GridLength(30);
                 _layoutGrid.RowDefinitions[FundResultArgTypegridRowIndex].Height = new GridLength(35);
             }
-            else if (DataProvider != null && DataProvider.TargetBinderInfo != null && DataProvider.TargetBinderInfo.EngagementStructure == GarneBex.BusinessObjects.Enumerations.EngagementStructureType.Division)
+            else if (DataProvider != null && DataProvider.TargetBinderInfo != null && DataProvider.TargetBinderInfo.EngagementStructure == GarneBex.BusinessObjects.Enumerations.EngagementStructureType.Divisional)
             {
                 _layoutGrid.RowDefinitions[0].Height = new GridLength(15);
                 _layoutGrid.RowDefinitions[ConsolidationBindergridRowIndex].Height = new GridLength(15);
@@ -1685,7 +1685,7 @@ namespace GarneBex.OfficeCommon.Controls
                 _layoutGrid.RowDefinitions[FundValuegridRowIndex].Height = new GridLength(0);
                 _layoutGrid.RowDefinitions[FundResultArgTypegridRowIndex].Height = new GridLength(35);
             }
-            else if (DataProvider != null && DataProvider.TargetBinderInfo != null && DataProvider.TargetBinderInfo.EngagementStructure == GarneBex.BusinessObjects.Enumerations.EngagementStructureType.Multi)
+            else if (DataProvider != null && DataProvider.TargetBinderInfo != null && DataProvider.TargetBinderInfo.EngagementStructure == GarneBex.BusinessObjects.Enumerations.EngagementStructureType.Consolidated)
             {
                 _layoutGrid.RowDefinitions[0].Height = new GridLength(15);
                 _layoutGrid.RowDefinitions[ConsolidationBindergridRowIndex].Height = new GridLength(0);
@@ -1807,8 +1807,8 @@ namespace GarneBex.OfficeCommon.Controls
             }
             else // reset Fund to Any if it is not valid data source
             {
-                _comboFundType.SelectedValue = FundFilterType.All;
-                this.CurrentFormula.FundFilterType = FundFilterType.All;
+                _comboFundType.SelectedValue = FundFilterType.None;
+                this.CurrentFormula.FundFilterType = FundFilterType.None;
                 this.CurrentFormula.FundName = string.Empty;
                 this.CurrentFormula.FundDispName = string.Empty;
                 if (!this.CanApplyFundSet(CurrentFormula))
@@ -1828,10 +1828,10 @@ namespace GarneBex.OfficeCommon.Controls
             //Fund combo boxes are applicable only for the datasource types listed below
             if (formula.DataSourceInfo != null)
             {
-                if ((formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.AccountGroup) ||
+                if ((formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.AccountGrouping) ||
                     (formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.TaxCode) ||
-                    (formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.TaxCodeOverLay) ||
-                    (formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.AccountTypes) ||
+                    (formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.M3TaxCode) ||
+                    (formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.AccountType) ||
                     (formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.NetIncome) ||
                     (formula.DataSourceInfo.DataSourceType == FormulaDataSourceTypes.Fund))
                 {

@@ -19,10 +19,10 @@ namespace GarneBex.OfficeCommon.Dialogs
         public string GrpScheduleName { get; set; }
         public OfficeDataProvider DataProvider { get; set; }
         public GrpSchedReportOptions Options { get; set; }
-        public List<BusinessObjects.TrialBalance.CodeSubcodeCombination> SelectedCodeSubcodes { get; set; }
-        public BusinessObjects.Enumerations.GrpSchedRptFormat ReportFormat { get; set; }
+        public List<GarneBex.BusinessObjects.TrialBalance.CodeSubcodeCombination> SelectedCodeSubcodes { get; set; }
+        public GarneBex.BusinessObjects.Enumerations.GrpSchedRptFormat ReportFormat { get; set; }
 
-        public AccountGroupingCodeSubCodesDialog(GrpSchedReportOptions options, OfficeDataProvider dataProvider, int groupingScheduleKey, string grpScheduleName, BusinessObjects.Enumerations.GrpSchedRptFormat reportFormat)
+        public AccountGroupingCodeSubCodesDialog(GrpSchedReportOptions options, OfficeDataProvider dataProvider, int groupingScheduleKey, string grpScheduleName, GarneBex.BusinessObjects.Enumerations.GrpSchedRptFormat reportFormat)
         {
             InitializeComponent();
 

@@ -80,7 +80,7 @@ namespace GarneBex.OfficeCommon.Dialogs
                     // On a validation error the message is shown and no DialogResult is set. The
                     // dialog stays open so the user can correct the column setup.
                     var validationError = tgridCfgDeail.GetInvalidRecordError();
-                    if (validationError.ErrorType != BusinessObjects.Enumerations.TbGridCfgSetupViewErrorType.NoError)
+                    if (validationError.ErrorType != GarneBex.BusinessObjects.Enumerations.TbGridCfgSetupViewErrorType.None)
                     {
                         System.Windows.MessageBox.Show(validationError.ErrorText, "GarneBex",
                            MessageBoxButton.OK,
@@ -168,8 +168,8 @@ namespace GarneBex.OfficeCommon.Dialogs
 
                             // The division settings are compared only when both columns at this
                             // position are Division columns.
-                            if (orginalDetail.ColumnType == BusinessObjects.Enumerations.TbFieldType.Division
-                                && newDetail.ColumnType == BusinessObjects.Enumerations.TbFieldType.Division)
+                            if (orginalDetail.ColumnType == GarneBex.BusinessObjects.Enumerations.TbFieldType.AccountNumber
+                                && newDetail.ColumnType == GarneBex.BusinessObjects.Enumerations.TbFieldType.AccountNumber)
                             {
                                 if (orginalDetail.ShowAllDivisions != newDetail.ShowAllDivisions)
                                 {
@@ -208,8 +208,8 @@ namespace GarneBex.OfficeCommon.Dialogs
                             // Matching user-defined columns compare only their label. Other
                             // matching columns compare description and variance label. A
                             // user-defined column paired with any other type counts as a change.
-                            if (orginalDetail.ColumnType == BusinessObjects.Enumerations.TbFieldType.UserDefinedColumn
-                                && newDetail.ColumnType == BusinessObjects.Enumerations.TbFieldType.UserDefinedColumn)
+                            if (orginalDetail.ColumnType == GarneBex.BusinessObjects.Enumerations.TbFieldType.UserDefined
+                                && newDetail.ColumnType == GarneBex.BusinessObjects.Enumerations.TbFieldType.UserDefined)
                             {
                                 if (orginalDetail.UserDefinedColumnLabel != newDetail.UserDefinedColumnLabel)
                                 {
@@ -217,8 +217,8 @@ namespace GarneBex.OfficeCommon.Dialogs
                                     break;
                                 }
                             }
-                            else if (orginalDetail.ColumnType != BusinessObjects.Enumerations.TbFieldType.UserDefinedColumn
-                                && newDetail.ColumnType != BusinessObjects.Enumerations.TbFieldType.UserDefinedColumn)
+                            else if (orginalDetail.ColumnType != GarneBex.BusinessObjects.Enumerations.TbFieldType.UserDefined
+                                && newDetail.ColumnType != GarneBex.BusinessObjects.Enumerations.TbFieldType.UserDefined)
                             {
                                 if (orginalDetail.SetupViewColumnDescription != newDetail.SetupViewColumnDescription
                                     || orginalDetail.VarianceLabel != newDetail.VarianceLabel)

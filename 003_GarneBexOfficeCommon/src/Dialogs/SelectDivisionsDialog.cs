@@ -75,7 +75,7 @@ namespace GarneBex.OfficeCommon.Dialogs
             // control's current selection rather than the list passed in.
             _selectedDivisions = divisionsGridControl.SelectedDivisions;
             // Any value other than OK maps to Cancel.
-            this.DialogResult = e.Data == SelectDivisionsControl.Okcancel.OK ? DialogResult.OK : DialogResult.Cancel;
+            this.DialogResult = e.Data == SelectDivisionsControl.Okcancel.Ok ? DialogResult.OK : DialogResult.Cancel;
             Close();
         }
         #endregion

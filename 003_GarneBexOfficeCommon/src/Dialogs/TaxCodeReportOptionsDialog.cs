@@ -109,7 +109,7 @@ namespace GarneBex.OfficeCommon.Dialogs
                 if (gridDetails != null)
                 {
                     var error = gridDetails.GetInvalidRecordError();
-                    if (error.ErrorType != BusinessObjects.Enumerations.TbGridCfgSetupViewErrorType.None)
+                    if (error.ErrorType != GarneBex.BusinessObjects.Enumerations.TbGridCfgSetupViewErrorType.None)
                     {
                        System.Windows.MessageBox.Show(error.ErrorText, "GarneBex", System.Windows.MessageBoxButton.OK,
                                         System.Windows.MessageBoxImage.Error);   
@@ -192,8 +192,8 @@ namespace GarneBex.OfficeCommon.Dialogs
                         var newOptionItem = newOption.ReportConfigDetails.Details[index];
                         // Division and fund settings are compared only when both columns at this
                         // position are value columns.
-                        if (item.ColumnType == BusinessObjects.Enumerations.TbFieldType.Value
-                            && newOptionItem.ColumnType == BusinessObjects.Enumerations.TbFieldType.Value)
+                        if (item.ColumnType == GarneBex.BusinessObjects.Enumerations.TbFieldType.AccountNumber
+                            && newOptionItem.ColumnType == GarneBex.BusinessObjects.Enumerations.TbFieldType.AccountNumber)
                         {
                             if (item.ShowAllDivisions != newOptionItem.ShowAllDivisions)
                                 return true;
@@ -217,14 +217,14 @@ namespace GarneBex.OfficeCommon.Dialogs
                         // Label columns compare only their user label, and other columns compare
                         // description and variance label. A label column paired with a non-label
                         // column is a change.
-                        if (item.ColumnType == BusinessObjects.Enumerations.TbFieldType.LabelTbColumn
-                                && newOptionItem.ColumnType == BusinessObjects.Enumerations.TbFieldType.LabelTbColumn)
+                        if (item.ColumnType == GarneBex.BusinessObjects.Enumerations.TbFieldType.UserDefined
+                                && newOptionItem.ColumnType == GarneBex.BusinessObjects.Enumerations.TbFieldType.UserDefined)
                         {
                             if (item.UserDefinedColumnLabel != newOptionItem.UserDefinedColumnLabel)
                                 return true;
                         }
-                        else if (item.ColumnType != BusinessObjects.Enumerations.TbFieldType.LabelTbColumn
-                                && newOptionItem.ColumnType != BusinessObjects.Enumerations.TbFieldType.LabelTbColumn)
+                        else if (item.ColumnType != GarneBex.BusinessObjects.Enumerations.TbFieldType.UserDefined
+                                && newOptionItem.ColumnType != GarneBex.BusinessObjects.Enumerations.TbFieldType.UserDefined)
                         {
                             if (item.SetupViewColumnDescription != newOptionItem.SetupViewColumnDescription)
                                 return true;

@@ -179,8 +179,8 @@ namespace GarneBex.OfficeCommon.Dialogs
 
                         // Journal entry amount columns also compare IncludeTotals. The checks
                         // below still apply to them.
-                        if (orginalDetail.ColumnType == TbFieldType.JournalEntryAmount &&
-                            newDetail.ColumnType == TbFieldType.JournalEntryAmount)
+                        if (orginalDetail.ColumnType == TbFieldType.Balance &&
+                            newDetail.ColumnType == TbFieldType.Balance)
                         {
                             if (orginalDetail.IncludeTotals != newDetail.IncludeTotals)
                             {
@@ -190,8 +190,8 @@ namespace GarneBex.OfficeCommon.Dialogs
 
                         // A user-defined column compares only its label. Any other column compares
                         // its description and variance label.
-                        if (orginalDetail.ColumnType == TbFieldType.SpecificUdf &&
-                            newDetail.ColumnType == TbFieldType.SpecificUdf)
+                        if (orginalDetail.ColumnType == TbFieldType.UserDefined &&
+                            newDetail.ColumnType == TbFieldType.UserDefined)
                         {
                             if (orginalDetail.UserDefinedColumnLabel != newDetail.UserDefinedColumnLabel)
                             {
@@ -200,8 +200,8 @@ namespace GarneBex.OfficeCommon.Dialogs
                         }
                         else
                         {
-                            if (orginalDetail.ColumnType != TbFieldType.SpecificUdf &&
-                                newDetail.ColumnType != TbFieldType.SpecificUdf)
+                            if (orginalDetail.ColumnType != TbFieldType.UserDefined &&
+                                newDetail.ColumnType != TbFieldType.UserDefined)
                             {
                                 if (orginalDetail.SetupViewColumnDescription !=
                                     newDetail.SetupViewColumnDescription ||

@@ -174,8 +174,8 @@ namespace GarneBex.OfficeCommon.Dialogs
                         var newDetail = newOption.ReportConfigDetails.Details[arrayPos];
                         // Division columns also compare division mode, the chosen divisions and
                         // the fund filter. The checks below still apply to them.
-                        if (orginalDetail.ColumnType == TbFieldType.Division &&
-                            newDetail.ColumnType == TbFieldType.Division)
+                        if (orginalDetail.ColumnType == TbFieldType.AccountNumber &&
+                            newDetail.ColumnType == TbFieldType.AccountNumber)
                         {
 
                             if (orginalDetail.ShowAllDivisions != newDetail.ShowAllDivisions)
@@ -225,8 +225,8 @@ namespace GarneBex.OfficeCommon.Dialogs
                         }
                         // A user-defined column compares only its label. Any other column compares
                         // its description and variance label.
-                        if (orginalDetail.ColumnType == TbFieldType.SpecificUdf &&
-                            newDetail.ColumnType == TbFieldType.SpecificUdf)
+                        if (orginalDetail.ColumnType == TbFieldType.UserDefined &&
+                            newDetail.ColumnType == TbFieldType.UserDefined)
                         {
                             if (orginalDetail.UserDefinedColumnLabel != newDetail.UserDefinedColumnLabel)
                             {
@@ -235,8 +235,8 @@ namespace GarneBex.OfficeCommon.Dialogs
                         }
                         else
                         {
-                            if (orginalDetail.ColumnType != TbFieldType.SpecificUdf &&
-                                newDetail.ColumnType != TbFieldType.SpecificUdf)
+                            if (orginalDetail.ColumnType != TbFieldType.UserDefined &&
+                                newDetail.ColumnType != TbFieldType.UserDefined)
                             {
                                 if (orginalDetail.SetupViewColumnDescription !=
                                     newDetail.SetupViewColumnDescription ||
