@@ -152,6 +152,7 @@ namespace GarneBex.OfficeCommon.Controls
             CurrentOptions.ShowAllCodes = false;
             CurrentOptions.IncludeEmptyCodes = false;
             ClearSelectedRange();
+            RadioButtonSelected.IsChecked = true;
             ShowCodeSubcodeSelection();
         }
 
@@ -369,8 +370,8 @@ namespace GarneBex.OfficeCommon.Controls
                     {
                         CodeKey = from.CodeKey,
                         SubcodeKey = from.SubcodeKey,
-                        SubcodeText = from.CodeText,
-                        CodeText = from.SubcodeText,
+                        SubcodeText = from.SubcodeText,
+                        CodeText = from.CodeText,
                         DisplayIndex = from.DisplayIndex,
                         SubcodeDisplayIndex = from.SubcodeDisplayIndex
                     };
@@ -378,8 +379,8 @@ namespace GarneBex.OfficeCommon.Controls
                     {
                         CodeKey = from.CodeKey,
                         SubcodeKey = from.SubcodeKey,
-                        SubcodeText = from.CodeText,
-                        CodeText = from.SubcodeText,
+                        SubcodeText = from.SubcodeText,
+                        CodeText = from.CodeText,
                         DisplayIndex = from.DisplayIndex,
                         SubcodeDisplayIndex = from.SubcodeDisplayIndex
                     };
@@ -403,6 +404,8 @@ namespace GarneBex.OfficeCommon.Controls
             if (ComboBoxAccountGrouping.SelectedIndex != -1 && ComboBoxAccountGrouping.Items.Count > 0 && (ComboBoxAccountGrouping.SelectedItem != null))
             {
                 CurrentOptions.GrpSchedAcctIndex = ((GroupingSchedule)ComboBoxAccountGrouping.SelectedItem).AccountGroupingIndex;
+                // The schedule picked is the one whose codes LoadCodes loads and the report uses.
+                CurrentOptions.GrpSchedDbKey = (int)ComboBoxAccountGrouping.SelectedValue;
             }
             ClearCheckBoxAndCode();
             RaiseLoadCodesEvent();
@@ -660,17 +663,26 @@ namespace GarneBex.OfficeCommon.Controls
             
             SetSelectedCodeSubcodeText();
 
-            // If no schedule is selected yet, the first one is chosen. When the saved schedule key
-            // is not in the list, code and range choices are cleared instead of restored.
+            // If no schedule is selected yet, the saved one is chosen. When the saved schedule key
+            // is not in the list, the first one is, and code and range choices are cleared instead
+            // of restored.
             if (ComboBoxAccountGrouping.SelectedIndex == -1 && ComboBoxAccountGrouping.Items.Count > 0)
             {
                 ComboBoxAccountGrouping.SelectedIndex = 0;
                 if (GroupingSchedule.FirstOrDefault(x => x.GroupingScheduleKey == CurrentOptions.GrpSchedDbKey) == null)
                 {
+                    // The first schedule stands in for a missing one, with its codes and the
+                    // default format.
+                    CurrentOptions.GrpSchedDbKey = (int)ComboBoxAccountGrouping.SelectedValue;
+                    if (CurrentOptions.ReportFormat == GrpSchedRptFormat.None)
+                        CurrentOptions.ReportFormat = (GrpSchedRptFormat)ComboBoxFormat.SelectedValue;
                     ClearCheckBoxAndCode();
+                    RaiseLoadCodesEvent();
                     return;
                 }
 
+                // The saved schedule is shown, since the picker lists the shown schedule's codes.
+                ComboBoxAccountGrouping.SelectedValue = CurrentOptions.GrpSchedDbKey;
                 if (CurrentOptions.ReportFormat != GrpSchedRptFormat.None)
                 {
                     ComboBoxFormat.SelectedValue = CurrentOptions.ReportFormat;
@@ -726,6 +738,7 @@ namespace GarneBex.OfficeCommon.Controls
             }
             if (CurrentOptions != null)
             {
+                CurrentOptions.ReportFormat = (GrpSchedRptFormat)ComboBoxFormat.SelectedValue;
                 if ((GrpSchedRptFormat)ComboBoxFormat.SelectedValue == GrpSchedRptFormat.SubcodeAcctDetail ||
                     (GrpSchedRptFormat)ComboBoxFormat.SelectedValue == GrpSchedRptFormat.SubcodeSummary)
                 {

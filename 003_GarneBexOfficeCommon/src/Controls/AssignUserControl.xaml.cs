@@ -105,6 +105,7 @@ namespace GarneBex.OfficeCommon.Controls
             AssignedUser.Copy(copy);
 
             SetAssignedUserTextBox();
+            RaisePropertyChangedEvent("ClearButtonEnabled");
         }
 
         private void OKButton_Click(object sender, RoutedEventArgs e)

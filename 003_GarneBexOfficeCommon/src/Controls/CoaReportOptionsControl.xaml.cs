@@ -176,18 +176,19 @@ namespace GarneBex.OfficeCommon.Controls
             _accountsFilterForReportsCustomExcel.OnFilterClick(0, _comboSortOrder.SelectedItem.ToString());
         }
 
-        private void AccountsFilterForReportsCustomExcelSetFilterDetail(object sender, EventArgs e)
+        private void AccountsFilterForReportsCustomExcelSetFilterDetail(object sender, GenericEventArgs<FilterDetailAction> e)
         {
             // The handler unsubscribes on first call, since each click builds a new filter object
             // and subscribes again.
             _accountsFilterForReportsCustomExcel.SetFilterDetail -=
                 AccountsFilterForReportsCustomExcelSetFilterDetail;
 
-            if (_accountsFilterForReportsCustomExcel.ReportOption.FilterDetail.Action ==
-                FilterDetailAction.None)
+            // The dialog's action comes with the event; after a Cancel the options' filter may be
+            // unset.
+            if (e.Data == FilterDetailAction.None)
                 return;
 
-            if (_accountsFilterForReportsCustomExcel.ReportOption.FilterDetail.Action == FilterDetailAction.ApplyFilter)
+            if (e.Data == FilterDetailAction.ApplyFilter)
             {
                 // An OK with an Unknown comparison clears the filter, so a null FilterDetail is
                 // stored and the options are still marked dirty.
@@ -246,6 +247,7 @@ namespace GarneBex.OfficeCommon.Controls
             // The detail control gets a fresh config holding the options' selected divisions;
             // edits come back through DivisionDetailChanged.
             divcfg.DivisionsSelected = ReportOptions.DivisionsSelected;
+            _divisionDetailControl.IsCoaReport = true;
             _divisionDetailControl.IsDivision = CurrentBinder.IsDivision;
             _divisionDetailControl.Divisions = Divisions;
             _divisionDetailControl.ConfigDetail = divcfg;

@@ -423,8 +423,11 @@ namespace GarneBex.OfficeCommon.Controls
             {
                 _formulaSourceControl.EngagementStructure = DataProvider.TargetBinderInfo.EngagementStructure;
             }
+            // Loaded can fire more than once, so the handlers are removed before they are added.
+            _formulaSourceControl.OnAddVariable -= FormulaSourceControlOnAddVariable;
             _formulaSourceControl.OnAddVariable += FormulaSourceControlOnAddVariable;
 
+            _formulaSourceControl.OnEditVariable -= FormulaSourceControl_OnEditVariable;
             _formulaSourceControl.OnEditVariable += FormulaSourceControl_OnEditVariable;
 
             _labelFormatType.Text = SecurityService.Instance.GetAfLanguage().Contains("GB") ? "Amount/Percent" : "Dollar/Percent";
@@ -547,6 +550,9 @@ namespace GarneBex.OfficeCommon.Controls
             _formatValue = SecurityService.Instance.GetAfLanguage().Contains("GB") ? "#," + Decimalvalue + ";" : "$#," + Decimalvalue + ";";
             // With no format type selected, the format is built as "Fixed $".
             var formatType = _comboFormatType.SelectedValue != null ? _comboFormatType.SelectedValue.ToString() : "Fixed $";
+            // "Fixed Amount" is the en-GB name the combo shows for "Fixed $".
+            if (formatType == "Fixed Amount")
+                formatType = "Fixed $";
             // Order matters here. The "0" zero option copies Decimalvalue, so decimals must be set
             // before the zero value. UpdateValuesBasedOnFormatType then appends the currency or
             // percent suffix to that zero value.
@@ -751,7 +757,7 @@ namespace GarneBex.OfficeCommon.Controls
                 _negativevalue = SecurityService.Instance.GetAfLanguage().Contains("GB") ? "#," + Decimalvalue + ";" : "$#," + Decimalvalue + ";";
 
             else if (formatType.Equals("Standard %"))
-                _negativevalue = "#," + Decimalvalue + " %;";
+                _negativevalue = "#," + Decimalvalue + "%;";
 
             else if (formatType.Equals("None"))
                 _negativevalue = "#," + Decimalvalue + ";";

@@ -214,7 +214,7 @@ namespace GarneBex.OfficeCommon.Controls
 				{
 					var operatorString = converter.Convert(currentFormulaSummary.FormulaOperator, typeof(string), null, null).ToString();
 
-					if (operatorString != "(none")
+					if (operatorString != "(none)")
 					{
 						fullText.Append($" {operatorString} ");
 					}

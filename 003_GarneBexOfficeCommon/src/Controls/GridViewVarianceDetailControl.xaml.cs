@@ -61,6 +61,10 @@ namespace GarneBex.OfficeCommon.Controls
 
         private void PopulateComboBaseValues()
         {
+            // Filled once: Loaded comes again each time the tab is shown, and the bound
+            // calculation type must not be reset then.
+            if (ComboCalcType.ItemsSource != null)
+                return;
             var vartypeItems = GetValues<TbVarianceType>().ToList();
             // The first TbVarianceType value is not offered as a calculation.
             vartypeItems.RemoveAt(0);

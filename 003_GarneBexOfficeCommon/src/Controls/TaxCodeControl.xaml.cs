@@ -110,6 +110,7 @@ namespace GarneBex.OfficeCommon.Controls
          CurrentOptions.ShowAllCodes = false;
          CurrentOptions.IncludeEmptyCodes = false;
          CurrentOptions.ShowSelectedCodes = true;
+         RadioButtonSelected.IsChecked = true;
 
          ShowCodeSubcodeSelection();
 
@@ -304,6 +305,9 @@ namespace GarneBex.OfficeCommon.Controls
          // and is handled in SetSelectedCodeSubcodeText instead.
          FillNosubcodes(reportOptions);
          CurrentOptions = reportOptions;
+         // Options saved without a format take the list's default.
+         if (CurrentOptions.ReportFormat == TaxCodeRptFormat.None)
+            CurrentOptions.ReportFormat = (TaxCodeRptFormat)ComboBoxFormat.SelectedValue;
          DataContext = CurrentOptions;
 
          if (CurrentOptions.ReportFormat == TaxCodeRptFormat.TaxSubcodeAcctDetail || CurrentOptions.ReportFormat == TaxCodeRptFormat.TaxSubcodeSummary)
@@ -435,6 +439,7 @@ namespace GarneBex.OfficeCommon.Controls
             return;
          }
 
+         CurrentOptions.ReportFormat = (TaxCodeRptFormat)ComboBoxFormat.SelectedValue;
          if ((TaxCodeRptFormat)ComboBoxFormat.SelectedValue == TaxCodeRptFormat.TaxSubcodeSummary || (TaxCodeRptFormat)ComboBoxFormat.SelectedValue == TaxCodeRptFormat.TaxSubcodeAcctDetail)
          {
             // The subcode list is rebuilt when it is empty, for example when the TaxCodes setter
@@ -773,8 +778,8 @@ namespace GarneBex.OfficeCommon.Controls
 
 
          // The prefix is added only when the description lacks it. For Schedule "A" and Line "3"
-         // the result is "A, L3 - text". With no schedule the result still starts with ", L3 -".
-         return !code.Description.Contains(startString) ? string.Format("{0}, L{1} - {2}", code.Schedule, code.Line, code.Description) : code.Description;
+         // the result is "A, L3 - text"; with no schedule it is "L3 - text".
+         return !code.Description.Contains(startString) ? string.Format("{0} {1}", startString, code.Description) : code.Description;
       }
 
       private void ShowCodeSubcodeSelection()

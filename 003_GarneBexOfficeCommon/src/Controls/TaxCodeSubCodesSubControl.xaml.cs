@@ -324,12 +324,10 @@ namespace GarneBex.OfficeCommon.Controls
             var prepend = String.IsNullOrEmpty(code.Schedule)
                             ? String.Format("L{0} -", code.Line)
                             : String.Format("{0}, L{1} -", code.Schedule, code.Line);
-            // The "Schedule, L<line> -" prefix is prepended only when the description does not
-            // already contain it. When Schedule is empty the check looks for "L<line> -" but the
-            // prefix written still starts with ", L".
+            // The prefix is prepended only when the description does not already contain it.
             if (!code.Description.Contains(prepend))
             {
-                return String.Format("{0}, L{1} - {2}", code.Schedule, code.Line, code.Description);
+                return String.Format("{0} {1}", prepend, code.Description);
             }
 
             return code.Description;

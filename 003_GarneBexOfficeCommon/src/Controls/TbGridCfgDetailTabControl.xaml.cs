@@ -858,7 +858,7 @@ namespace GarneBex.OfficeCommon.Controls
             if (filter.Comparison == null)
                 return;
             _accountFilterControl._textFilterType.Text = filter.Comparison.ComparisonText;
-            // A BetweenInclusive filter shows both bounds, for example "100 to 200".
+            // A range filter shows both bounds, for example "100 to 200".
             if (filter.Comparison.Index == FilterFieldComparisonIndex.IsBetween)
             {
                 _accountFilterControl._textCondition.Text = string.Format(
@@ -1184,41 +1184,30 @@ namespace GarneBex.OfficeCommon.Controls
         /// <summary>
         /// Each loader callback sets its own flag, and FinishLoadingControl runs from whichever
         /// callback sees all flags set. Optional data that does not apply to the binder has its
-        /// flag set directly.
+        /// flag set before any loader runs, so the last loader to finish sees every flag set.
         /// </summary>
         private void LoadBalsAndAcctGrpDefinitions()
         {
+            _subsidiaryBinderLoaded = !CurrentBinder.IsConsolidated;
+            _divsionsLoaded = !CurrentBinder.IsDivision;
+            _fundLoaded = !CurrentBinder.IsFundGroup;
+
             GroupingSchedulesLoaded(DataProvider.LoadFirmLevelGroupings());
 
             BalanceDefinitionsLoaded(DataProvider.LoadBalanceDefinitions());
 
             if (CurrentBinder.IsConsolidated)
             {
-                _subsidiaryBinderLoaded = false;
                 SubsidiaryBindersLoaded(DataProvider.LoadSubsidiaryBinders(CurrentBinder.Id));
-            }
-            else
-            {
-                _subsidiaryBinderLoaded = true;
             }
             if (CurrentBinder.IsDivision)
             {
-                _divsionsLoaded = false;
                 ActiveDivisionsLoaded(DataProvider.LoadActiveDivisions(DataProvider.TargetBinderInfo.TrialBalanceKey));
-            }
-            else
-            {
-                _divsionsLoaded = true;
             }
 
             if (CurrentBinder.IsFundGroup)
             {
-                _fundLoaded = false;
                 ActiveFundGroupingLoaded(DataProvider.LoadFundGroupingByKey(CurrentBinder.FundGroupGroupingKey));
-            }
-            else
-            {
-                _fundLoaded = true;
             }
         }
 

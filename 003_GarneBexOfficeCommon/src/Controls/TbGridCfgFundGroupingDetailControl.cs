@@ -123,6 +123,7 @@ namespace GarneBex.OfficeCommon.Controls
         {
             ConfigDetail.ShowSelectedFundCodeSubCode = false;
             ConfigDetail.ShowSelectedFundType = false;
+            ConfigDetail.ShowSelectedFundCategory = false;
             ConfigDetail.ShowAllFunds = true;
             ConfigDetail.FundFilterType = FundFilterType.None;
 
@@ -152,6 +153,7 @@ namespace GarneBex.OfficeCommon.Controls
         private void SetSelectedFundTypeControl()
         {
             ConfigDetail.ShowAllFunds = false;
+            ConfigDetail.ShowSelectedFundCategory = false;
             ConfigDetail.ShowSelectedFundType = true;
             ConfigDetail.ShowSelectedFundCodeSubCode = false;
             ConfigDetail.FundFilterType = FundFilterType.FundType;
@@ -164,6 +166,7 @@ namespace GarneBex.OfficeCommon.Controls
         private void SetSelectedFundCodeSubcodeControl()
         {
             ConfigDetail.ShowAllFunds = false;
+            ConfigDetail.ShowSelectedFundCategory = false;
             ConfigDetail.ShowSelectedFundType = false;
             ConfigDetail.ShowSelectedFundCodeSubCode = true;
             ConfigDetail.FundFilterType = FundFilterType.FundCodeSubcode;

@@ -37,6 +37,10 @@ namespace GarneBex.OfficeCommon.Controls
         public void SetReportOptions(TrialBalanceReportOptions reportOptions)
         {
             CurrentOptions = reportOptions;
+            // Options saved without a sort order take the list's default, which the bound combo
+            // would otherwise clear.
+            if (reportOptions.ReportFormat == TrialBalanceRptFormat.None)
+                reportOptions.ReportFormat = (TrialBalanceRptFormat)ComboBoxSortOrder.SelectedValue;
             DataContext = CurrentOptions;
 
             // The multi-sheet row's height is set to 30 here because the XAML declares it at 0, so

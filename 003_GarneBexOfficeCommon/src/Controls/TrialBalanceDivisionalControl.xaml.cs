@@ -1,5 +1,6 @@
 using System.Windows;
 using GarneBex.BusinessObjects.EngagementManagement;
+using GarneBex.BusinessObjects.Enumerations;
 using GarneBex.BusinessObjects.Reports;
 using GarneBex.OfficeCommon.Services;
 
@@ -41,6 +42,10 @@ namespace GarneBex.OfficeCommon.Controls
         public void SetReportOptions(TrialBalanceDivisionalReportOptions reportOptions)
         {
             CurrentOptions = reportOptions;
+            // Options saved without a sort order take the list's default, which the bound combo
+            // would otherwise clear.
+            if (reportOptions.ReportFormat == TrialBalanceRptFormat.None)
+                reportOptions.ReportFormat = (TrialBalanceRptFormat)ComboBoxSortOrder.SelectedValue;
             DataContext = CurrentOptions;
         }
 

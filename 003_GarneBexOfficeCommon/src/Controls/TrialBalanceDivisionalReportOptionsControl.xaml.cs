@@ -111,10 +111,16 @@ namespace GarneBex.OfficeCommon.Controls
 
         /// <summary>
         /// CurrentBinder and DataProvider must be set before calling. A TrialBalanceKey of zero is
-        /// taken from ReportOptions, which must then be non-null.
+        /// taken from ReportOptions.
         /// </summary>
         public void Load()
         {
+            // Defaults are made first: the key and the saved divisions are read from them.
+            if (ReportOptions == null)
+            {
+                ReportOptions = new TrialBalanceDivisionalReportOptions();
+            }
+
             if (TrialBalanceKey == 0)
             {
                 TrialBalanceKey = ReportOptions.TrialBalanceKey;
@@ -187,6 +193,7 @@ namespace GarneBex.OfficeCommon.Controls
             configDetail.DivisionsSelected = ReportOptions.SelectedDivisionsString;
 
             this.TrialBalanceDivisionalControl._divisionDetailControl.IsDivision = (CurrentBinder.IsDivision);
+            this.TrialBalanceDivisionalControl._divisionDetailControl.IsTrialBalanceDivisionalReport = true;
             this.TrialBalanceDivisionalControl._divisionDetailControl.Divisions = Divisions;
             this.TrialBalanceDivisionalControl._divisionDetailControl.ConfigDetail = configDetail;
         }

@@ -128,6 +128,10 @@ namespace GarneBex.OfficeCommon.Dialogs
                    || orginalOption.GroupByFund != newOption.GroupByFund
                    || orginalOption.IncludeGroupByFund != newOption.IncludeGroupByFund
                    || orginalOption.GroupByFundIncludeSheets != newOption.GroupByFundIncludeSheets
+                   || orginalOption.GroupByFundSheetsSelectedString != newOption.GroupByFundSheetsSelectedString
+                   || orginalOption.IncludeMultiSheets != newOption.IncludeMultiSheets
+                   || orginalOption.ShowRange != newOption.ShowRange
+                   || orginalOption.IncludeWpReferences != newOption.IncludeWpReferences
                    || helper.FilterChanged(orginalOption.FilterDetail, newOption.FilterDetail) == true
                    || ColumnsChanged(orginalOption, newOption)
                    || SelctedCodeSubCodesChanged(orginalOption, newOption)
@@ -188,7 +192,7 @@ namespace GarneBex.OfficeCommon.Dialogs
                                 }
                                 else if (orginalDetail.SelectedDivisions != null && newDetail.SelectedDivisions != null
                                    && orginalDetail.SelectedDivisions.Count > 0 && newDetail.SelectedDivisions.Count > 0
-                                   && orginalDetail.SelectedDivisions.SequenceEqual(newDetail.SelectedDivisions))
+                                   && !orginalDetail.SelectedDivisions.Select(d => d.Id).SequenceEqual(newDetail.SelectedDivisions.Select(d => d.Id)))
                                 {
                                     setupViewChanged = true;
                                     break;

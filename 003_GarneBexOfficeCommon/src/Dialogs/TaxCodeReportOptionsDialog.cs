@@ -157,6 +157,8 @@ namespace GarneBex.OfficeCommon.Dialogs
                          orginalOption.ShowAllCodes == newOption.ShowAllCodes &&
                          orginalOption.IncludeM3Codes == newOption.IncludeM3Codes &&
                          orginalOption.GroupByDivision == newOption.GroupByDivision &&
+                         orginalOption.IncludeMultiSheets == newOption.IncludeMultiSheets &&
+                         orginalOption.ShowRange == newOption.ShowRange &&
                          !tbOptionHelper.FilterChanged(orginalOption.FilterDetail, newOption.FilterDetail) &&
                          !(ColumnsChanged(orginalOption, newOption)) &&
                          !(SelctedCodeSubCodesChanged(orginalOption, newOption)) &&
@@ -205,7 +207,7 @@ namespace GarneBex.OfficeCommon.Dialogs
                             // another order count as a change.
                             if (item.SelectedDivisions != null && newOptionItem.SelectedDivisions != null &&
                                 item.SelectedDivisions.Count > 0 && newOptionItem.SelectedDivisions.Count > 0
-                                    && (!item.SelectedDivisions.SequenceEqual(newOptionItem.SelectedDivisions)))
+                                    && (!item.SelectedDivisions.Select(d => d.Id).SequenceEqual(newOptionItem.SelectedDivisions.Select(d => d.Id))))
                             {
                                 return true;
                             }

@@ -135,7 +135,7 @@ namespace GarneBex.OfficeCommon.Dialogs
                                || orginalOption.IncludeJeDetail != newOption.IncludeJeDetail
                                || orginalOption.IncludeTypesWithActivity != newOption.IncludeTypesWithActivity
                                || orginalOption.ExcludeAccountsNotAssignedAType != newOption.ExcludeAccountsNotAssignedAType
-                               || orginalOption.IncludeJeDetail != newOption.IncludeJeDetail
+                               || orginalOption.IncludeMultiSheets != newOption.IncludeMultiSheets
 
                                || orginalOption.GroupByDivision != newOption.GroupByDivision
                                || helper.FilterChanged(orginalOption.FilterDetail, newOption.FilterDetail)
@@ -205,7 +205,7 @@ namespace GarneBex.OfficeCommon.Dialogs
 
                                     // The comparison is order-sensitive. For example, divisions
                                     // [1, 2] against [2, 1] count as changed.
-                                    if (orginalDetail.SelectedDivisions.SequenceEqual(newDetail.SelectedDivisions) ==
+                                    if (orginalDetail.SelectedDivisions.Select(d => d.Id).SequenceEqual(newDetail.SelectedDivisions.Select(d => d.Id)) ==
                                         false)
                                     {
                                         return true;
