@@ -40,6 +40,7 @@ namespace GarneBex.OfficeCommon.Controls
 
 		private void UserControlLoaded(object sender, RoutedEventArgs e)
 		{
+			_searchDropdown.SetInitialSearchText(InitialSearchText);
 			LoadAccounts(true);
 		}
 

@@ -139,7 +139,7 @@ namespace GarneBex.OfficeCommon.Controls
             }
             ComboYear.IsEnabled = true;
             // Offsets beyond the list leave the selection unchanged.
-            if (ComboYear.Items.Count >= ConfigDetail.FiscalYearOffset)
+            if (ComboYear.Items.Count > ConfigDetail.FiscalYearOffset)
                 ComboYear.SelectedIndex = ConfigDetail.FiscalYearOffset;
         }
 

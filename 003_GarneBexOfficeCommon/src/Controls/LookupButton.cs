@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
 namespace GarneBex.OfficeCommon.Controls
@@ -30,12 +31,23 @@ namespace GarneBex.OfficeCommon.Controls
 
         public event RoutedEventHandler Click;
 
+        /// <summary>
+        /// Themes/Generic.xaml of this assembly, loaded once.
+        /// </summary>
+        private static ResourceDictionary _generic;
+
         public LookupButton()
         {
             // Links the control to its default style keyed by LookupButton, which supplies the
             // template.
             DefaultStyleKey = typeof(LookupButton);
 
+            // The style is applied here rather than found through a ThemeInfo attribute: a WPF
+            // attribute on the assembly keeps its other resources from loading where WPF does
+            // not run.
+            if (_generic == null)
+                _generic = (ResourceDictionary)Application.LoadComponent(new Uri("/GarneBex.OfficeCommon;component/src/themes/generic.xaml", UriKind.Relative));
+            Style = (Style)_generic[typeof(LookupButton)];
         }
         public override void OnApplyTemplate()
         {

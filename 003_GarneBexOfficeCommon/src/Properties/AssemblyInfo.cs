@@ -1,4 +1,0 @@
-using System.Windows;
-
-// LookupButton's default style is in Themes/Generic.xaml of this assembly.
-[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
