@@ -25,6 +25,8 @@ namespace GarneBex.OfficeCommon.Controls
         public SelectUserControl()
         {
             InitializeComponent();
+            // The pager has no page sizes of its own; one page holds 20 users.
+            _dataPager.PageSizeCollection.Add(new ComboBoxItem { Content = 20 });
             _dataPager.PageRequested += DataPagerPageRequested;
         }
 

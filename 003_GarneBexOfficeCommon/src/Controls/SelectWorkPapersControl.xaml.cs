@@ -36,6 +36,8 @@ namespace GarneBex.OfficeCommon.Controls
         public SelectWorkPapersControl()
         {
             InitializeComponent();
+            // The pager has no page sizes of its own; one page holds 20 workpapers.
+            _dataPager.PageSizeCollection.Add(new ComboBoxItem { Content = 20 });
             _dataPager.PageRequested += (sender, e) => LoadWorkpapers(false);
         }
 
