@@ -423,8 +423,11 @@ namespace GarneBex.OfficeCommon.Controls
             {
                 _formulaSourceControl.EngagementStructure = DataProvider.TargetBinderInfo.EngagementStructure;
             }
+            // Loaded can fire more than once, so the handlers are removed before they are added.
+            _formulaSourceControl.OnAddVariable -= FormulaSourceControlOnAddVariable;
             _formulaSourceControl.OnAddVariable += FormulaSourceControlOnAddVariable;
 
+            _formulaSourceControl.OnEditVariable -= FormulaSourceControl_OnEditVariable;
             _formulaSourceControl.OnEditVariable += FormulaSourceControl_OnEditVariable;
 
             _labelFormatType.Text = SecurityService.Instance.GetAfLanguage().Contains("GB") ? "Amount/Percent" : "Dollar/Percent";
@@ -470,12 +473,12 @@ namespace GarneBex.OfficeCommon.Controls
                 CurrentFormula = CurrentFormula,
                 TopMost = true
             };
-            var structure = EngagementStructureType.Single;
+            var structure = EngagementStructureType.None;
             if(DataProvider != null && DataProvider.TargetBinderInfo != null)
                 structure = DataProvider.TargetBinderInfo.EngagementStructure;
             if(structure == EngagementStructureType.Consolidated)
                 dialog.Height = dialog.Height - Convert.ToInt32(Math.Ceiling(0.1*dialog.Height));
-            else if (structure == EngagementStructureType.Multidivisional)
+            else if (structure == EngagementStructureType.Divisional)
                 dialog.Height = dialog.Height - Convert.ToInt32(Math.Ceiling(0.2 * dialog.Height));
             else
                 dialog.Height = dialog.Height - Convert.ToInt32(Math.Ceiling(0.3 * dialog.Height));
@@ -547,6 +550,9 @@ namespace GarneBex.OfficeCommon.Controls
             _formatValue = SecurityService.Instance.GetAfLanguage().Contains("GB") ? "#," + Decimalvalue + ";" : "$#," + Decimalvalue + ";";
             // With no format type selected, the format is built as "Fixed $".
             var formatType = _comboFormatType.SelectedValue != null ? _comboFormatType.SelectedValue.ToString() : "Fixed $";
+            // "Fixed Amount" is the en-GB name the combo shows for "Fixed $".
+            if (formatType == "Fixed Amount")
+                formatType = "Fixed $";
             // Order matters here. The "0" zero option copies Decimalvalue, so decimals must be set
             // before the zero value. UpdateValuesBasedOnFormatType then appends the currency or
             // percent suffix to that zero value.
@@ -751,7 +757,7 @@ namespace GarneBex.OfficeCommon.Controls
                 _negativevalue = SecurityService.Instance.GetAfLanguage().Contains("GB") ? "#," + Decimalvalue + ";" : "$#," + Decimalvalue + ";";
 
             else if (formatType.Equals("Standard %"))
-                _negativevalue = "#," + Decimalvalue + " %;";
+                _negativevalue = "#," + Decimalvalue + "%;";
 
             else if (formatType.Equals("None"))
                 _negativevalue = "#," + Decimalvalue + ";";
@@ -1299,7 +1305,7 @@ namespace GarneBex.OfficeCommon.Controls
             _radioFormula.IsChecked = true;
 
             
-            var structure = EngagementStructureType.Single;
+            var structure = EngagementStructureType.None;
             List<Division> divisions = null;
 
             if (DataProvider.TargetBinderInfo != null)
@@ -1307,7 +1313,7 @@ namespace GarneBex.OfficeCommon.Controls
                 structure = DataProvider.TargetBinderInfo.EngagementStructure;
             }
             
-            if(DataProvider.TargetBinderInfo != null && DataProvider.TargetBinderInfo.EngagementStructure == EngagementStructureType.Multidivisional)
+            if(DataProvider.TargetBinderInfo != null && DataProvider.TargetBinderInfo.EngagementStructure == EngagementStructureType.Divisional)
             {
                      divisions = DataProvider.TargetBinderInfo.ActiveDivisions;        
             }
@@ -1394,7 +1400,7 @@ namespace GarneBex.OfficeCommon.Controls
                     formula.EngagementStructure = DataProvider.TargetBinderInfo.EngagementStructure;
                 }
 
-                if (DataProvider.TargetBinderInfo != null && DataProvider.TargetBinderInfo.EngagementStructure == EngagementStructureType.Multidivisional)
+                if (DataProvider.TargetBinderInfo != null && DataProvider.TargetBinderInfo.EngagementStructure == EngagementStructureType.Divisional)
                 {
                     formula.Divisions = DataProvider.TargetBinderInfo.ActiveDivisions;
                 }
@@ -1516,7 +1522,7 @@ namespace GarneBex.OfficeCommon.Controls
             // the "To" box and narrows the first box from 358 to 165 to make room.
             _TxtFilterCondition.IsEnabled = string1.Index != FilterFieldComparisonIndex.IsBlank;
 
-            if (string1.Index == FilterFieldComparisonIndex.IsEmptyOrInBetween)
+            if (string1.Index == FilterFieldComparisonIndex.IsBetween)
             {
                 _labelToFilterCondition.Visibility = Visibility.Visible;
                 _TxtToFilterCondition.Visibility = Visibility.Visible;

@@ -123,6 +123,7 @@ namespace GarneBex.OfficeCommon.Controls
         {
             ConfigDetail.ShowSelectedFundCodeSubCode = false;
             ConfigDetail.ShowSelectedFundType = false;
+            ConfigDetail.ShowSelectedFundCategory = false;
             ConfigDetail.ShowAllFunds = true;
             ConfigDetail.FundFilterType = FundFilterType.None;
 
@@ -142,7 +143,7 @@ namespace GarneBex.OfficeCommon.Controls
             ConfigDetail.ShowSelectedFundCategory = true;
             ConfigDetail.ShowSelectedFundType = false;
             ConfigDetail.ShowSelectedFundCodeSubCode = false;
-            ConfigDetail.FundFilterType = FundFilterType.Category;
+            ConfigDetail.FundFilterType = FundFilterType.FundCategory;
 
             RadioButtonFundCategorySelected.IsChecked = true;
             FundGroupingTypeLookupControl.Text = string.Empty;
@@ -152,9 +153,10 @@ namespace GarneBex.OfficeCommon.Controls
         private void SetSelectedFundTypeControl()
         {
             ConfigDetail.ShowAllFunds = false;
+            ConfigDetail.ShowSelectedFundCategory = false;
             ConfigDetail.ShowSelectedFundType = true;
             ConfigDetail.ShowSelectedFundCodeSubCode = false;
-            ConfigDetail.FundFilterType = FundFilterType.Type;
+            ConfigDetail.FundFilterType = FundFilterType.FundType;
 
             RadioButtonFundTypeSelected.IsChecked = true;
             FundCategoryLookupControl.Text = string.Empty;
@@ -164,9 +166,10 @@ namespace GarneBex.OfficeCommon.Controls
         private void SetSelectedFundCodeSubcodeControl()
         {
             ConfigDetail.ShowAllFunds = false;
+            ConfigDetail.ShowSelectedFundCategory = false;
             ConfigDetail.ShowSelectedFundType = false;
             ConfigDetail.ShowSelectedFundCodeSubCode = true;
-            ConfigDetail.FundFilterType = FundFilterType.CodeSubcode;
+            ConfigDetail.FundFilterType = FundFilterType.FundCodeSubcode;
 
             RadioButtonFundCodeSubcodeSelected.IsChecked = true;
             FundCategoryLookupControl.Text = string.Empty;
@@ -214,9 +217,9 @@ namespace GarneBex.OfficeCommon.Controls
 
             // Saved selections are restored only for account columns or fund reports; other
             // columns keep their current flags and texts.
-            if (ConfigDetail.ColumnType == TbFieldType.Account || IsFundReport) //reports
+            if (ConfigDetail.ColumnType == TbFieldType.AccountNumber || IsFundReport) //reports
             {
-                if (ConfigDetail.FundFilterType == FundFilterType.CodeSubcode)
+                if (ConfigDetail.FundFilterType == FundFilterType.FundCodeSubcode)
                 {
                     // Clears the IsSelected marks left from earlier loads so that only the saved
                     // items show as selected in the dialog.
@@ -250,7 +253,7 @@ namespace GarneBex.OfficeCommon.Controls
                     return;
                 }
 
-                if (ConfigDetail.FundFilterType == FundFilterType.Type)
+                if (ConfigDetail.FundFilterType == FundFilterType.FundType)
                 {
                     //Selected element reset to false
                     AllFundCategoryTypeCombinations
@@ -278,7 +281,7 @@ namespace GarneBex.OfficeCommon.Controls
                     return;
                 }
 
-                if (ConfigDetail.FundFilterType == FundFilterType.Category)
+                if (ConfigDetail.FundFilterType == FundFilterType.FundCategory)
                 {
                     //Selected element reset to false
                     AllFundCategoryCombinations
@@ -350,19 +353,19 @@ namespace GarneBex.OfficeCommon.Controls
 
             ConfigDetail.SavedSelectedFundItems = FundValidationService.GetSavedCodeSubCode(codeSubcodes);
 
-            if (ConfigDetail.FundFilterType == FundFilterType.CodeSubcode)
+            if (ConfigDetail.FundFilterType == FundFilterType.FundCodeSubcode)
             {
                 ConfigDetail.DisplayNameFundItems = FundValidationService.GetDisplayNameSelectedCodeSubCode(codeSubcodes, ShowSub);
                 return;
             }
 
-            if (ConfigDetail.FundFilterType == FundFilterType.Type)
+            if (ConfigDetail.FundFilterType == FundFilterType.FundType)
             {
                 ConfigDetail.DisplayNameFundItems = FundValidationService.GetDisplayNameSelectedType(codeSubcodes);
                 return;
             }
 
-            if (ConfigDetail.FundFilterType == FundFilterType.Category)
+            if (ConfigDetail.FundFilterType == FundFilterType.FundCategory)
             {
                 ConfigDetail.DisplayNameFundItems = FundValidationService.GetDisplayNameSelectedCategoy(codeSubcodes);
             }
@@ -499,15 +502,15 @@ namespace GarneBex.OfficeCommon.Controls
                 this._staticSelectedCodesSubcodes.Add(new FundSelected() { Id = selectedCodeSubcode.Id, CodeText = selectedCodeSubcode.CodeText, SubcodeText = selectedCodeSubcode.SubcodeText});
             }
 
-            if (ConfigDetail.FundFilterType == FundFilterType.CodeSubcode)
+            if (ConfigDetail.FundFilterType == FundFilterType.FundCodeSubcode)
             {
                 FundGroupingCodeSubcodeLookupControl.Text = FundValidationService.GetDisplayNameSelectedCodeSubCode(this.SelectedCodeSubcodes, ShowSub);
             }
-            else if (ConfigDetail.FundFilterType == FundFilterType.Type)
+            else if (ConfigDetail.FundFilterType == FundFilterType.FundType)
             {
                 FundGroupingTypeLookupControl.Text = FundValidationService.GetDisplayNameSelectedType(this.SelectedCodeSubcodes);
             }
-            else if (ConfigDetail.FundFilterType == FundFilterType.Category)
+            else if (ConfigDetail.FundFilterType == FundFilterType.FundCategory)
             {
                 FundCategoryLookupControl.Text = FundValidationService.GetDisplayNameSelectedCategoy(this.SelectedCodeSubcodes);
             }

@@ -5,7 +5,6 @@ namespace GarneBex.OfficeCommon.Controls
     using System.Windows.Controls;
     using GarneBex.BusinessObjects.EngagementManagement;
     using GarneBex.BusinessObjects.Enumerations;
-    using GarneBex.BusinessObjects.Files;
     using GarneBex.BusinessObjects.Reports;
     using GarneBex.OfficeCommon.Services;
     #endregion
@@ -38,6 +37,10 @@ namespace GarneBex.OfficeCommon.Controls
         public void SetReportOptions(TrialBalanceReportOptions reportOptions)
         {
             CurrentOptions = reportOptions;
+            // Options saved without a sort order take the list's default, which the bound combo
+            // would otherwise clear.
+            if (reportOptions.ReportFormat == TrialBalanceRptFormat.None)
+                reportOptions.ReportFormat = (TrialBalanceRptFormat)ComboBoxSortOrder.SelectedValue;
             DataContext = CurrentOptions;
 
             // The multi-sheet row's height is set to 30 here because the XAML declares it at 0, so
@@ -52,7 +55,7 @@ namespace GarneBex.OfficeCommon.Controls
             {
                 // Direct and single engagements both collapse the row; the division checkboxes
                 // keep their collapsed visibility from the XAML.
-                if (this.CurrentBinder != null && this.CurrentBinder.EngagementStructure == EngagementStructureType.Direct)
+                if (this.CurrentBinder != null && this.CurrentBinder.EngagementStructure == EngagementStructureType.None)
                 {
                     ChkBoxDivisionIncludeMultiSheetsGridRow.Height = new GridLength(0);
                 }
