@@ -135,7 +135,7 @@ namespace GarneBex.OfficeCommon.Dialogs
                                || orginalOption.IncludeJeDetail != newOption.IncludeJeDetail
                                || orginalOption.IncludeTypesWithActivity != newOption.IncludeTypesWithActivity
                                || orginalOption.ExcludeAccountsNotAssignedAType != newOption.ExcludeAccountsNotAssignedAType
-                               || orginalOption.IncludeJeDetail != newOption.IncludeJeDetail
+                               || orginalOption.IncludeMultiSheets != newOption.IncludeMultiSheets
 
                                || orginalOption.GroupByDivision != newOption.GroupByDivision
                                || helper.FilterChanged(orginalOption.FilterDetail, newOption.FilterDetail)
@@ -174,8 +174,8 @@ namespace GarneBex.OfficeCommon.Dialogs
                         var newDetail = newOption.ReportConfigDetails.Details[arrayPos];
                         // Division columns also compare division mode, the chosen divisions and
                         // the fund filter. The checks below still apply to them.
-                        if (orginalDetail.ColumnType == TbFieldType.Division &&
-                            newDetail.ColumnType == TbFieldType.Division)
+                        if (orginalDetail.ColumnType == TbFieldType.AccountNumber &&
+                            newDetail.ColumnType == TbFieldType.AccountNumber)
                         {
 
                             if (orginalDetail.ShowAllDivisions != newDetail.ShowAllDivisions)
@@ -205,7 +205,7 @@ namespace GarneBex.OfficeCommon.Dialogs
 
                                     // The comparison is order-sensitive. For example, divisions
                                     // [1, 2] against [2, 1] count as changed.
-                                    if (orginalDetail.SelectedDivisions.SequenceEqual(newDetail.SelectedDivisions) ==
+                                    if (orginalDetail.SelectedDivisions.Select(d => d.Id).SequenceEqual(newDetail.SelectedDivisions.Select(d => d.Id)) ==
                                         false)
                                     {
                                         return true;
@@ -225,8 +225,8 @@ namespace GarneBex.OfficeCommon.Dialogs
                         }
                         // A user-defined column compares only its label. Any other column compares
                         // its description and variance label.
-                        if (orginalDetail.ColumnType == TbFieldType.SpecificUdf &&
-                            newDetail.ColumnType == TbFieldType.SpecificUdf)
+                        if (orginalDetail.ColumnType == TbFieldType.UserDefined &&
+                            newDetail.ColumnType == TbFieldType.UserDefined)
                         {
                             if (orginalDetail.UserDefinedColumnLabel != newDetail.UserDefinedColumnLabel)
                             {
@@ -235,8 +235,8 @@ namespace GarneBex.OfficeCommon.Dialogs
                         }
                         else
                         {
-                            if (orginalDetail.ColumnType != TbFieldType.SpecificUdf &&
-                                newDetail.ColumnType != TbFieldType.SpecificUdf)
+                            if (orginalDetail.ColumnType != TbFieldType.UserDefined &&
+                                newDetail.ColumnType != TbFieldType.UserDefined)
                             {
                                 if (orginalDetail.SetupViewColumnDescription !=
                                     newDetail.SetupViewColumnDescription ||
