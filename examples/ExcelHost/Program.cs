@@ -1,10 +1,13 @@
 // Example host: does Excel's part for the Excel add-in (006) with the Office stand-in. It opens a
-// workbook whose DocToken and UserId name a binder of the back end, takes GarneBexAddIn through the
-// VSTO lifecycle, then clicks the ribbon buttons named on the command line.
+// workbook whose DocToken and UserId name a binder of the back end, holding one engagement link and
+// a report table's range, takes GarneBexAddIn through the VSTO lifecycle, signs in with the REST
+// sign-in (the web sign-in dialog needs a browser engine), then clicks the ribbon buttons named on
+// the command line.
 using System;
 using System.ComponentModel.Design;
 using System.Linq;
 using GarneBex.ExcelAddIn;
+using GarneBex.OfficeCommon.Services;
 using Microsoft.Office.Interop.Excel;
 using Microsoft.Office.Tools.Ribbon;
 using ApplicationFactory = Microsoft.Office.Tools.Excel.ApplicationFactory;
@@ -13,19 +16,22 @@ namespace GarneBex.Examples.ExcelHost
 {
     public static class Program
     {
-        /// <summary>Usage: ExcelHost.exe DOCTOKEN USERID [BUTTON ...], a button by its label or name.</summary>
+        /// <summary>Usage: ExcelHost.exe DOCTOKEN USERID PASSWORD [BUTTON ...], a button by its label or name, a tickmark by its description.</summary>
         public static int Main(string[] args)
         {
-            if (args.Length < 2)
+            if (args.Length < 3)
             {
-                Console.Error.WriteLine("Usage: ExcelHost.exe DOCTOKEN USERID [BUTTON ...]");
+                Console.Error.WriteLine("Usage: ExcelHost.exe DOCTOKEN USERID PASSWORD [BUTTON ...]");
                 return 2;
             }
 
             var excel = new Application();
-            Workbook workbook = excel.Workbooks.Open("Book1.xlsx");
+            Workbook workbook = excel.Workbooks.Open("Lead sheet.xlsx");
             workbook.CustomDocumentProperties.Add("DocToken", false, Value: args[0]);
             workbook.CustomDocumentProperties.Add("UserId", false, Value: args[1]);
+            Worksheet sheet = workbook.ActiveSheet;
+            sheet.Range["B1"].Formula = "=AfAmount(\"AN<1010'Balance><Amount'Unadjusted'CP'C'>\")";
+            workbook.Names.Add("AfTable_Report", sheet.Range["A3", "B4"]);
 
             // The runtime's part: the add-in gets the host's Application as its host item.
             var factory = new ApplicationFactory();
@@ -35,12 +41,19 @@ namespace GarneBex.Examples.ExcelHost
             addIn.RunStartup();
             addIn.RegisterComAddIn(excel.COMAddIns, "GarneBex.ExcelAddIn");
 
-            // The user clicks the first cell, then each button.
-            excel.ActiveCell.Select();
-            var buttons = factory.GetRibbonFactory().Ribbons.SelectMany(r => r.Tabs).SelectMany(t => t.Groups).SelectMany(g => g.Items).OfType<RibbonButton>().ToList();
-            foreach (string name in args.Skip(2))
+            // Signing in loads the tickmarks.
+            if (!SecurityService.Instance.Login(args[1], args[2], "oberon", out bool _))
             {
-                RibbonButton button = buttons.FirstOrDefault(b => b.Label == name || b.Name == name);
+                Console.Error.WriteLine("Sign-in refused");
+                return 1;
+            }
+
+            // The user selects the first cell, then clicks each button.
+            sheet.Range["A1"].Select();
+            var buttons = factory.GetRibbonFactory().Ribbons.SelectMany(r => r.Tabs).SelectMany(t => t.Groups).SelectMany(g => g.Items).OfType<RibbonButton>().ToList();
+            foreach (string name in args.Skip(3))
+            {
+                RibbonButton button = buttons.FirstOrDefault(b => b.Label == name || b.Name == name || b.Description == name);
                 if (button == null)
                 {
                     Console.Error.WriteLine("No button " + name);
@@ -48,11 +61,33 @@ namespace GarneBex.Examples.ExcelHost
                 }
 
                 button.PerformClick();
-                Console.WriteLine("{0}: A1 = {1}", button.Label, excel.ActiveCell.Formula);
+                Console.WriteLine("{0}:", name);
+                Print(sheet);
             }
 
             addIn.RunShutdown();
             return 0;
+        }
+
+        // The used cells row by row (a formula as it is written, since the stand-in computes none; a
+        // comment in brackets), then the pictures on the sheet.
+        private static void Print(Worksheet sheet)
+        {
+            Range used = sheet.UsedRange;
+            for (int row = used.Row; row < used.Row + used.Rows.Count; row++)
+            {
+                Console.WriteLine(string.Join("\t", Enumerable.Range(used.Column, used.Columns.Count).Select(column => Text(sheet.Cells[row, column]))));
+            }
+
+            foreach (Shape picture in sheet.Shapes)
+            {
+                Console.WriteLine("picture {0} on row {1}, column {2}", picture.AlternativeText, picture.TopLeftCell.Row, picture.TopLeftCell.Column);
+            }
+        }
+
+        private static string Text(Range cell)
+        {
+            return cell.Formula + (cell.Comment == null ? string.Empty : " [" + cell.Comment.Text() + "]");
         }
     }
 }
