@@ -105,16 +105,7 @@ namespace GarneBex.Tests
         [Fact]
         public void LoadedTickmarksFillTheRibbonFromItsFirstSlotAndGoOnTheActiveCell()
         {
-            var app = new Application();
-            Workbook book = app.Workbooks.Open("Book1.xlsx");
-            book.CustomDocumentProperties.Add("DocToken", false, Value: "acme-leadsheet");
-            book.CustomDocumentProperties.Add("UserId", false, Value: ServiceFixture.User);
-            _service.SignIn();
-            var factory = new ApplicationFactory();
-            var host = new ServiceContainer();
-            host.AddService(typeof(Application), app);
-            new GarneBexAddIn(factory, host).RunStartup();
-            RibbonGroup tickmarks = factory.GetRibbonFactory().Ribbons.Single().Tabs[0].Groups.Single(g => g.Label == "Tickmarks");
+            RibbonGroup tickmarks = StartAddIn("acme-leadsheet", out Workbook book).Groups.Single(g => g.Label == "Tickmarks");
 
             ((RibbonButton)tickmarks.Items.Single(b => b.Label == "Load Tickmarks")).PerformClick();
 
@@ -125,6 +116,20 @@ namespace GarneBex.Tests
             ((RibbonButton)tickmarks.Items[1]).PerformClick();
             Assert.Equal(3, sheet.Shapes.Item(1).TopLeftCell.Row);
             Assert.Equal(2, sheet.Shapes.Item(1).TopLeftCell.Column);
+        }
+
+        [Fact]
+        public void RecalculateFillsTheReportTableUnderAHeaderWithABottomBorder()
+        {
+            RibbonTab tab = StartAddIn("acme-tb", out Workbook book);
+            Worksheet sheet = book.ActiveSheet;
+            book.Names.Add("AfTable_Report", sheet.Range["A3", "B4"]);
+
+            ((RibbonButton)tab.Groups.SelectMany(g => g.Items).Single(b => b.Label == "Recalculate")).PerformClick();
+
+            Assert.Equal("Account", sheet.Cells[3, 1].Value2);
+            Assert.Equal("Cash", sheet.Cells[4, 2].Value2);
+            Assert.Equal((int)XlLineStyle.xlContinuous, sheet.Cells[3, 1].Borders[(XlBordersIndex)Constants.xlBottom].LineStyle);
         }
 
         [Fact]
@@ -143,6 +148,21 @@ namespace GarneBex.Tests
             Assert.Equal("=Sheet1!$B$2:$D$4", book.Names.Item("AfTable_Report").Value);
             Assert.True(sheet.Cells[2, 4].Font.Bold);
             Assert.False(sheet.Cells[2, 5].Font.Bold);
+        }
+
+        // A workbook linked to a binder, and the add-in started on it as the VSTO runtime starts it, signed in.
+        private RibbonTab StartAddIn(string docToken, out Workbook book)
+        {
+            var app = new Application();
+            book = app.Workbooks.Open("Book1.xlsx");
+            book.CustomDocumentProperties.Add("DocToken", false, Value: docToken);
+            book.CustomDocumentProperties.Add("UserId", false, Value: ServiceFixture.User);
+            _service.SignIn();
+            var factory = new ApplicationFactory();
+            var host = new ServiceContainer();
+            host.AddService(typeof(Application), app);
+            new GarneBexAddIn(factory, host).RunStartup();
+            return factory.GetRibbonFactory().Ribbons.Single().Tabs.Single();
         }
 
         private static object[,] Rows(string first, string second)
