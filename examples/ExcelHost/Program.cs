@@ -2,11 +2,13 @@
 // workbook whose DocToken and UserId name a binder of the back end, holding one engagement link and
 // a report table's range, takes GarneBexAddIn through the VSTO lifecycle, signs in with the REST
 // sign-in (the web sign-in dialog needs a browser engine), then clicks the ribbon buttons named on
-// the command line.
+// the command line. The worksheet functions (007) are loaded too and answer Recalculate.
 using System;
 using System.ComponentModel.Design;
 using System.Linq;
+using System.Text.RegularExpressions;
 using GarneBex.ExcelAddIn;
+using GarneBex.ExcelAutomation;
 using GarneBex.OfficeCommon.Services;
 using Microsoft.Office.Interop.Excel;
 using Microsoft.Office.Tools.Ribbon;
@@ -41,6 +43,13 @@ namespace GarneBex.Examples.ExcelHost
             addIn.RunStartup();
             addIn.RegisterComAddIn(excel.COMAddIns, "GarneBex.ExcelAddIn");
 
+            // The worksheet functions' add-in: connected to Excel, it finds the data provider the
+            // Excel add-in hands out; a recalculation calls it for each cell that calls AfAmount or
+            // AfText alone.
+            var functions = new ExcelFns();
+            excel.AddIns.Add("GarneBex.ExcelAutomation.ExcelFns", functions).Installed = true;
+            excel.Calculating += () => Calculate(excel, sheet, functions);
+
             // Signing in loads the tickmarks.
             if (!SecurityService.Instance.Login(args[1], args[2], "oberon", out bool _))
             {
@@ -69,6 +78,24 @@ namespace GarneBex.Examples.ExcelHost
             return 0;
         }
 
+        private static void Calculate(Application excel, Worksheet sheet, ExcelFns functions)
+        {
+            foreach (Range cell in sheet.UsedRange.Cells)
+            {
+                Match call = Regex.Match(Convert.ToString(cell.Formula), "^=(AfAmount|AfText)\\(\"(.*)\"\\)$");
+                if (!call.Success) continue;
+                excel.Caller = cell;
+                try
+                {
+                    cell.SetResult(call.Groups[1].Value == "AfText" ? (object)functions.AfText(call.Groups[2].Value) : functions.AfAmount(call.Groups[2].Value));
+                }
+                catch (InvalidOperationException)
+                {
+                    cell.SetResult("#VALUE!");
+                }
+            }
+        }
+
         // The used cells row by row (a formula as it is written, since the stand-in computes none; a
         // comment in brackets), then the pictures on the sheet.
         private static void Print(Worksheet sheet)
@@ -87,7 +114,8 @@ namespace GarneBex.Examples.ExcelHost
 
         private static string Text(Range cell)
         {
-            return cell.Formula + (cell.Comment == null ? string.Empty : " [" + cell.Comment.Text() + "]");
+            string result = Convert.ToString(cell.Formula).StartsWith("=") ? " -> " + cell.Text : string.Empty;
+            return cell.Formula + result + (cell.Comment == null ? string.Empty : " [" + cell.Comment.Text() + "]");
         }
     }
 }

@@ -413,6 +413,9 @@ namespace Microsoft.Office.Interop.Excel
 			set => Value = value;
 		}
 
+		// Host side: the result a formula computes; the formula stays.
+		public void SetResult(object value) => Write(value, (x, v) => x.Value = v);
+
 		// A formula is text starting with "="; for a constant, Formula gives the value as text.
 		public dynamic Formula
 		{
