@@ -129,8 +129,13 @@ namespace GarneBex.WordAddIn
         /// </summary>
         public static string GetSelectionFormula(Document doc, Selection selection)
         {
-            Field field = GetVariableFields(doc).FirstOrDefault(f => f.Result.Start <= selection.Start && selection.End <= f.Result.End);
+            Field field = GetSelectionField(doc, selection);
             return field == null ? string.Empty : VariableRules.GetFormula(field.Code.Text);
+        }
+
+        private static Field GetSelectionField(Document doc, Selection selection)
+        {
+            return GetVariableFields(doc).FirstOrDefault(f => f.Result.Start <= selection.Start && selection.End <= f.Result.End);
         }
 
         /// <summary>
@@ -156,12 +161,17 @@ namespace GarneBex.WordAddIn
         }
 
         /// <summary>
-        /// Adds a link to the formula at the selection and shows its result. The field gets no
-        /// MERGEFORMAT switch, which would be read back as part of the formula.
+        /// Links the selection to the formula and shows its result: the link the selection is in
+        /// takes the new formula, as a cell does in Excel, otherwise a link is added. The field
+        /// gets no MERGEFORMAT switch, which would be read back as part of the formula.
         /// </summary>
         public static Field InsertVariable(Document doc, Selection selection, string formula, string numberFormat, OfficeDataProvider dataProvider)
         {
-            Field field = doc.Fields.Add(selection.Range, Text: GetFieldCode(formula, numberFormat), PreserveFormatting: false);
+            Field field = GetSelectionField(doc, selection);
+            if (field != null)
+                field.Code.Text = GetFieldCode(formula, numberFormat);
+            else
+                field = doc.Fields.Add(selection.Range, Text: GetFieldCode(formula, numberFormat), PreserveFormatting: false);
             ResolveVariables(doc, new List<Field> { field }, dataProvider);
             return field;
         }
@@ -268,8 +278,11 @@ namespace GarneBex.WordAddIn
 
                 if (workpaper != null)
                 {
-                    // Word drops a bookmark whose text is replaced, so it is added again.
+                    // Word drops a bookmark, and the link on it, whose text is replaced, so they are
+                    // added again.
                     doc.Bookmarks.Add(name, range);
+                    if (!doc.Hyperlinks.Cast<Hyperlink>().Any(link => link.SubAddress == name))
+                        doc.Hyperlinks.Add(range, string.Empty, name);
                 }
             }
         }

@@ -60,6 +60,7 @@ namespace GarneBex.ExcelAddIn
         {
             ThisApplication = Application;
             CurrentAddIn = this;
+            VerifyUdfLoaded();
 
             Application.WorkbookOpen += ThisApplicationWorkbookOpen;
             Application.WorkbookActivate += ThisApplicationWorkbookActivate;

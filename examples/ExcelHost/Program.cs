@@ -35,6 +35,13 @@ namespace GarneBex.Examples.ExcelHost
             sheet.Range["B1"].Formula = "=AfAmount(\"AN<1010'Balance><Amount'Unadjusted'CP'C'>\")";
             workbook.Names.Add("AfTable_Report", sheet.Range["A3", "B4"]);
 
+            // The worksheet functions' add-in, listed in Excel; the Excel add-in installs it when it
+            // starts. Connected to Excel, it finds the data provider the Excel add-in hands out; a
+            // recalculation calls it for each cell that calls AfAmount or AfText alone.
+            var functions = new ExcelFns();
+            excel.AddIns.Add("GarneBex.ExcelAutomation.ExcelFns", functions);
+            excel.Calculating += () => Calculate(excel, sheet, functions);
+
             // The runtime's part: the add-in gets the host's Application as its host item.
             var factory = new ApplicationFactory();
             var services = new ServiceContainer();
@@ -42,13 +49,6 @@ namespace GarneBex.Examples.ExcelHost
             var addIn = new GarneBexAddIn(factory, services);
             addIn.RunStartup();
             addIn.RegisterComAddIn(excel.COMAddIns, "GarneBex.ExcelAddIn");
-
-            // The worksheet functions' add-in: connected to Excel, it finds the data provider the
-            // Excel add-in hands out; a recalculation calls it for each cell that calls AfAmount or
-            // AfText alone.
-            var functions = new ExcelFns();
-            excel.AddIns.Add("GarneBex.ExcelAutomation.ExcelFns", functions).Installed = true;
-            excel.Calculating += () => Calculate(excel, sheet, functions);
 
             // Signing in loads the tickmarks.
             if (!SecurityService.Instance.Login(args[1], args[2], "oberon", out bool _))

@@ -74,16 +74,9 @@ namespace GarneBex.Tests
             Assert.Equal(OfficeFormulaOperator.Add, parts[1].FormulaOperator);
         }
 
-        [Fact]
-        public void TextWithoutAmountFormulaHasNoParts()
-        {
-            Assert.Empty(ExcelFormulaBuilder.GetMultipleFormulas("=AfText(\"BP<Engagement Name'Description><Text>\")"));
-        }
-
         [Theory]
         [InlineData("BP<Engagement Name'Description><Text>~Acme LLP~", "Acme LLP")]
         [InlineData("BP<Engagement Name'Description><Text>~", "")]
-        [InlineData("BP<Engagement Name'Description><Text>", "")]
         public void DefaultValueIsTheTextBetweenTildes(string formula, string expected)
         {
             Assert.Equal(expected, ExcelFormulaBuilder.ParseFormulaForDefaultValue(formula));

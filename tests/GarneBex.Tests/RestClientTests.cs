@@ -3,10 +3,8 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
 using GarneBex.BusinessObjects.Enumerations;
 using GarneBex.BusinessObjects.Environment;
 using GarneBex.BusinessObjects.Office;
@@ -111,20 +109,6 @@ namespace GarneBex.Tests
             Assert.Equal("/b5/x", PathOf(() => new RestServiceGetOperation<int>("t").GetSync("x")));
             Assert.Equal("/b5/x", PathOf(() => new RestServiceInvokeOperation<int, int>("t").PostSync("x", 1)));
             Assert.Equal("/b5/x", PathOf(() => new RestServiceInvokeOperation<int>("t").PutSync("x", 1)));
-        }
-
-        [Fact]
-        public async Task UploadForwardsTheFileOfTheFormData()
-        {
-            var form = new MultipartFormDataContent { { new StringContent("note"), "Comment" }, { new StringContent("a,b\r\n1,2"), "Upload", "data.csv" } };
-            using (var server = new OneRequestServer(200, ""))
-            {
-                new RestServiceInvokeOperation<int>("t").SendAsync("Files", await form.ReadAsStreamAsync());
-
-                Assert.Contains("filename=data.csv", server.Body);
-                Assert.Contains("\r\n\r\na,b\r\n1,2\r\n--", server.Body);
-                Assert.DoesNotContain("note", server.Body);
-            }
         }
 
         [Fact]

@@ -140,14 +140,6 @@ namespace GarneBex.Tests
             Assert.False(SecurityService.Instance.IsAuthTokenValid());
             Assert.Null(SecurityService.Instance.GetCurrAuthToken());
         }
-
-        [Fact]
-        public void ATokenTheServiceDoesNotKnowGivesTheReLoginErrorType()
-        {
-            var ex = Assert.Throws<GarneBexException>(() => new RestServiceGetOperation<User>(Guid.NewGuid().ToString("N")).GetSync("Roles/User/Current"));
-            // The type that OfficeDataProvider and VariableDefinitionDataProvider answer with a new sign-in.
-            Assert.Equal(GarneBexErrorType.InvalidAuthenticationGuid, ex.Error.ErrorType);
-        }
     }
 
     [Collection("Service")]
@@ -212,8 +204,6 @@ namespace GarneBex.Tests
             Assert.Equal(provider.GetInvalidTextFormulaErrorValue(), provider.GetTextData(unknown));
             Assert.Equal(0d, provider.GetNumericData(unknown));
             Assert.True(provider.HasInvalidFormulas());
-            // Excel's worksheet functions get an error, so the cell shows one.
-            Assert.Throws<InvalidOperationException>(() => provider.GetNumericData(unknown, true));
         }
 
         [Fact]

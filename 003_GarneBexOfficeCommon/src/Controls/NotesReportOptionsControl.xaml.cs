@@ -137,9 +137,6 @@ namespace GarneBex.OfficeCommon.Controls
                 return;
             }
 
-            // The user lookups copy the user picked into these objects, so both must exist.
-            ReportOptions.CreatedByUser = ReportOptions.CreatedByUser ?? new User();
-            ReportOptions.AssignedToUser = ReportOptions.AssignedToUser ?? new User();
             DataContext = ReportOptions;
 
             // BeginEdit is only called once, so calling Load twice does not open a second edit on

@@ -186,8 +186,9 @@ namespace GarneBex.OfficeCommon.Controls
 
         private void CancelButton_Click(object sender, RoutedEventArgs e)
         {
-            // The selection is left as ticked, so the host can untick those divisions and put its
-            // own earlier choice back.
+            // Rebuilds the selection from the copies taken in Load, so it holds detached objects,
+            // not the grid rows; the list passed to Load is no longer the one in use.
+            _selectedDivisions = new List<Division>(_originalDivisions).ToList();
             OkCancelClicked?.Invoke(this, new GenericEventArgs<Okcancel>(Okcancel.Cancel));
         }
     }

@@ -21,6 +21,7 @@ namespace GarneBex.OfficeCommon.Controls
     public partial class SelectWorkPapersControl : UserControl
     {
         private List<FilterRequest<WorkpaperGridColumn>> _criteria = new List<FilterRequest<WorkpaperGridColumn>>();
+        private bool _paging;
 
         public EngagementBinder CurrentBinder { get; set; }
 
@@ -62,10 +63,12 @@ namespace GarneBex.OfficeCommon.Controls
 
             var items = workpapers.Items.ToList();
             _dataPager.SetLatestResults(pageNumber, workpapers.TotalNumberOfItems);
+            _paging = true;
             _gridWorkpapers.ItemsSource = items;
             // The workpaper picked before (or handed in) stays selected when its page shows.
             if (SelectedWorkpaper != null)
                 _gridWorkpapers.SelectedItem = items.FirstOrDefault(w => w.Id == SelectedWorkpaper.Id);
+            _paging = false;
         }
 
         private void BtnSearchClick(object sender, RoutedEventArgs e)
@@ -81,12 +84,11 @@ namespace GarneBex.OfficeCommon.Controls
         private void GridWorkpapersSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // A page change empties the grid's selection; the workpaper picked on another page
-            // stays the choice.
-            if (_gridWorkpapers.SelectedItem is Workpaper workpaper)
-            {
-                SelectedWorkpaper = workpaper;
-                SelectionChanged?.Invoke(this, EventArgs.Empty);
-            }
+            // stays the choice. The user emptying it picks no workpaper, which removes a link.
+            if (_paging)
+                return;
+            SelectedWorkpaper = _gridWorkpapers.SelectedItem as Workpaper;
+            SelectionChanged?.Invoke(this, EventArgs.Empty);
         }
 
         private void GridWorkpapersMouseDoubleClick(object sender, MouseButtonEventArgs e)

@@ -111,16 +111,10 @@ namespace GarneBex.OfficeCommon.Controls
 
         /// <summary>
         /// CurrentBinder and DataProvider must be set before calling. A TrialBalanceKey of zero is
-        /// taken from ReportOptions.
+        /// taken from ReportOptions, which must then be non-null.
         /// </summary>
         public void Load()
         {
-            // Defaults are made first: the key and the saved divisions are read from them.
-            if (ReportOptions == null)
-            {
-                ReportOptions = new TrialBalanceDivisionalReportOptions();
-            }
-
             if (TrialBalanceKey == 0)
             {
                 TrialBalanceKey = ReportOptions.TrialBalanceKey;

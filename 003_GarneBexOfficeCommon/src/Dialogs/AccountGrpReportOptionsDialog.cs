@@ -171,7 +171,7 @@ namespace GarneBex.OfficeCommon.Dialogs
                             var newDetail = newOption.ReportConfigDetails.Details[i];
 
                             // The division settings are compared only when both columns at this
-                            // position are Division columns.
+                            // position are account number columns, which carry them.
                             if (orginalDetail.ColumnType == GarneBex.BusinessObjects.Enumerations.TbFieldType.AccountNumber
                                 && newDetail.ColumnType == GarneBex.BusinessObjects.Enumerations.TbFieldType.AccountNumber)
                             {

@@ -22,14 +22,12 @@ namespace GarneBex.OfficeCommon.Services
 
         private static readonly Lazy<SecurityService> _instance = new Lazy<SecurityService>(() => new SecurityService());
 
-        private readonly string _serviceUrl;
         private string _authToken;
         private string _login;
 
         private SecurityService()
         {
             var url = (Environment.GetEnvironmentVariable(ServiceUrlSetting) ?? string.Empty).TrimEnd('/');
-            _serviceUrl = url;
             UrlBuilder.Instance.Load(url, url, url, url, url, url, url, url, url, url,
                 url, url, url, url, url, url, url, url, url, url);
         }
@@ -86,30 +84,33 @@ namespace GarneBex.OfficeCommon.Services
         public bool Login(string user, string password, string product, out bool isUriException)
         {
             isUriException = false;
+            AuthMfaResponse response;
             try
             {
-                var response = new RestServiceInvokeOperation<UserAuthenticationContract, AuthMfaResponse>(null)
+                response = new RestServiceInvokeOperation<UserAuthenticationContract, AuthMfaResponse>(null)
                     .PostSync("Security/Authenticate", new UserAuthenticationContract { LoginName = user, Password = password });
-                if (response == null || !response.Success || string.IsNullOrEmpty(response.AuthToken))
-                {
-                    return false;
-                }
-
-                SetCurrAuthorization(response.AuthToken, user);
-                return true;
             }
             catch (GarneBexException ex)
             {
                 isUriException = ex.Error == null || (ex.Error.ErrorType != GarneBexErrorType.UserAuthenticationFailed
                                                       && ex.Error.ErrorType != GarneBexErrorType.InvalidAuthenticationGuid);
+                return false;
             }
             catch (Exception ex)
             {
                 OfficeLogger.Log("Login() : " + ex.Message);
                 isUriException = true;
+                return false;
             }
 
-            return false;
+            if (response == null || !response.Success || string.IsNullOrEmpty(response.AuthToken))
+            {
+                return false;
+            }
+
+            // Outside the try: a failing SuccessfulLoginCompleted handler is not a refused sign-in.
+            SetCurrAuthorization(response.AuthToken, user);
+            return true;
         }
 
         /// <summary>
@@ -141,7 +142,7 @@ namespace GarneBex.OfficeCommon.Services
 
         public string GetAFWebServerUrl()
         {
-            return _serviceUrl + "/Login";
+            return UrlBuilder.Instance.BaseWebsiteUrl + "/Login";
         }
 
         /// <summary>

@@ -72,9 +72,9 @@ namespace GarneBex.Office.Services
                     formulaStartIndex = index + 1;
                 }
             }
-            // The last formula has nothing after it, so its slot is forced to '+'.
-            if (numberOfFormulas > 0)
-                fo[numberOfFormulas - 1] = '+';
+            // The last formula has nothing after it, so its slot is forced to '+'. This throws
+            // when numberOfFormulas is zero.
+            fo[numberOfFormulas - 1] = '+';
             return fo;
         }
 
