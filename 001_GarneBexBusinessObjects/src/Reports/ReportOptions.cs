@@ -238,6 +238,21 @@ namespace GarneBex.BusinessObjects.Reports
         {
             return true;
         }
+
+        /// <summary>
+        /// For the options that carry a column setup: it is marked as a report config, and its
+        /// first invalid record, if any, becomes ErrorMessage.
+        /// </summary>
+        protected bool ValidateReportConfig(TrialBalance.GridConfig.TrialBalanceGridConfig config)
+        {
+            config.IsReportConfig = true;
+            TbGridConfigSetupViewError configErr = config.GetInvalidRecordError();
+            if (configErr.ErrorType != TbGridCfgSetupViewErrorType.None)
+            {
+                ErrorMessage = configErr.ErrorText;
+            }
+            return configErr.ErrorType == TbGridCfgSetupViewErrorType.None;
+        }
         #endregion
     }
 }

@@ -96,13 +96,7 @@ namespace GarneBex.BusinessObjects.Reports
                 ErrorMessage = "Please select one or more codes for the report.";
                 return false;
             }
-            ReportConfigDetails.IsReportConfig = true;
-            TbGridConfigSetupViewError configErr = ReportConfigDetails.GetInvalidRecordError();
-            if (configErr.ErrorType != TbGridCfgSetupViewErrorType.None)
-            {
-                ErrorMessage = configErr.ErrorText;
-            }
-            return configErr.ErrorType == TbGridCfgSetupViewErrorType.None;
+            return ValidateReportConfig(ReportConfigDetails);
         }
     }
 }

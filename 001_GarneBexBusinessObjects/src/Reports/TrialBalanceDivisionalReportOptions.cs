@@ -1,5 +1,4 @@
 using GarneBex.BusinessObjects.Enumerations;
-using GarneBex.BusinessObjects.TrialBalance;
 using GarneBex.BusinessObjects.TrialBalance.GridConfig;
 using GarneBex.BusinessObjects.UserInterface;
 
@@ -56,13 +55,7 @@ namespace GarneBex.BusinessObjects.Reports
         /// </summary>
         protected override bool ValidateOptions()
         {
-            ReportConfigDetails.IsReportConfig = true;
-            TbGridConfigSetupViewError configErr = ReportConfigDetails.GetInvalidRecordError();
-            if (configErr.ErrorType != TbGridCfgSetupViewErrorType.None)
-            {
-                ErrorMessage = configErr.ErrorText;
-            }
-            return configErr.ErrorType == TbGridCfgSetupViewErrorType.None;
+            return ValidateReportConfig(ReportConfigDetails);
         }
     }
 }
