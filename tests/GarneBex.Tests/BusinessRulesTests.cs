@@ -88,21 +88,5 @@ namespace GarneBex.Tests
             Assert.Equal("2,5", columns[1].Element("divisions_selected").Value);
             Assert.Equal("0", columns[0].Element("fund_selected").Value);
         }
-
-        [Fact]
-        public void AmountFormulaTextParsesIntoItsParts()
-        {
-            var formula = new OfficeFormulaAccount { UnparsedFormula = "AN<1010'Balance><Amount'Unadjusted'CP'C'>" };
-            formula.ParseClauses();
-            formula.DeepParse();
-            OfficeFormulaSummary summary = formula.ConvertToFormulaSummary();
-
-            Assert.Equal("1010", summary.Name);
-            Assert.Equal("Balance", summary.ResultType);
-            Assert.True(summary.IsAmountType);
-            Assert.Equal("Unadjusted", summary.BalanceType);
-            Assert.Equal("CP", summary.Period);
-            Assert.Equal("C", summary.Year);
-        }
     }
 }

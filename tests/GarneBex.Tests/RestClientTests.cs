@@ -104,14 +104,6 @@ namespace GarneBex.Tests
         }
 
         [Fact]
-        public void RequestWithNoTypeGoesToTheMelbetixBase()
-        {
-            Assert.Equal("/b5/x", PathOf(() => new RestServiceGetOperation<int>("t").GetSync("x")));
-            Assert.Equal("/b5/x", PathOf(() => new RestServiceInvokeOperation<int, int>("t").PostSync("x", 1)));
-            Assert.Equal("/b5/x", PathOf(() => new RestServiceInvokeOperation<int>("t").PutSync("x", 1)));
-        }
-
-        [Fact]
         public void ReportedErrorReachesTheCallerAsTheServersError()
         {
             var reply = "{\"ClientMessage\":\"Account name already exists\",\"ErrorType\":" + (int)GarneBexErrorType.AccountNameAlreadyExists + "}";

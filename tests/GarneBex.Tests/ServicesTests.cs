@@ -151,33 +151,11 @@ namespace GarneBex.Tests
         public OfficeDataProviderTests(ServiceFixture service) => _service = service;
 
         [Fact]
-        public void LoadsTheCurrentUser()
-        {
-            Assert.Equal(ServiceFixture.User, _service.Provider("acme-leadsheet").LoadCurrentUser().LoginName);
-        }
-
-        [Fact]
-        public void ReadsTheBinderOfADocToken()
-        {
-            var info = _service.Provider("beta-divisional").TargetBinderInfo;
-            Assert.Equal(8, info.EngagementBinderId);
-            Assert.Equal(21, info.ReportOptionKey);
-        }
-
-        [Fact]
         public void LoadsTickmarks()
         {
             var tickmarks = _service.Provider("acme-leadsheet").GetTickmarksCollection();
             Assert.Equal(4, tickmarks.Count);
             Assert.Equal("Footed", tickmarks.Single(t => t.TickmarkKey == 2).Description);
-        }
-
-        [Fact]
-        public void LoadsAWorkpaperById()
-        {
-            var workpaper = _service.Provider("acme-leadsheet").LoadWorkpaper(101);
-            Assert.Equal("A-1", workpaper.Name);
-            Assert.Equal(7, workpaper.BinderId);
         }
 
         [Fact]

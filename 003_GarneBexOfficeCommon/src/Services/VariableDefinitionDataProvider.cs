@@ -41,7 +41,7 @@ namespace GarneBex.OfficeCommon.Services
                     return _accountGroupings;
                 }
 
-                var restOp = new RestServiceInvokeOperation<int, ObservableCollection<GroupingSchedule>>(SecurityService.Instance.GetCurrAuthToken(), BaseUrlType.GoFileRoom);
+                var restOp = new RestServiceInvokeOperation<int, ObservableCollection<GroupingSchedule>>(SecurityService.Instance.GetCurrAuthToken(), BaseUrlType.GarneBex);
                 _accountGroupings = restOp.PostSync("TrialBalance/GroupingSchedules/GetGroupingsAndCodesByBinder", binderId);
 
                 return _accountGroupings;
@@ -71,7 +71,7 @@ namespace GarneBex.OfficeCommon.Services
         {
             try
             {
-                var restOp = new RestServiceInvokeOperation<int, YearPeriodData>(SecurityService.Instance.GetCurrAuthToken(), BaseUrlType.GoFileRoom);
+                var restOp = new RestServiceInvokeOperation<int, YearPeriodData>(SecurityService.Instance.GetCurrAuthToken(), BaseUrlType.GarneBex);
                 _yearPeriodData = restOp.PostSync("Office/GetYearPeriodData", binderId);
 
                 return _yearPeriodData;
@@ -112,7 +112,7 @@ namespace GarneBex.OfficeCommon.Services
                         return _m3TaxCodes;
                     }
 
-                    var restOp = new RestServiceInvokeOperation<int, ObservableCollection<TaxCode>>(SecurityService.Instance.GetCurrAuthToken(), BaseUrlType.GoFileRoom);
+                    var restOp = new RestServiceInvokeOperation<int, ObservableCollection<TaxCode>>(SecurityService.Instance.GetCurrAuthToken(), BaseUrlType.GarneBex);
                     _m3TaxCodes = restOp.PostSync("TrialBalance/TaxCodes/v1/engagement-taxcodes/GetM3TaxCodesForBinderByEngagement", binderId);
 
                     return _m3TaxCodes;
@@ -137,7 +137,7 @@ namespace GarneBex.OfficeCommon.Services
                         return _taxCodes;
                     }
 
-                    var restOp = new RestServiceInvokeOperation<int, ObservableCollection<TaxCode>>(SecurityService.Instance.GetCurrAuthToken(), BaseUrlType.GoFileRoom);
+                    var restOp = new RestServiceInvokeOperation<int, ObservableCollection<TaxCode>>(SecurityService.Instance.GetCurrAuthToken(), BaseUrlType.GarneBex);
                     _taxCodes = restOp.PostSync("TrialBalance/TaxCodes/v1/engagement-taxcodes/GetTaxCodesForBinderByEngagement", binderId);
 
                     return _taxCodes;
@@ -173,7 +173,7 @@ namespace GarneBex.OfficeCommon.Services
                     return _accountTypes;
                 }
 
-                var restOp = new RestServiceGetOperation<ObservableCollection<AccountType>>(SecurityService.Instance.GetCurrAuthToken(), BaseUrlType.GoFileRoom);
+                var restOp = new RestServiceGetOperation<ObservableCollection<AccountType>>(SecurityService.Instance.GetCurrAuthToken(), BaseUrlType.GarneBex);
                 _accountTypes = restOp.GetSync("TrialBalance/Accounts/LoadAccountTypes");
 
                 return _accountTypes;
@@ -208,7 +208,7 @@ namespace GarneBex.OfficeCommon.Services
                     return _engagementSignOffTypes;
                 }
 
-                var restOp = new RestServiceGetOperation<List<EngagementSignOffType>>(SecurityService.Instance.GetCurrAuthToken(), BaseUrlType.GoFileRoom);
+                var restOp = new RestServiceGetOperation<List<EngagementSignOffType>>(SecurityService.Instance.GetCurrAuthToken(), BaseUrlType.GarneBex);
                 _engagementSignOffTypes = restOp.GetSync("EngagementManagement/SignOffs/Load");
 
                 return _engagementSignOffTypes;
