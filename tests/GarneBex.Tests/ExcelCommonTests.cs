@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
+using GarneBex.BusinessObjects.Enumerations;
 using GarneBex.BusinessObjects.Office;
+using GarneBex.BusinessObjects.TrialBalance;
+using GarneBex.ExcelAddIn;
 using GarneBex.ExcelCommon.Services;
 using GarneBex.ExcelCommon.Utility;
 using GarneBex.OfficeCommon.BusinessObjects;
@@ -59,18 +62,21 @@ namespace GarneBex.Tests
         }
 
         [Fact]
-        public void SeveralCellsAreParsedAndUpdatedTogether()
+        public void EditingSeveralDivisionalLinksKeepsTheDivisionUnlessItIsChanged()
         {
-            ExcelMultiSelectionService selection = SelectionOf(Amount, OtherAmount);
-            Assert.True(selection.ParseMultipleFormulas());
-            selection.GatherCommon();
-            Assert.True(selection.CombinedProperties.NameDifferent);
+            Worksheet sheet = NewSheet();
+            sheet.Cells[1, 1].Formula = "=AfAmount(\"AN<1010'Balance'EAST><Amount'Unadjusted'CP'C'>\")";
+            sheet.Cells[2, 1].Formula = "=AfAmount(\"AN<2010'Balance'EAST><Amount'Final'CP'C'>\")";
+            var divisions = new List<Division> { new Division { Id = 1, Name = "EAST" }, new Division { Id = 2, Name = "WEST" } };
+            ExcelMultiSelectionService selection = AddInHelpers.GetMultipleSelections(sheet.Range["A1", "A2"], EngagementStructureType.Divisional, divisions);
             Assert.True(selection.CombinedProperties.BalanceTypeDifferent);
 
-            selection.UpdateFormulas(new OfficeFormulaSummary { BalanceType = "Adjusted", SelectedSignType = "Absolute" });
+            selection.UpdateFormulas(new OfficeFormulaSummary { BalanceType = "Adjusted", SelectedSignType = "Absolute" }, EngagementStructureType.Divisional, divisions);
+            Assert.Equal("=ABS(AfAmount(\"AN<1010'Balance'EAST><Amount'Adjusted'CP'C'>\"))", sheet.Cells[1, 1].Formula);
+            Assert.Equal("=ABS(AfAmount(\"AN<2010'Balance'EAST><Amount'Adjusted'CP'C'>\"))", sheet.Cells[2, 1].Formula);
 
-            Assert.Equal("=ABS(AfAmount(\"AN<1010'Balance><Amount'Adjusted'CP'C'>\"))", selection.Cells.First().Formula);
-            Assert.Equal("=ABS(AfAmount(\"AN<2000'Balance><Amount'Adjusted'CP'C'>\"))", selection.Cells.Last().Formula);
+            selection.UpdateFormulas(new OfficeFormulaSummary { DivisionDisplayName = "WEST" }, EngagementStructureType.Divisional, divisions);
+            Assert.All(selection.Cells, cell => Assert.Contains("'Balance'WEST>", (string)cell.Formula));
         }
 
         [Fact]

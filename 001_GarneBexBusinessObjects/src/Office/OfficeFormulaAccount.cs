@@ -57,7 +57,8 @@ namespace GarneBex.BusinessObjects.Office
                 Name = AccountNumber,
                 Period = Period,
                 ResultType = FormulaValueType,
-                Year = Year
+                Year = Year,
+                DivisionDisplayName = DivisionDisplayName
             };
         }
 

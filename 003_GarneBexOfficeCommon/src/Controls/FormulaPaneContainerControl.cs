@@ -219,7 +219,7 @@ namespace GarneBex.OfficeCommon.Controls
                 commonDivisions = DataProvider.TargetBinderInfo.ActiveDivisions;
                 if (MultiSelService.CommonSummary.DivisionDisplayName != formula.DivisionDisplayName)
                 {
-                    newFormulaInfo.DivisionDisplayName = formula.DivisionDisplayName;
+                    newFormulaInfo.DivisionDisplayName = formula.DivisionDisplayName ?? string.Empty;
                     MultiSelService.CommonSummary.DivisionDisplayName = formula.DivisionDisplayName;
                 }
 
@@ -238,21 +238,21 @@ namespace GarneBex.OfficeCommon.Controls
                 // FundName
                 if (MultiSelService.CommonSummary.FundName != formula.FundName)
                 {
-                    newFormulaInfo.FundName = formula.FundName;
+                    newFormulaInfo.FundName = formula.FundName ?? string.Empty;
                     MultiSelService.CommonSummary.FundName = formula.FundName;
                 }
 
                 // FundDispName
                 if (MultiSelService.CommonSummary.FundDispName != formula.FundDispName)
                 {
-                    newFormulaInfo.FundDispName = formula.FundDispName;
+                    newFormulaInfo.FundDispName = formula.FundDispName ?? string.Empty;
                     MultiSelService.CommonSummary.FundDispName = formula.FundDispName;
                 }
 
                 // FundSetName
                 if (MultiSelService.CommonSummary.FundSetName != formula.FundSetName)
                 {
-                    newFormulaInfo.FundSetName = formula.FundSetName;
+                    newFormulaInfo.FundSetName = formula.FundSetName ?? string.Empty;
                     MultiSelService.CommonSummary.FundSetName = formula.FundSetName;
                 }
             }

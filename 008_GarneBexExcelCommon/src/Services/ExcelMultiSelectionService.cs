@@ -77,19 +77,19 @@ namespace GarneBex.ExcelCommon.Services
                         summaryModel.Period = diffSummary.Period;
                     }
 
-                    // Division and fund fields are copied even when empty, so a blank value in
-                    // diffSummary clears them for that structure type.
-                    if (engagementStructureType == BusinessObjects.Enumerations.EngagementStructureType.Divisional)
+                    // Division and fund fields are copied when diffSummary holds them, an empty
+                    // value included, which clears them; the fund type goes with its fund name.
+                    if (engagementStructureType == BusinessObjects.Enumerations.EngagementStructureType.Divisional && diffSummary.DivisionDisplayName != null)
                     {
                         summaryModel.DivisionDisplayName = diffSummary.DivisionDisplayName;
                     }
 
                     if (engagementStructureType == BusinessObjects.Enumerations.EngagementStructureType.FundGroup)
                     {
-                        summaryModel.FundFilterType = diffSummary.FundFilterType;
-                        summaryModel.FundName = diffSummary.FundName;
-                        summaryModel.FundDispName = diffSummary.FundDispName;
-                        summaryModel.FundSetName = diffSummary.FundSetName;
+                        if (diffSummary.FundFilterType != BusinessObjects.TrialBalance.FundFilterType.None || diffSummary.FundName == string.Empty) summaryModel.FundFilterType = diffSummary.FundFilterType;
+                        if (diffSummary.FundName != null) summaryModel.FundName = diffSummary.FundName;
+                        if (diffSummary.FundDispName != null) summaryModel.FundDispName = diffSummary.FundDispName;
+                        if (diffSummary.FundSetName != null) summaryModel.FundSetName = diffSummary.FundSetName;
                     }
 
                     eBuilder = new ExcelFormulaBuilder();
