@@ -36,6 +36,8 @@ namespace GarneBex.Stubs.Server
         public List<SeedBinder> Binders { get; set; }
         public List<DocToken> DocTokens { get; set; }
         public Dictionary<int, ReportType> ReportOptions { get; set; }
+        /// <summary>The options a seeded report was set up with, by report option key, where they differ from the defaults of its type.</summary>
+        public Dictionary<int, Newtonsoft.Json.Linq.JObject> ReportOptionValues { get; set; }
         public List<Workpaper> Workpapers { get; set; }
         public List<HistoryEvent> History { get; set; }
 

@@ -10,6 +10,7 @@ using GarneBex.BusinessObjects.Environment;
 using GarneBex.BusinessObjects.Office;
 using GarneBex.BusinessObjects.Reports;
 using GarneBex.BusinessObjects.Roles;
+using GarneBex.BusinessObjects.TrialBalance.GridConfig;
 using GarneBex.OfficeCommon.Dialogs;
 using GarneBex.OfficeCommon.Services;
 using GarneBex.Presenters.Web;
@@ -264,6 +265,21 @@ namespace GarneBex.Tests
                 Assert.True(SpinWait.SpinUntil(() => dialog.IsDisposed, 5000));
                 window.ReleaseHandle();
             }
+        }
+    }
+
+    public class GridColumnSetupTests
+    {
+        [Fact]
+        public void TaxCodeReportColumnsHaveADefaultAndChoicesThatPassTheChecks()
+        {
+            var choices = new GridColumnSetupService().GetColumnChoices(GridColumnSetupType.TaxCodeSetup, false, false, TaxCodeVendor.None, TaxCodeEntityType.None);
+            TrialBalanceGridConfig config = GridColumnSetupService.GetDefaultConfigForType(GridColumnSetupType.TaxCodeSetup, 1);
+            config.Details.Add(new TrialBalanceGridConfigDetail { ColumnType = choices.Single(c => c.Key == TbFieldType.Tickmark).Key, UniqueColumnId = config.NextColumnId });
+            config.GenerateSetupViewColumnListText();
+
+            Assert.All(config.Details, d => Assert.Contains(choices, c => c.Key == d.ColumnType));
+            Assert.Equal(TbGridCfgSetupViewErrorType.None, config.GetInvalidRecordError().ErrorType);
         }
     }
 }

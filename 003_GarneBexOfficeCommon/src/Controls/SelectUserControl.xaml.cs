@@ -47,7 +47,7 @@ namespace GarneBex.OfficeCommon.Controls
                 return;
 
             int pageNumber = resetDataPager ? 1 : _dataPager.CurrentPageNumber;
-            var request = new UserListPagedDataRequest(0, new PageRequest(pageNumber, _dataPager.PageSize));
+            var request = new UserListPagedDataRequest(0, new PageRequest(pageNumber - 1, _dataPager.PageSize));
             request.UserStatusTypes.Add(UserStatusType.Active);
             request.AddSortRequest(UserColumnType.DisplayName, SortOrderType.Ascending);
             if (!string.IsNullOrWhiteSpace(_textSearch.Text))

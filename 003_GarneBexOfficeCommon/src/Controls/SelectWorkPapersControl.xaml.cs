@@ -53,7 +53,7 @@ namespace GarneBex.OfficeCommon.Controls
                 return;
 
             int pageNumber = resetDataPager ? 1 : _dataPager.CurrentPageNumber;
-            var request = new PagedDataRequest<WorkpaperGridColumn>(CurrentBinder.Id, new PageRequest(pageNumber, _dataPager.PageSize));
+            var request = new PagedDataRequest<WorkpaperGridColumn>(CurrentBinder.Id, new PageRequest(pageNumber - 1, _dataPager.PageSize));
             request.FilterRequests = _criteria;
             request.AddSortRequest(new WorkpaperGridColumn(WorkpaperColumnType.Reference), SortOrderType.Ascending);
 

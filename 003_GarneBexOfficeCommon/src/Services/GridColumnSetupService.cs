@@ -33,6 +33,9 @@ namespace GarneBex.OfficeCommon.Services
 
                 case GridColumnSetupType.AcctGrpReportCodeSummary:
                 case GridColumnSetupType.AcctGrpReportCodeDetail:
+                case GridColumnSetupType.TaxCodeSetup:
+                    // The tax code report lists accounts under their codes, as the grouping code
+                    // report does, so it offers the same choices.
                     // The code and unadjusted/supporting variants of a report share one choice
                     // list, as do the subcode variants. Only isCustomWorkpaper changes what they
                     // offer.
@@ -69,6 +72,7 @@ namespace GarneBex.OfficeCommon.Services
                 case GridColumnSetupType.AcctGrpReportCodeDetail:
                 case GridColumnSetupType.AcctGrpReportSubcodeDetail:
                 case GridColumnSetupType.AcctGrpReportSubcodeSummary:
+                case GridColumnSetupType.TaxCodeSetup:
                     return CreateAcctGrpReportCodeDetailDefault(trialBalanceKey, isConsolidated);
                
                 default:
