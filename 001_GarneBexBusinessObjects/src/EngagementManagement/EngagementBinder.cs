@@ -1130,8 +1130,9 @@ namespace GarneBex.BusinessObjects.EngagementManagement
             IndexYear = target.IndexYear;
             IsDeletionDateOverridden = target.IsDeletionDateOverridden;
             // The completion date is assigned last among the dates. A non-null value also sets the
-            // completion override flag on this binder.
+            // completion override flag on this binder, so the flag is copied again afterwards.
             DocumentCompletionDate = target.DocumentCompletionDate;
+            IsDocumentCompletionDateOverridden = target.IsDocumentCompletionDateOverridden;
             HasSmartEngagementLinks = target.HasSmartEngagementLinks;
             SmartType = target.SmartType;
             SmartIntegrationData = target.SmartIntegrationData;
