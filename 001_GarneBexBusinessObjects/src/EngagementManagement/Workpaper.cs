@@ -1257,11 +1257,11 @@ namespace GarneBex.BusinessObjects.EngagementManagement
                 IsChecked = sourceworkPaper.IsChecked;
                 RollForwardType = sourceworkPaper.RollForwardType;
                 DeleteDuringFinalize = sourceworkPaper.DeleteDuringFinalize;
-                // Copying into the existing status object does not go through the StatusProperty
-                // setter. Status, StatusType and Published are not recalculated here; Status is
-                // copied on its own line further down, while StatusType and Published keep their
-                // old values.
-                StatusProperty.Copy(sourceworkPaper.StatusProperty);
+                // The status is copied into a new object and assigned through the StatusProperty
+                // setter, so Status, StatusType and Published are recalculated from it.
+                var statusProperty = new EngagementItemStatusProperty();
+                statusProperty.Copy(sourceworkPaper.StatusProperty);
+                StatusProperty = statusProperty;
                 ClearWarning = sourceworkPaper.ClearWarning;
                 ClearWarningTimeStamp = sourceworkPaper.ClearWarningTimeStamp;
                 ShowWarning = sourceworkPaper.ShowWarning;
