@@ -221,6 +221,7 @@ namespace GarneBex.BusinessObjects.EngagementManagement
             IsLocked = source.IsLocked;
             StatusProperty.Copy(source.StatusProperty);
             Status = source.Status;
+            StatusType = source.StatusType;
         }
 
         #endregion Overrides of BusinessObjectBase
