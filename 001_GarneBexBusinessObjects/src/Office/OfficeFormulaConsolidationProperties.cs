@@ -37,8 +37,7 @@ namespace GarneBex.BusinessObjects.Office
         /// <returns></returns>
         public override OfficeFormulaSummary ConvertToFormulaSummary()
         {
-            // Indexes parts 0 to 2 directly, unlike the guarded parse. With fewer than three
-            // primary parts this throws IndexOutOfRangeException.
+            // Reads parts 0 to 2 when present; missing parts are left null.
             return new OfficeFormulaSummary
             {
                 DataSourceInfo =
@@ -51,11 +50,11 @@ namespace GarneBex.BusinessObjects.Office
                 BalanceType = null,
                 IsAmountType = false,
                 IsTextType = true,
-                Name = PrimaryClauseParts[0],
+                Name = PrimaryClauseParts.Length > 0 ? PrimaryClauseParts[0] : null,
                 Period = null,
-                ResultType = PrimaryClauseParts[1],
+                ResultType = PrimaryClauseParts.Length > 1 ? PrimaryClauseParts[1] : null,
                 Year = null,
-                SubsidiaryName = PrimaryClauseParts[2]
+                SubsidiaryName = PrimaryClauseParts.Length > 2 ? PrimaryClauseParts[2] : null
             };
         }
 
