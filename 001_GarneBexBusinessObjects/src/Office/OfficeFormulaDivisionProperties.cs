@@ -36,8 +36,7 @@ namespace GarneBex.BusinessObjects.Office
         /// <returns></returns>
         public override OfficeFormulaSummary ConvertToFormulaSummary()
         {
-            // Reads parts 0 to 2 without the length check, so with fewer than three primary parts
-            // this throws IndexOutOfRangeException.
+            // Reads parts 0 to 2; parts missing from a shorter primary clause are left null.
             return new OfficeFormulaSummary
             {
                 DataSourceInfo =
@@ -50,11 +49,11 @@ namespace GarneBex.BusinessObjects.Office
                 BalanceType = null,
                 IsAmountType = false,
                 IsTextType = true,
-                Name = PrimaryClauseParts[0],
+                Name = PrimaryClauseParts.Length > 0 ? PrimaryClauseParts[0] : null,
                 Period = null,
-                ResultType = PrimaryClauseParts[1],
+                ResultType = PrimaryClauseParts.Length > 1 ? PrimaryClauseParts[1] : null,
                 Year = null,
-                DivisionDisplayName = PrimaryClauseParts[2]
+                DivisionDisplayName = PrimaryClauseParts.Length > 2 ? PrimaryClauseParts[2] : null
             };
         }
 
