@@ -264,6 +264,7 @@ namespace GarneBex.BusinessObjects.Office
                 {
                     _consolidatedBinder = value;
                     RaisePropertyChangedEvent("ConsolidatedBinder");
+                    RaisePropertyChangedEvent("SubsidiaryNamesAvailable");
                     // SubsidiaryName is re-notified so bindings that depend on the binder mode
                     // re-read it. The stored name is not changed.
                     RaisePropertyChangedEvent("SubsidiaryName");
@@ -441,9 +442,8 @@ namespace GarneBex.BusinessObjects.Office
                 {
                     // The value is trimmed before it is stored, so the getter can differ from what
                     // was set. Setting " A " over "A" stores "A" again and still raises the event.
-                    // A null value throws when the stored value is not null, because Trim is
-                    // called on it.
-                    _filterCondition = value.Trim();
+                    // A null value is stored as null without calling Trim.
+                    _filterCondition = value == null ? null : value.Trim();
                     RaisePropertyChangedEvent("FilterCondition");
                 }
             }
@@ -461,7 +461,7 @@ namespace GarneBex.BusinessObjects.Office
                 {
                     // Trimmed for the same reasons as FilterCondition, with the same null
                     // behaviour.
-                    _filterToCondition = value.Trim();
+                    _filterToCondition = value == null ? null : value.Trim();
                     RaisePropertyChangedEvent("FilterToCondition");
                 }
             }
@@ -505,6 +505,7 @@ namespace GarneBex.BusinessObjects.Office
                 {
                     _divisionBinder = value;
                     RaisePropertyChangedEvent("DivisionBinder");
+                    RaisePropertyChangedEvent("IsDivisionProperties");
                     // DivisionDisplayName is re-notified so bindings that depend on the division
                     // binder re-read it. The stored name is not changed.
                     RaisePropertyChangedEvent("DivisionDisplayName");
