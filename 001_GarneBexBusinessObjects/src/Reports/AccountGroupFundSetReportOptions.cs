@@ -90,7 +90,7 @@ namespace GarneBex.BusinessObjects.Reports
             {
                 if (_includeAcctGrpsWithActivity == value) { return; }
                 _includeAcctGrpsWithActivity = value;
-                ValidateAndNotifyPropertyChanged("IncludeAcctGrpsWithActivity", _includeAcctGrpsWithActivity);
+                ValidateAndNotifyPropertyChanged("IncludeAccGrpsWithActivity", _includeAcctGrpsWithActivity);
             }
         }
 
