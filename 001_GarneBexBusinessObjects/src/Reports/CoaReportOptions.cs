@@ -266,6 +266,7 @@ namespace GarneBex.BusinessObjects.Reports
             AccountGroupingDbKey = sourceItem.AccountGroupingDbKey;
             ShowGroupingSubcode = sourceItem.ShowGroupingSubcode;
 
+            UseEngagementTaxCodes = sourceItem.UseEngagementTaxCodes;
             ShowTaxCode = sourceItem.ShowTaxCode;
             ShowTaxSubcode = sourceItem.ShowTaxSubcode;
 
@@ -277,6 +278,8 @@ namespace GarneBex.BusinessObjects.Reports
             DivisionsSelected = sourceItem.DivisionsSelected;
             // The divisions list is shared with the source, not copied.
             SelectedDivisions = sourceItem.SelectedDivisions;
+            IsDivision = sourceItem.IsDivision;
+            ShowSelectedDivisions = sourceItem.ShowSelectedDivisions;
             IncludeMultiSheets = sourceItem.IncludeMultiSheets;
         }
 
