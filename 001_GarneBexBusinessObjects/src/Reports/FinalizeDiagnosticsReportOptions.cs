@@ -218,6 +218,8 @@ namespace GarneBex.BusinessObjects.Reports
             ShowUnsignedWorkpapers = source.ShowUnsignedWorkpapers;
             ShowProposedJournalEntries = source.ShowProposedJournalEntries;
             ShowWorkpaperstoDelete = source.ShowWorkpaperstoDelete;
+            ShowHistory = source.ShowHistory;
+            RetainHistory = source.RetainHistory;
             ShowCheckedoutWorkpapers = source.ShowCheckedoutWorkpapers;
             ShowWarningWorkpapers = source.ShowWarningWorkpapers;
             ShowRecyclebinWorkpapers = source.ShowRecyclebinWorkpapers;
