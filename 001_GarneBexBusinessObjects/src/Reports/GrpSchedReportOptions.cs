@@ -89,7 +89,7 @@ namespace GarneBex.BusinessObjects.Reports
             set {
                 if (_includeAcctGrpsWithActivity != value) {
                     _includeAcctGrpsWithActivity = value;
-                    ValidateAndNotifyPropertyChanged("IncludeAcctGrpsWithActivity", _includeAcctGrpsWithActivity);
+                    ValidateAndNotifyPropertyChanged("IncludeAccGrpsWithActivity", _includeAcctGrpsWithActivity);
                 }
             }
         }
