@@ -130,6 +130,11 @@ namespace GarneBex.BusinessObjects.Reports
             PageIndex = sourceBo.PageIndex;
             GenerateExcelExport = sourceBo.GenerateExcelExport;            
             HideDatapager = sourceBo.HideDatapager;
+            ExportFilenameOverride = sourceBo.ExportFilenameOverride;
+            IsExcelReportWorkpaper = sourceBo.IsExcelReportWorkpaper;
+            IsPdfReportWorkpaper = sourceBo.IsPdfReportWorkpaper;
+            WpProperties = sourceBo.WpProperties;
+            EngBinderId = sourceBo.EngBinderId;
 
             // Items are copied one by one, so editing a copied preference does not touch the
             // source's items.
