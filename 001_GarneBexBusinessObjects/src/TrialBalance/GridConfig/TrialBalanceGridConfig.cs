@@ -297,7 +297,7 @@ namespace GarneBex.BusinessObjects.TrialBalance.GridConfig
                     if (detail.ColumnType == TbFieldType.UserDefined)
                     {
                         existingColumnList = this.Details
-                            .Where(c => c.ColumnType == TbFieldType.UserDefined && c.UserDefinedColumnLabel.Trim().ToLower() == detail.UserDefinedColumnLabel.Trim().ToLower())
+                            .Where(c => c.ColumnType == TbFieldType.UserDefined && (c.UserDefinedColumnLabel ?? String.Empty).Trim().ToLower() == (detail.UserDefinedColumnLabel ?? String.Empty).Trim().ToLower())
                             .OrderBy(x => x.DetailDisplayIndex).ToList();
                     }
                     else
