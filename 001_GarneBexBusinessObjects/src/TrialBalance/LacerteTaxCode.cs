@@ -14,10 +14,11 @@ namespace GarneBex.BusinessObjects.TrialBalance
         public int LacerteFactor { get; set; }
 
         /// <summary>
-        /// Copies only the Lacerte fields; the base TaxCode fields are not copied by this override.
+        /// Copies the base TaxCode fields, then the Lacerte fields when the source is a LacerteTaxCode.
         /// </summary>
         public  override void Copy(BusinessObjects.UserInterface.BusinessObjectBase sourceObject)
         {
+            base.Copy(sourceObject);
             var source = sourceObject as LacerteTaxCode;
             if (source == null) return;
             LacerteCode = source.LacerteCode;
