@@ -11,14 +11,14 @@ namespace GarneBex.BusinessObjects.TrialBalance
 
         /// <summary>
         /// Copies only this class's Codes list. The base grouping fields are left alone, and a null
-        /// source Codes list throws.
+        /// source Codes list gives an empty list.
         /// </summary>
         public override void Copy(BusinessObjects.UserInterface.BusinessObjectBase sourceObject)
         {
             var source = sourceObject as LacerteTaxCodeGrouping;
             if (source == null) return;
             Codes = new ObservableCollection<LacerteTaxCode>();
-            foreach (var code in source.Codes)
+            foreach (var code in source.Codes ?? new ObservableCollection<LacerteTaxCode>())
             {
                 var codeCopy = new LacerteTaxCode();
                 codeCopy.Copy(code);
