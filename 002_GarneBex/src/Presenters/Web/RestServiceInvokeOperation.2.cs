@@ -271,8 +271,11 @@ namespace GarneBex.Presenters.Web
 
         public static HttpClientService Instance { get { return lazy.Value; } }
 
+        private readonly HttpClient _connection;
+
         private HttpClientService()
         {
+            _connection = GetConnection();
         }
         private HttpClient GetConnection()
         {
@@ -284,12 +287,12 @@ namespace GarneBex.Presenters.Web
             return connection;
         }
         /// <summary>
-        /// Blocks the calling thread until the response arrives. Each call uses a new client, so
+        /// Blocks the calling thread until the response arrives. All calls share one client, and
         /// the timeout applies per request. The caller owns the returned message.
         /// </summary>
         public HttpResponseMessage SendAsyncClient(HttpRequestMessage request)
         {
-            var client = GetConnection();
+            var client = _connection;
             var result = client.SendAsync(request).Result;
             return result;
         }
