@@ -143,7 +143,7 @@ namespace GarneBex.Resources.Extensions
             if (!string.IsNullOrWhiteSpace(fileName))
             {
                 var parts = fileName.Split('.');
-                if (parts.Count() > 0)
+                if (parts.Count() > 1)
                 {
                     fileExt = parts[parts.Count() - 1].ToLower();
                 }
