@@ -620,13 +620,14 @@ namespace GarneBex.OfficeCommon.Controls
                             // sorts after that code's subcodes. Example: a code with 3 subcodes
                             // gives index 4.
                             int dicode = code.Subcodes.Count + 1; //set an index that is far from any others
-                            code.Subcodes.Add(new GroupingSubcode()
+                            var subcodes = new List<GroupingSubcode>(code.Subcodes);
+                            subcodes.Add(new GroupingSubcode()
                             {
                                 GroupingCodeKey = code.GroupingCodeKey,
                                 GroupingSubcodeKey = -1,
                                 DisplayIndex = dicode
                             });
-                            foreach (var subcode in code.Subcodes)
+                            foreach (var subcode in subcodes)
                             {
                                 codeSubcode = _staticSelectedCodesSubcodes.FirstOrDefault(codeSubcode2 => codeSubcode2.CodeKey == code.GroupingCodeKey && codeSubcode2.SubcodeKey == subcode.GroupingSubcodeKey);
 
@@ -916,7 +917,7 @@ namespace GarneBex.OfficeCommon.Controls
         /// </summary>
         private static void FillNosubcodes(GrpSchedReportOptions reportOptions)
         {
-            if (reportOptions != null)
+            if (reportOptions != null && reportOptions.SelectedCodeSubcodes != null)
             {
                 foreach (var item in reportOptions.SelectedCodeSubcodes.Where(item => item.CodeKey != -1 && item.SubcodeKey == -1 && item.SubcodeText == string.Empty))
                 {
