@@ -135,6 +135,10 @@ namespace GarneBex.OfficeCommon.Controls
 			{
 				GroupingSchedulesCodesLoaded(DataProvider.LoadGroupingSchedule(ReportOptions.GrpSchedDbKey));
 			}
+			else
+			{
+				FinishLoading();
+			}
 		}
 
 		private void GroupingSchedulesCodesLoaded(IEnumerable<GroupingSchedule> e)
