@@ -47,10 +47,11 @@ namespace GarneBex.OfficeCommon.Controls
 
         private static void ComputeAutoTooltip(TextBlock textBlock)
         {
-            // The text counts as trimmed when the rendered width plus horizontal margins exceeds
-            // the measured desired width; only then does the tooltip carry the full text,
-            // otherwise it is cleared.
-            if (Math.Ceiling(textBlock.ActualWidth) + textBlock.Margin.Left + textBlock.Margin.Right >
+            // The text counts as trimmed when the rendered width plus horizontal margins is less than
+            // the desired width measured without constraints; only then does the tooltip carry the
+            // full text, otherwise it is cleared.
+            textBlock.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+            if (Math.Ceiling(textBlock.ActualWidth) + textBlock.Margin.Left + textBlock.Margin.Right <
                 textBlock.DesiredSize.Width)
                 ToolTipService.SetToolTip(textBlock, textBlock.Text);
             else
