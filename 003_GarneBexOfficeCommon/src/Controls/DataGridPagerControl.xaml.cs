@@ -235,6 +235,7 @@ namespace GarneBex.OfficeCommon.Controls
             if (currentPageNumber != 1) // firing the TextChanged event will call Update() and start the page request
             {
                 CurrentPageTextBox.Text = "1";
+                PageSizeChanged?.Invoke(this, EventArgs.Empty);
             }
             else
             {
