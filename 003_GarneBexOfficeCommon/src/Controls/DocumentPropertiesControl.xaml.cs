@@ -32,6 +32,9 @@ namespace GarneBex.OfficeCommon.Controls
 
         private void RenderPropertyRows()
         {
+            DocumentPropertiesGrid.Children.Clear();
+            DocumentPropertiesGrid.RowDefinitions.Clear();
+
             AddGridRow("Document ID", _fileSystemDocument.Id);
 
             foreach (GarneBex.BusinessObjects.DocumentManagement.FileSystemDocumentProperty property in _fileSystemDocument.DocumentProperties)
