@@ -276,7 +276,7 @@ namespace GarneBex.OfficeCommon.Controls
 
         private void PopulateFundCodeSubcodeCombinationsForFunds(List<FundCodeSubcodeCombination> fundCodeSubcodeCombinations)
         {
-            _combinations.Clear();
+            _combinations = new List<FundCodeSubcodeCombination>();
 
             // On empty input SetCombinationCollection is not called, so ItemResults and the grid
             // keep whatever they held before.
@@ -332,8 +332,9 @@ namespace GarneBex.OfficeCommon.Controls
             else
             {
                 // With no items the pager is told page 1 of zero results, and the grid's
-                // ItemsSource is left as it was.
+                // ItemsSource is cleared.
                 DataPager.SetLatestResults(1, ItemResults.Count);
+                GridResults.ItemsSource = null;
             }
         }
 
