@@ -77,8 +77,11 @@ namespace GarneBex.OfficeCommon.Controls
             ConfigDetail.TbPeriodOffset = ComboPeriod.SelectedIndex;
             ConfigDetail.DisplaySepDebitCredit = CheckShowDebitCredit.IsChecked ?? false;
             ConfigDetail.IncludeTotals = CheckShowTotals.IsChecked ?? false;
-            ConfigDetail.BalanceDescription = ((BalanceDefinition)ComboBalanceTypes.SelectedItem).Description;
-            ConfigDetail.BalanceDefinitionKey = ((BalanceDefinition)ComboBalanceTypes.SelectedItem).BalanceDefinitionKey;
+            var selectedBalance = ComboBalanceTypes.SelectedItem as BalanceDefinition;
+            if (selectedBalance == null)
+                return;
+            ConfigDetail.BalanceDescription = selectedBalance.Description;
+            ConfigDetail.BalanceDefinitionKey = selectedBalance.BalanceDefinitionKey;
         }
 
         /// <summary>
@@ -154,7 +157,7 @@ namespace GarneBex.OfficeCommon.Controls
             ComboPeriod.IsEnabled = true;
             // The offset is clamped to the last item, so a saved period larger than the binder's
             // frequency falls back to the final period.
-            if (ComboPeriod.Items.Count >= ConfigDetail.TbPeriodOffset)
+            if (ComboPeriod.Items.Count > 0)
                 ComboPeriod.SelectedIndex = Math.Min(ConfigDetail.TbPeriodOffset, ComboPeriod.Items.Count - 1);
         }
 
