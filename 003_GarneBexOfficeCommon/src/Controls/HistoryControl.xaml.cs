@@ -53,6 +53,8 @@ namespace GarneBex.OfficeCommon.Controls
         /// </summary>
         public static MelbetixDocumentHistory MelbetixDocumentsHistory { get; set; }
 
+        private MelbetixDocumentHistory _documentHistory;
+
         #endregion
 
         #region FileSystemDocument
@@ -85,6 +87,7 @@ namespace GarneBex.OfficeCommon.Controls
             else
             {
                 MelbetixDocumentsHistory = null;
+                _documentHistory = null;
             }
 
             HandleDataLoaded();
@@ -139,6 +142,7 @@ namespace GarneBex.OfficeCommon.Controls
         private void LoadFileDocumentHistory(string fileSystemDocumentId)
         {      
             MelbetixDocumentsHistory = DataProvider.LoadFileDocumentHistory(fileSystemDocumentId);
+            _documentHistory = MelbetixDocumentsHistory;
         }
 
 		#region HistoryDataGrid_SelectionChanged Event
@@ -300,7 +304,13 @@ namespace GarneBex.OfficeCommon.Controls
 
             HistoryEvent item = (HistoryEvent)HistoryDataGrid.SelectedItem;
 
-            foreach (var valuePair in MelbetixDocumentsHistory.DocumentHistoryEntries)
+            MelbetixDocumentHistory documentsHistory = _documentHistory;
+            if (documentsHistory == null)
+            {
+                return;
+            }
+
+            foreach (var valuePair in documentsHistory.DocumentHistoryEntries)
             {
                 foreach (var historyEntry in valuePair.Value)
                 {
@@ -318,7 +328,7 @@ namespace GarneBex.OfficeCommon.Controls
                 }
             }
 
-            List<MelbetixIndexFieldValue> currentDocVersion = MelbetixDocumentsHistory.IndexFieldValues.Where(valuePair => valuePair.Key == documenthistorykey)
+            List<MelbetixIndexFieldValue> currentDocVersion = documentsHistory.IndexFieldValues.Where(valuePair => valuePair.Key == documenthistorykey)
                                                                         .Select(valuePair => valuePair.Value.Select(melbetixIndexFieldValue => new MelbetixIndexFieldValue
                                                                         {
                                                                             Id = melbetixIndexFieldValue.Id,
@@ -329,13 +339,12 @@ namespace GarneBex.OfficeCommon.Controls
             if (currentDocVersion != null)
             {
                 // Key 0 pairs the document's own property names with the stored values by
-                // position, so the stored list must be at least as long as DocumentProperties or
-                // the indexer throws.
+                // position, so only as many rows as both lists hold are shown.
                 if (documenthistorykey == 0)
                 {
                     if (Document != null)
                     {
-                        for (int i = 0; i < Document.DocumentProperties.Count; i++)
+                        for (int i = 0; i < Math.Min(Document.DocumentProperties.Count, currentDocVersion.Count); i++)
                         {
                             AddGridRow(Document.DocumentProperties[i].Name, currentDocVersion[i].Value);
                         }
