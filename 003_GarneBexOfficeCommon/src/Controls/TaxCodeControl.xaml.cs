@@ -353,18 +353,19 @@ namespace GarneBex.OfficeCommon.Controls
                      #region Subcodes Fetched
 
                      List<CodeSubcodeCombination> fetchedSubcode = new List<CodeSubcodeCombination>();
-                     // Each Tabbed or FormattedWithSubcodes load appends a TaxSubcode with key -1
-                     // to the shared TaxCodes, so "no subcode" selections can be matched and
-                     // ordered last. The index is one past the subcode count: with 3 subcodes it
-                     // becomes 4. Repeated loads append further entries.
+                     // Each Tabbed or FormattedWithSubcodes load adds a TaxSubcode with key -1
+                     // to a copy of the code's subcodes, so "no subcode" selections can be matched
+                     // and ordered last while the shared TaxCodes stay unchanged. The index is one
+                     // past the subcode count: with 3 subcodes it becomes 4.
                      int noSubcodeDI = code.Subcodes.Count + 1;
-                     code.Subcodes.Add(new TaxSubcode
+                     var subcodes = new List<TaxSubcode>(code.Subcodes);
+                     subcodes.Add(new TaxSubcode
                      {
                         TaxCodeKey = code.TaxCodeKey,
                         TaxCodeSubcodeKey = -1,
                         DisplayIndex = noSubcodeDI
                      });
-                     foreach (var subcode in code.Subcodes)
+                     foreach (var subcode in subcodes)
                      {
                         // Matching is on both code key and subcode key, so a saved selection with
                         // SubcodeKey -1 matches only the appended "no subcode" entry above.
@@ -396,6 +397,10 @@ namespace GarneBex.OfficeCommon.Controls
             }
          }
 
+         // Records the loaded layout so ResetSelections can tell whether a later format change
+         // crosses between layouts with and without subcodes.
+         _codeFormat = CurrentOptions.ReportFormat;
+
          // Zero is treated as "no format saved", so the combo keeps the index chosen in
          // BindReportFormat.
          if (CurrentOptions.ReportFormat != 0)
@@ -403,10 +408,6 @@ namespace GarneBex.OfficeCommon.Controls
             ComboBoxFormat.SelectedValue = CurrentOptions.ReportFormat;
          }
          SetSelectedCodeSubcodeText();
-
-         // Records the loaded layout so ResetSelections can tell whether a later format change
-         // crosses between layouts with and without subcodes.
-         _codeFormat = CurrentOptions.ReportFormat;
 
          if (CurrentOptions.SelectedCodeR1 != null && CurrentOptions.SelectedCodeR1.CodeKey != 0 && CurrentOptions.SelectedCodeR2 != null && CurrentOptions.SelectedCodeR2.CodeKey != 0 && CurrentOptions.ShowRange)
          {
