@@ -55,7 +55,7 @@ namespace GarneBex.OfficeCommon.Controls
 
         private void OnTaxCodesLoaded(ObservableCollection<TaxCode> e)
         {
-            PopulateCodeSubcodeCombinations(new Collection<TaxCode>(e));
+            PopulateCodeSubcodeCombinations(e != null ? new Collection<TaxCode>(e) : new Collection<TaxCode>());
         }
 
         private void GridResults_SizeChanged(object sender, SizeChangedEventArgs e)
