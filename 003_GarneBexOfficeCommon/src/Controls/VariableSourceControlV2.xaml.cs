@@ -1526,7 +1526,7 @@ namespace GarneBex.OfficeCommon.Controls
             {
                 // we want all of the fund code/subcode combinations that were previously found to be listed in the combo box
 
-                IEnumerable<FundComboBoxItemSource> fundCodSubcodes = null;
+                IEnumerable<FundComboBoxItemSource> fundCodSubcodes = Enumerable.Empty<FundComboBoxItemSource>();
 
                 if (CurrentFormula.FundFilterType == FundFilterType.FundCategory)
                 {
