@@ -519,7 +519,7 @@ namespace GarneBex.OfficeCommon.Services
                         BalanceDefinitionKey = 13,
                         BalanceDescription = Enumerations.BalanceType_Final,
                         ColumnType = TbFieldType.Balance,
-                        DisplayIndex = 5,
+                        DisplayIndex = 6,
                         DisplaySepDebitCredit = false,
                         IncludeTotals = false,
                         TbPeriodOffset = 0,
