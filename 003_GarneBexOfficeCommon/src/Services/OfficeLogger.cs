@@ -44,7 +44,7 @@ namespace GarneBex.OfficeCommon.Services
             var logFile = new FileInfo(_fullLogFilePath);
             // The length is in bytes, so this value is in kilobytes. Deletion happens only above
             // 1024 of those, about 1 MB.
-            if (ConvertKilobytesToMegabytes(logFile.Length) > 1024d)
+            if (logFile.Exists && ConvertKilobytesToMegabytes(logFile.Length) > 1024d)
             {
                 File.Delete(_fullLogFilePath);
             }
