@@ -74,7 +74,8 @@ namespace GarneBex.OfficeCommon.Services
                 {
                     // Stepping back one more period from the first period of the newer year lands
                     // on the year end of this prior year.
-                    yearEndDate = yearEndDate.AddYears(-1);
+                    yearEndDate = periodFrequency == PeriodFrequencyType.ThirteenPeriods
+                        ? yearEndDate.AddDays(-364) : yearEndDate.AddYears(-1);
                     periodEndDate = FindPriorPeriodDate(periodFrequency, periodEndDate, yearEndDate);
                     var periodStartDate = FindPriorPeriodDate(periodFrequency, periodEndDate, yearEndDate).AddDays(1);
                     // This first entry is the year end period of the prior year. The inner loop
@@ -308,9 +309,9 @@ namespace GarneBex.OfficeCommon.Services
             var yearPeriods = yearPeriodCollections[fiscalYearOffset].Value;
             var curPeriodOffset = GetCurPeriodOffset(yearPeriodCollections, curPeriod);
 
-            if (tbPeriodOffset == 0) {
+            if (tbPeriodOffset == 0 && curPeriodOffset < yearPeriods.Count) {
                 // This index is taken from whichever year holds the current period. A shorter
-                // target year can make it out of range and throw.
+                // target year falls back to its earliest period below.
                 return yearPeriods[curPeriodOffset];
             }
 
