@@ -55,13 +55,14 @@ namespace GarneBex.OfficeCommon.Services
             // If we got back rows for a grid config, then load them
             if (e.Count > 0)
             {
-                // Any non-empty result replaces the whole collection; an empty result only appends
-                // a default that is also saved to the database.
+                // Any non-empty result replaces the whole collection; an empty result replaces it
+                // with a default that is also saved to the database.
                 CreateConfigCollection(e);
             }
             // If we don't have any grid config records, default one.
             else
             {
+                ConfigCollection.Clear();
                 ConfigCollection.Add(CreateDefaultConfig(true));
             }
             
@@ -271,9 +272,10 @@ namespace GarneBex.OfficeCommon.Services
         public void UpdateDisplayIndexes()
         {
             var replacementConfigs = new Collection<TrialBalanceGridConfig>();
-            // The collection shares the same config objects, so blanking fields below also clears
-            // Description, DetailsXml and UserPreferences on the in-memory configs.
+            // The collection shares the same config objects, so the Description, DetailsXml and
+            // UserPreferences blanked below are restored on the in-memory configs afterwards.
             ConfigCollection.ForEach(replacementConfigs.Add);
+            var originals = replacementConfigs.Select(c => new[] { c.DetailsXml, c.Description, c.UserPreferences }).ToList();
 
             // We don't need to send the details, name nor user prefs
             foreach (var replc in replacementConfigs)
@@ -283,7 +285,19 @@ namespace GarneBex.OfficeCommon.Services
                 replc.UserPreferences = string.Empty;
             }
 
-            DataProvider.UpdateTbGridConfigBulk(replacementConfigs);
+            try
+            {
+                DataProvider.UpdateTbGridConfigBulk(replacementConfigs);
+            }
+            finally
+            {
+                for (var i = 0; i < replacementConfigs.Count; ++i)
+                {
+                    replacementConfigs[i].DetailsXml = originals[i][0];
+                    replacementConfigs[i].Description = originals[i][1];
+                    replacementConfigs[i].UserPreferences = originals[i][2];
+                }
+            }
         }
 
         #endregion
