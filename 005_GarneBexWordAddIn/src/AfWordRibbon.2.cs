@@ -44,7 +44,7 @@ namespace GarneBex.WordAddIn
             if (_tickmarks.Count == 0)
                 return;
 
-            int i = 1;
+            int i = 0;
             foreach (var t in _tickmarks)
             {
                 // Each tickmark fills the next placeholder slot in order, so the server list must
@@ -183,9 +183,10 @@ namespace GarneBex.WordAddIn
             Image image = Image.FromStream(stream);
             // Every tickmark is scaled to 16x16 whatever its source size.
             Image imgResized = new Bitmap(image, new Size(16, 16));
-            // AddPicture takes a file path, so the image goes through a file. The relative name
-            // resolves against the process working directory and is overwritten on each insert.
-            imgResized.Save("TickmarkImage.gif");
+            // AddPicture takes a file path, so the image goes through a file. The file sits in
+            // the temp folder and is overwritten on each insert.
+            string imagePath = Path.Combine(Path.GetTempPath(), "TickmarkImage.gif");
+            imgResized.Save(imagePath);
 
             if (selection != null)
             {
@@ -196,12 +197,13 @@ namespace GarneBex.WordAddIn
                     // Collapses the range to its end, so the tickmark goes after the selected text
                     // instead of replacing it.
                     range.Start = range.End;
+                    selection.Collapse(WdCollapseDirection.wdCollapseEnd);
                     range.InsertParagraph();
                     // The spaces and left moves around the picture keep the cursor next to the
                     // inserted tickmark.
                     selection.Text = " ";
                     selection.MoveLeft(); //move the cusor back one letter 
-                    selection.InlineShapes.AddPicture("TickmarkImage.gif", false, true, range);
+                    selection.InlineShapes.AddPicture(imagePath, false, true, range);
                     selection.Text = " ";
                     selection.MoveLeft();
                 }
