@@ -61,7 +61,7 @@ namespace GarneBex.ExcelAddIn
 			if (_tickmarks.Count == 0)
 				return;
 
-			int i = 1;
+			int i = 0;
 			foreach (var tickmark in _tickmarks)
 			{
 				RibbonButton button = _groupTickmarks.Items[i++] as RibbonButton;
