@@ -23,7 +23,7 @@ namespace GarneBex.ExcelAddIn
                 return;
             }
 
-            foreach (Hyperlink item in sheet.Hyperlinks)
+            foreach (Hyperlink item in sheet.Hyperlinks.Cast<Hyperlink>().ToList())
             {
                 var hyperlinkRow = item.Range.Row;
                 var hyperlinkColumn = item.Range.Column;
