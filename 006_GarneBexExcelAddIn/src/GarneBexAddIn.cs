@@ -421,10 +421,11 @@ namespace GarneBex.ExcelAddIn
             // id.
             var intId = Convert.ToInt32(splitName[3]);
             var wp = _officeDataProvider.LoadWorkpaper(intId);
-            // If the linked workpaper no longer exists on the server, the cell is removed.
+            // If the linked workpaper no longer exists on the server, the link name is removed
+            // and the cell is cleared.
             if(wp == null)
             {
-                curRange.Delete();
+                ClearWorkpaperRangeName(curRange);
                 return;
             }
             if (wp.Type == WorkpaperType.Excel)
@@ -1071,27 +1072,32 @@ namespace GarneBex.ExcelAddIn
                 var newRowIndex = curRow + reportTable.Rows.Count + 1;
                 var destRange = currentSheet.Range[string.Format("A{0}", newRowIndex), Missing.Value];
                 // Alerts are turned off so the cut does not stop on Excel confirmation prompts,
-                // and the old setting is restored afterwards. If an exception is thrown, the catch
-                // only logs it and the restore line is skipped.
+                // and the old setting is restored afterwards, even if an exception is thrown.
                 var tempDisplayAlerts = ThisApplication.DisplayAlerts;
                 ThisApplication.DisplayAlerts = false;
-                // Merge state is read before the cut because the cut can break merged cells.
-                // DBNull means the source held a mix of merged and unmerged cells, and that counts
-                // as merged here.
-                var wasMergedCell = sourceRange.MergeCells == DBNull.Value || ((bool)sourceRange.MergeCells);
-                sourceRange.Cut(destRange);
-                if (wasMergedCell)
+                try
                 {
-                    // If the source was merged before the cut and is not merged after it, the flag
-                    // is set. Refresh then shows the merged-cell warning once, after the whole
-                    // refresh has finished.
-                    var stillMerged = sourceRange.MergeCells == DBNull.Value || ((bool)sourceRange.MergeCells);
-                    if (!stillMerged)
+                    // Merge state is read before the cut because the cut can break merged cells.
+                    // DBNull means the source held a mix of merged and unmerged cells, and that counts
+                    // as merged here.
+                    var wasMergedCell = sourceRange.MergeCells == DBNull.Value || ((bool)sourceRange.MergeCells);
+                    sourceRange.Cut(destRange);
+                    if (wasMergedCell)
                     {
-                        this._hasMergedCellsUmerged = true;
+                        // If the source was merged before the cut and is not merged after it, the flag
+                        // is set. Refresh then shows the merged-cell warning once, after the whole
+                        // refresh has finished.
+                        var stillMerged = sourceRange.MergeCells == DBNull.Value || ((bool)sourceRange.MergeCells);
+                        if (!stillMerged)
+                        {
+                            this._hasMergedCellsUmerged = true;
+                        }
                     }
                 }
-                ThisApplication.DisplayAlerts = tempDisplayAlerts;
+                finally
+                {
+                    ThisApplication.DisplayAlerts = tempDisplayAlerts;
+                }
             }
 #pragma warning disable 168
             catch (Exception e)
@@ -1148,7 +1154,16 @@ namespace GarneBex.ExcelAddIn
 
                 }
             }
-            FillNamedRange(namedRange, tableName, currentSheet, reportTable);
+            try
+            {
+                FillNamedRange(namedRange, tableName, currentSheet, reportTable);
+            }
+            finally
+            {
+                // FillNamedRange turns screen updating off; it is turned back on even if the fill
+                // throws.
+                Application.ScreenUpdating = true;
+            }
             // Only ranges with the hidden system-type column for user-defined data need the
             // user-defined columns restored. Other ranges just get their last header width
             // adjusted.
@@ -1409,10 +1424,10 @@ namespace GarneBex.ExcelAddIn
                 return new DataTable();
             }
             var tableResult = new DataTable();
-            // The report XML is read as ASCII bytes, so any non-ASCII character in the payload
-            // turns into '?'. DTD processing and external resolution are turned off for the
+            // The report XML is read as UTF-8 bytes, so non-ASCII characters in the payload are
+            // kept. DTD processing and external resolution are turned off for the
             // reader.
-            var dataBytes = Encoding.ASCII.GetBytes(reportData);
+            var dataBytes = Encoding.UTF8.GetBytes(reportData);
             var memStream = new MemoryStream(dataBytes);
             var streamReader = new StreamReader(memStream);
             tableResult.ReadXml(XmlReader.Create(streamReader, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }));
@@ -1431,7 +1446,7 @@ namespace GarneBex.ExcelAddIn
                 foreach(var data in reportData)
                 {
                     var tableResult = new DataTable();
-                    var dataBytes = Encoding.ASCII.GetBytes(data);
+                    var dataBytes = Encoding.UTF8.GetBytes(data);
                     var memStream = new MemoryStream(dataBytes);
                     var streamReader = new StreamReader(memStream);
                     tableResult.ReadXml(XmlReader.Create(streamReader, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }));
