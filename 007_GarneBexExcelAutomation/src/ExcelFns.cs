@@ -72,12 +72,12 @@ namespace GarneBex.ExcelAutomation
         {
             if (!TryGetDataProvider())
             {
-                return Convert.ToDouble(_application.Caller.Text);
+                return Convert.ToDouble((object)_application.Caller.Value2);
             }
 
             if (!_garneBexDataProvider.IsTokenValid())
             {
-                return Convert.ToDouble(_application.Caller.Text);
+                return Convert.ToDouble((object)_application.Caller.Value2);
             }
 
             double result;
