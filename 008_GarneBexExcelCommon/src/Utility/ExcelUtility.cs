@@ -25,15 +25,15 @@ namespace GarneBex.ExcelCommon.Utility
                             range.NumberFormat = "#,##0.00";
                             break;
                         case "Reverse":
-                            // Replace strips every "=", including any inside the body; for
+                            // Only the leading "=" is stripped, so any inside the body stay; for
                             // "=AFAMOUNT(...)" the result is "=-(AFAMOUNT(...))".
-                            string rFormula = range.Formula.ToString().Replace("=","");
+                            string rFormula = range.Formula.ToString().TrimStart('=');
                             
                             range.Formula = "=-(" + rFormula + ")";
                             range.NumberFormat = "#,##0.00";
                             break;
                         case "Absolute":
-                            string aFormula = range.Formula.ToString().Replace("=", "");
+                            string aFormula = range.Formula.ToString().TrimStart('=');
 
                             range.Formula = "=ABS(" + aFormula + ")";
                             range.NumberFormat = "#,##0.00";
