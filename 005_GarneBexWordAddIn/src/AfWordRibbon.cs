@@ -209,11 +209,11 @@ namespace GarneBex.WordAddIn
             if (imageData == null) return;
 
           
-            // The image is scaled to 16 by 16 and saved under a relative name, so the file lands
-            // in the process working directory and is overwritten on every insert.
+            // The image is scaled to 16 by 16 and saved in the temp folder, where the file is
+            // overwritten on every insert.
             var bitmap = new Bitmap(Image.FromStream(new System.IO.MemoryStream(imageData)), 16, 16);
-            
-            bitmap.Save("TickmarkImage.gif");
+            var imagePath = Path.Combine(Path.GetTempPath(), "TickmarkImage.gif");
+            bitmap.Save(imagePath);
 
             
 
@@ -235,7 +235,7 @@ namespace GarneBex.WordAddIn
             selection.MoveLeft();
             
 
-            selection.InlineShapes.AddPicture("TickmarkImage.gif", false, true, range);
+            selection.InlineShapes.AddPicture(imagePath, false, true, range);
 
                 
                 

@@ -188,8 +188,8 @@ namespace GarneBex.ExcelAddIn
 			// Every tickmark is scaled to 16x16 so it fits a default-height cell, whatever size
 			// the server image is.
 			Bitmap tmpBitmap = new Bitmap(image, 16, 16);
-			// A relative name is saved in the process's current directory and overwritten on each
-			// call.
+			// The file is saved in the temp folder and overwritten on each call.
+			fileName = Path.Combine(Path.GetTempPath(), fileName);
 			tmpBitmap.Save(fileName);
 
 			// Not linked to the file but saved with the workbook, so the temp file can be

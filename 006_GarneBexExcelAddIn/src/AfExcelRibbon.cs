@@ -227,8 +227,9 @@ namespace GarneBex.ExcelAddIn
 			Image img = Image.FromStream(ms);
 			// Scales the image to 16 by 16 pixels so that it fits in a cell.
 			Image newImage = new Bitmap(img, 16, 16);
-			// AddPicture takes a file path, so the image is first written to a file, and each call
-			// overwrites it.
+			// AddPicture takes a file path, so the image is first written to a file in the temp
+			// folder, and each call overwrites it.
+			fileName = Path.Combine(Path.GetTempPath(), fileName);
 			newImage.Save(fileName);
 
 			// Places the picture 1 point right of the range's left edge and aligned with its top.
