@@ -51,6 +51,7 @@ namespace GarneBex.Tests
         [Theory]
         [InlineData("=AfText(\"BP<Engagement Name'Description><Text>\")")]
         [InlineData("=AfText(\"BP<Engagement End Date'Description><Text'CP'C'MM/dd/yyyy'>\")")]
+        [InlineData("=AfText(\"DP<Division Name'Description><Text>\")")]
         [InlineData("=AfAmount(\"NI<Calculation'Balance><Amount'Final'CY'P1'>\")")]
         [InlineData("=AfAmount(\"M3<100'01'Balance><Amount'Unadjusted'CP'C'>\")")]
         public void ParsedFormulaOfEachSourceRebuildsTheSameText(string text)
