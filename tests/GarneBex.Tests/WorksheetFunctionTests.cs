@@ -61,10 +61,12 @@ namespace GarneBex.Tests
         public void SignedOutTheFormulasDefaultValueComesBack()
         {
             var fns = Connect(new Application(), "old text");
+            var emptyCell = Connect(new Application(), null);
             SecurityService.Instance.LogOut();
 
             Assert.Equal("Acme", fns.AfText("BP<Engagement Name'Description><Text>~Acme~"));
             Assert.Equal("old text", fns.AfText("BP<Engagement Name'Description><Text>"));
+            Assert.Equal(0d, emptyCell.AfAmount(Cash));
         }
 
         [Fact]
