@@ -1646,29 +1646,33 @@ namespace GarneBex.ExcelAddIn
 
 				bool oldDisplayAlerts = ThisApplication.DisplayAlerts;
 				// Alerts are off so Excel does not stop the cut with a prompt. The saved setting
-				// is put back after the cut.
+				// is put back after the cut, even if the cut throws.
 				ThisApplication.DisplayAlerts = false;
-
-				object mergedCellStatus = targetRange.MergeCells;
-				// MergeCells returns DBNull when the range is partly merged, so both DBNull and
-				// true count as containing merged cells.
-				bool targetRangeContainsMergedCells = mergedCellStatus == System.DBNull.Value || (bool)mergedCellStatus;
-
-				targetRange.Cut(destinationRange);
-
-				if (targetRangeContainsMergedCells)
+				try
 				{
-					object mergedCellStatus1 = targetRange.MergeCells;
-					// If the range reported merged cells before the cut but not after, the flag is
-					// set. Refresh and EditCustomWorkpaper then show a single warning once their
-					// work is done.
-					if (!(mergedCellStatus1 == System.DBNull.Value || (bool)mergedCellStatus1))
+					object mergedCellStatus = targetRange.MergeCells;
+					// MergeCells returns DBNull when the range is partly merged, so both DBNull and
+					// true count as containing merged cells.
+					bool targetRangeContainsMergedCells = mergedCellStatus == System.DBNull.Value || (bool)mergedCellStatus;
+
+					targetRange.Cut(destinationRange);
+
+					if (targetRangeContainsMergedCells)
 					{
-						_hasMergedCellsUmerged = true;
+						object mergedCellStatus1 = targetRange.MergeCells;
+						// If the range reported merged cells before the cut but not after, the flag is
+						// set. Refresh and EditCustomWorkpaper then show a single warning once their
+						// work is done.
+						if (!(mergedCellStatus1 == System.DBNull.Value || (bool)mergedCellStatus1))
+						{
+							_hasMergedCellsUmerged = true;
+						}
 					}
 				}
-
-				ThisApplication.DisplayAlerts = oldDisplayAlerts;
+				finally
+				{
+					ThisApplication.DisplayAlerts = oldDisplayAlerts;
+				}
 			}
 			catch (Exception ex)
 			{
@@ -1754,7 +1758,16 @@ namespace GarneBex.ExcelAddIn
 			}
 
 
-			FillNamedRange(namedRange, tableName, excelSheet, reportTable);
+			try
+			{
+				FillNamedRange(namedRange, tableName, excelSheet, reportTable);
+			}
+			finally
+			{
+				// FillNamedRange turns screen updating off; it is turned back on even if the fill
+				// throws.
+				Application.ScreenUpdating = true;
+			}
 
 			// When the first read found no user-defined data, it is read again from the refreshed
 			// range. In that case no existing user data is carried over (false).
