@@ -202,10 +202,10 @@ namespace GarneBex.OfficeCommon.Controls
 				var formulaText = formulaBuilder.BuildExcelFormula(currentFormulaSummary);
 
 				// Only the first piece keeps its "=", so the joined text reads as a single
-				// formula. Replace removes every "=" in a later piece, not just the leading one.
+				// formula. A later piece loses only its leading "=", so any in its body stay.
 				if (i != 0)
 				{
-					formulaText = formulaText.Replace("=", "");
+					formulaText = formulaText.TrimStart('=');
 				}
 
 				fullText.Append(formulaText);
