@@ -3,7 +3,7 @@ using GarneBex.OfficeCommon.Services;
 
 namespace GarneBex.ExcelAddIn
 {
-    // The members that only the older copy of this class (GarneBexAddIn.cs, out of the build) held,
+    // The members that only the older copy of this class (GarneBexAddIn.OlderCopy.cs, out of the build) held,
     // and the add-in's start.
     public sealed partial class GarneBexAddIn
     {
