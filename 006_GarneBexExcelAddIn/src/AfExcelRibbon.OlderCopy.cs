@@ -79,7 +79,7 @@ namespace GarneBex.ExcelAddIn
 
 			// Hides the unused tickmark slots from index 29 down to the number loaded. With 5
 			// tickmarks, items 5 through 29 are hidden.
-			for (int j = 29; j >= _tickmarks.Count; --j)
+			for (int j = NumTickmarks - 1; j >= _tickmarks.Count; --j)
 				_groupTickmarks.Items[j].Visible = false;
 			_btnTickmarks.Visible = false;
 		}

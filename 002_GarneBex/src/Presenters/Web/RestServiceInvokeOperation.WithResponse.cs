@@ -292,8 +292,7 @@ namespace GarneBex.Presenters.Web
         /// </summary>
         public HttpResponseMessage SendAsyncClient(HttpRequestMessage request)
         {
-            var client = _connection;
-            var result = client.SendAsync(request).Result;
+            var result = _connection.SendAsync(request).Result;
             return result;
         }
     }
