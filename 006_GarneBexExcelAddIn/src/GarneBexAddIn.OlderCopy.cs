@@ -1154,16 +1154,7 @@ namespace GarneBex.ExcelAddIn
 
                 }
             }
-            try
-            {
-                FillNamedRange(namedRange, tableName, currentSheet, reportTable);
-            }
-            finally
-            {
-                // FillNamedRange turns screen updating off; it is turned back on even if the fill
-                // throws.
-                Application.ScreenUpdating = true;
-            }
+            FillNamedRange(namedRange, tableName, currentSheet, reportTable);
             // Only ranges with the hidden system-type column for user-defined data need the
             // user-defined columns restored. Other ranges just get their last header width
             // adjusted.
@@ -1205,129 +1196,136 @@ namespace GarneBex.ExcelAddIn
             var excelSheet = ((dynamic)Globals.Factory).GetVstoObject(currentSheet);
 
             Application.ScreenUpdating = false;
-            if (reportTable != null)
+            try
             {
-                MoveComments(namedRange, currentSheet, reportTable);
-            }
+                if (reportTable != null)
+                {
+                    MoveComments(namedRange, currentSheet, reportTable);
+                }
             
-            // This loop runs even when reportTable is null. FillNamedRange depends on
-            // RefreshNamedRange passing in a non-null table.
-            foreach(DataColumn column in reportTable.Columns)
-            {
-                // Underscores become spaces so that header names match the column names compared
-                // below, such as "$ Change" and "System Type".
-                column.ColumnName = column.ColumnName.Replace("_", " ");
-            }
-            using (var workbook = new XLWorkbook())
-                    {
-                        var worksheet = workbook.Worksheets.Add("Report");
-                        int reportTableDataRow;
-                        // ClosedXML lays the table out in a scratch sheet in memory. Fonts, number
-                        // formats and underlines are then copied cell by cell from that sheet into
-                        // the live Excel sheet. The data starts at scratch row 2, under a header
-                        // in row 1.
-                        ExcelTableGenerator.GenerateTableData(reportTable, worksheet, 1, null, out reportTableDataRow);
-                        // These helper columns drive the ClosedXML formatting. They are removed
-                        // after GenerateTableData has used them and before the headers are
-                        // written, so they never show up in the sheet.
-                        if (reportTable.Columns.Contains("RwTp"))
+                // This loop runs even when reportTable is null. FillNamedRange depends on
+                // RefreshNamedRange passing in a non-null table.
+                foreach(DataColumn column in reportTable.Columns)
+                {
+                    // Underscores become spaces so that header names match the column names compared
+                    // below, such as "$ Change" and "System Type".
+                    column.ColumnName = column.ColumnName.Replace("_", " ");
+                }
+                using (var workbook = new XLWorkbook())
                         {
-                            reportTable.Columns.Remove("RwTp");
-                        }
-                        if (reportTable.Columns.Contains("FmtMask"))
-                        {
-                            reportTable.Columns.Remove("FmtMask");
-                        }
-                        if(reportTable.Columns.Contains(WorkpaperIDColumn))
-                        {
-                            reportTable.Columns.Remove(WorkpaperIDColumn);
-                        }
-                        for(var i = 0; i < reportTable.Columns.Count; i++)
-                        {
-                                Microsoft.Office.Interop.Excel.Range curRange = currentSheet.Cells[curRow, curCol + i];
-                                curRange.NumberFormat = "@";
-                                curRange.Value = reportTable.Columns[i].ColumnName;
-                                curRange.Font.Bold = true;
-                                curRange.Borders[(ExcelApp.XlBordersIndex)ExcelApp.Constants.xlBottom].LineStyle = ExcelApp.XlLineStyle.xlContinuous;
-                                curRange.WrapText = true;
-                        }
-                        for (var rowIncr = 1; rowIncr <= reportTable.Rows.Count; rowIncr++)
-                        {
-                            for (var colIncr = 0; colIncr < reportTable.Columns.Count; colIncr++)
+                            var worksheet = workbook.Worksheets.Add("Report");
+                            int reportTableDataRow;
+                            // ClosedXML lays the table out in a scratch sheet in memory. Fonts, number
+                            // formats and underlines are then copied cell by cell from that sheet into
+                            // the live Excel sheet. The data starts at scratch row 2, under a header
+                            // in row 1.
+                            ExcelTableGenerator.GenerateTableData(reportTable, worksheet, 1, null, out reportTableDataRow);
+                            // These helper columns drive the ClosedXML formatting. They are removed
+                            // after GenerateTableData has used them and before the headers are
+                            // written, so they never show up in the sheet.
+                            if (reportTable.Columns.Contains("RwTp"))
                             {
-                                // The scratch sheet is 1-based and has its header in row 1, so
-                                // data row rowIncr is at scratch row rowIncr+1 and column colIncr
-                                // is at column colIncr+1.
-                                var worksheetCell = worksheet.Cell(rowIncr + 1, colIncr + 1);
-                                ExcelApp.Range curRange = currentSheet.Cells[curRow + rowIncr, curCol + colIncr];
-                                if (reportTable.Columns[colIncr].ColumnName == Tickmark)
+                                reportTable.Columns.Remove("RwTp");
+                            }
+                            if (reportTable.Columns.Contains("FmtMask"))
+                            {
+                                reportTable.Columns.Remove("FmtMask");
+                            }
+                            if(reportTable.Columns.Contains(WorkpaperIDColumn))
+                            {
+                                reportTable.Columns.Remove(WorkpaperIDColumn);
+                            }
+                            for(var i = 0; i < reportTable.Columns.Count; i++)
+                            {
+                                    Microsoft.Office.Interop.Excel.Range curRange = currentSheet.Cells[curRow, curCol + i];
+                                    curRange.NumberFormat = "@";
+                                    curRange.Value = reportTable.Columns[i].ColumnName;
+                                    curRange.Font.Bold = true;
+                                    curRange.Borders[(ExcelApp.XlBordersIndex)ExcelApp.Constants.xlBottom].LineStyle = ExcelApp.XlLineStyle.xlContinuous;
+                                    curRange.WrapText = true;
+                            }
+                            for (var rowIncr = 1; rowIncr <= reportTable.Rows.Count; rowIncr++)
+                            {
+                                for (var colIncr = 0; colIncr < reportTable.Columns.Count; colIncr++)
                                 {
-                                    // The tickmark collection is fetched again for every tickmark
-                                    // cell.
-                                    var tickmarks = this._officeDataProvider.GetTickmarksCollection();
-                                    AddTickmarks(currentSheet, reportTable, rowIncr, colIncr, curRange, tickmarks);
-                                }
-                                else
-                                {
-                                    curRange.Font.Bold = worksheetCell.Style.Font.Bold;
-                                    var columnType = reportTable.Columns[colIncr].DataType;
-                                    // Numeric or untyped columns, and the two variance columns,
-                                    // get the accounting format taken from ClosedXML.
-                                    if(columnType == typeof(double) || columnType == typeof(object) || columnType == typeof(decimal) || reportTable.Columns[colIncr].ColumnName == DollarVarianceColumn
-                                        || reportTable.Columns[colIncr].ColumnName == PercentageVarianceColumn)
+                                    // The scratch sheet is 1-based and has its header in row 1, so
+                                    // data row rowIncr is at scratch row rowIncr+1 and column colIncr
+                                    // is at column colIncr+1.
+                                    var worksheetCell = worksheet.Cell(rowIncr + 1, colIncr + 1);
+                                    ExcelApp.Range curRange = currentSheet.Cells[curRow + rowIncr, curCol + colIncr];
+                                    if (reportTable.Columns[colIncr].ColumnName == Tickmark)
                                     {
-                                        curRange.NumberFormat = GetNumberFormatFromClosedXmlFormat(worksheetCell.Style.NumberFormat.ToString());
-                                    }                                    
-                                    else if(reportTable.Columns[colIncr].ColumnName != "System Type"
-                                        && reportTable.Columns[colIncr].ColumnName != "Account"
-                                            && reportTable.Columns[colIncr].ColumnName != "Description"
-                                            && reportTable.Columns[colIncr].ColumnName != "Code"
-                                        && columnType == typeof(string))
-                                    {
-                                        // String columns other than these four identifier columns
-                                        // get the General format. The four listed columns fall
-                                        // through to text ("@"), which keeps values such as
-                                        // account codes exactly as they are.
-                                        curRange.NumberFormat = "General";
+                                        // The tickmark collection is fetched again for every tickmark
+                                        // cell.
+                                        var tickmarks = this._officeDataProvider.GetTickmarksCollection();
+                                        AddTickmarks(currentSheet, reportTable, rowIncr, colIncr, curRange, tickmarks);
                                     }
                                     else
                                     {
-                                        curRange.NumberFormat = "@";
-                                    }
-                                    curRange.Value = worksheetCell.Value;
-                                    // Underline styles are copied for every table except the chart
-                                    // of accounts.
-                                    if(!reportTable.TableName.Contains(CoATableName))
-                                    {
-                                        switch(worksheetCell.Style.Font.Underline)
+                                        curRange.Font.Bold = worksheetCell.Style.Font.Bold;
+                                        var columnType = reportTable.Columns[colIncr].DataType;
+                                        // Numeric or untyped columns, and the two variance columns,
+                                        // get the accounting format taken from ClosedXML.
+                                        if(columnType == typeof(double) || columnType == typeof(object) || columnType == typeof(decimal) || reportTable.Columns[colIncr].ColumnName == DollarVarianceColumn
+                                            || reportTable.Columns[colIncr].ColumnName == PercentageVarianceColumn)
                                         {
-                                            case XLFontUnderlineValues.Double:
-                                                curRange.Font.Underline = ExcelApp.XlUnderlineStyle.xlUnderlineStyleDouble;
-                                                break;
-                                            case XLFontUnderlineValues.Single:
-                                                curRange.Font.Underline = ExcelApp.XlUnderlineStyle.xlUnderlineStyleSingle;
-                                                break;
-                                            case XLFontUnderlineValues.DoubleAccounting:
-                                                curRange.Font.Underline = ExcelApp.XlUnderlineStyle.xlUnderlineStyleDoubleAccounting;
-                                                break;
-                                            case XLFontUnderlineValues.SingleAccounting:
-                                                curRange.Font.Underline = ExcelApp.XlUnderlineStyle.xlUnderlineStyleSingleAccounting;
-                                                break;
-                                            case XLFontUnderlineValues.None:
-                                                curRange.Font.Underline = ExcelApp.XlUnderlineStyle.xlUnderlineStyleNone;
-                                                break;
+                                            curRange.NumberFormat = GetNumberFormatFromClosedXmlFormat(worksheetCell.Style.NumberFormat.ToString());
+                                        }                                    
+                                        else if(reportTable.Columns[colIncr].ColumnName != "System Type"
+                                            && reportTable.Columns[colIncr].ColumnName != "Account"
+                                                && reportTable.Columns[colIncr].ColumnName != "Description"
+                                                && reportTable.Columns[colIncr].ColumnName != "Code"
+                                            && columnType == typeof(string))
+                                        {
+                                            // String columns other than these four identifier columns
+                                            // get the General format. The four listed columns fall
+                                            // through to text ("@"), which keeps values such as
+                                            // account codes exactly as they are.
+                                            curRange.NumberFormat = "General";
+                                        }
+                                        else
+                                        {
+                                            curRange.NumberFormat = "@";
+                                        }
+                                        curRange.Value = worksheetCell.Value;
+                                        // Underline styles are copied for every table except the chart
+                                        // of accounts.
+                                        if(!reportTable.TableName.Contains(CoATableName))
+                                        {
+                                            switch(worksheetCell.Style.Font.Underline)
+                                            {
+                                                case XLFontUnderlineValues.Double:
+                                                    curRange.Font.Underline = ExcelApp.XlUnderlineStyle.xlUnderlineStyleDouble;
+                                                    break;
+                                                case XLFontUnderlineValues.Single:
+                                                    curRange.Font.Underline = ExcelApp.XlUnderlineStyle.xlUnderlineStyleSingle;
+                                                    break;
+                                                case XLFontUnderlineValues.DoubleAccounting:
+                                                    curRange.Font.Underline = ExcelApp.XlUnderlineStyle.xlUnderlineStyleDoubleAccounting;
+                                                    break;
+                                                case XLFontUnderlineValues.SingleAccounting:
+                                                    curRange.Font.Underline = ExcelApp.XlUnderlineStyle.xlUnderlineStyleSingleAccounting;
+                                                    break;
+                                                case XLFontUnderlineValues.None:
+                                                    curRange.Font.Underline = ExcelApp.XlUnderlineStyle.xlUnderlineStyleNone;
+                                                    break;
+                                            }
                                         }
                                     }
                                 }
                             }
-                        }
-                        // The name is re-added to cover the header plus all data rows, so its
-                        // height follows the new row count. For example, starting at C5 with 10
-                        // rows and 4 columns gives C5:F15.
-                        ExcelApp.Range appRange = excelSheet.Range[excelSheet.Cells[curRow, curCol], excelSheet.Cells[curRow + reportTable.Rows.Count, (curCol + reportTable.Columns.Count) - 1]];
-                        ThisApplication.ActiveWorkbook.Names.Add(tableName, appRange, Missing.Value, Missing.Value, Missing.Value,
-                                                                Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
-                        Application.ScreenUpdating = true;
+                            // The name is re-added to cover the header plus all data rows, so its
+                            // height follows the new row count. For example, starting at C5 with 10
+                            // rows and 4 columns gives C5:F15.
+                            ExcelApp.Range appRange = excelSheet.Range[excelSheet.Cells[curRow, curCol], excelSheet.Cells[curRow + reportTable.Rows.Count, (curCol + reportTable.Columns.Count) - 1]];
+                            ThisApplication.ActiveWorkbook.Names.Add(tableName, appRange, Missing.Value, Missing.Value, Missing.Value,
+                                                                    Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
+                }
+            }
+            finally
+            {
+                // Screen updating is turned back on even if the fill throws.
+                Application.ScreenUpdating = true;
             }
         }
 

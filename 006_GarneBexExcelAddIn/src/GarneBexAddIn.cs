@@ -1758,16 +1758,7 @@ namespace GarneBex.ExcelAddIn
 			}
 
 
-			try
-			{
-				FillNamedRange(namedRange, tableName, excelSheet, reportTable);
-			}
-			finally
-			{
-				// FillNamedRange turns screen updating off; it is turned back on even if the fill
-				// throws.
-				Application.ScreenUpdating = true;
-			}
+			FillNamedRange(namedRange, tableName, excelSheet, reportTable);
 
 			// When the first read found no user-defined data, it is read again from the refreshed
 			// range. In that case no existing user data is carried over (false).
@@ -1820,138 +1811,142 @@ namespace GarneBex.ExcelAddIn
 			Worksheet worksheet = Globals.Factory.GetVstoObject(currentSheet);
 
 			Application.ScreenUpdating = false;
-
-			// See if there is content below the named range that is not part of the report, in such case, we need to push
-			// the not report related data further to avoid pushing it back
-			if (reportTable != null)
+			try
 			{
-				MoveComments(namedRange, currentSheet, reportTable);
-			}
+				// See if there is content below the named range that is not part of the report, in such case, we need to push
+				// the not report related data further to avoid pushing it back
+				if (reportTable != null)
+				{
+					MoveComments(namedRange, currentSheet, reportTable);
+				}
 
-			// This will ensure to revert back to the orginial text pre stamping
-			foreach (DataColumn dataColumn in reportTable.Columns)
-			{
-				dataColumn.ColumnName = dataColumn.ColumnName.Replace("_", " ");
-			}
+				// This will ensure to revert back to the orginial text pre stamping
+				foreach (DataColumn dataColumn in reportTable.Columns)
+				{
+					dataColumn.ColumnName = dataColumn.ColumnName.Replace("_", " ");
+				}
 
-			// ClosedXML builds a formatted copy of the table in memory. Its fonts, number formats
-			// and underlines are then copied cell by cell onto the live sheet.
-			IXLWorksheet reportTableWorkSheet = new XLWorkbook().Worksheets.Add("Report");
-			int reportHeaders;
-			ExcelTableGenerator.GenerateTableData(reportTable, reportTableWorkSheet, 1, null, out reportHeaders);
+				// ClosedXML builds a formatted copy of the table in memory. Its fonts, number formats
+				// and underlines are then copied cell by cell onto the live sheet.
+				IXLWorksheet reportTableWorkSheet = new XLWorkbook().Worksheets.Add("Report");
+				int reportHeaders;
+				ExcelTableGenerator.GenerateTableData(reportTable, reportTableWorkSheet, 1, null, out reportHeaders);
 
-			// The Row type and FmtMask will not need to be returned to the view worksheet since we don't want to show those
-			if (reportTable.Columns.Contains("RwTp"))
-			{
-				reportTable.Columns.Remove("RwTp");
-			}
+				// The Row type and FmtMask will not need to be returned to the view worksheet since we don't want to show those
+				if (reportTable.Columns.Contains("RwTp"))
+				{
+					reportTable.Columns.Remove("RwTp");
+				}
 
-			if (reportTable.Columns.Contains("FmtMask"))
-			{
-				reportTable.Columns.Remove("FmtMask");
-			}
+				if (reportTable.Columns.Contains("FmtMask"))
+				{
+					reportTable.Columns.Remove("FmtMask");
+				}
 
-			if (reportTable.Columns.Contains(WorkpaperIDColumn))
-			{
-				reportTable.Columns.Remove(WorkpaperIDColumn);
-			}
+				if (reportTable.Columns.Contains(WorkpaperIDColumn))
+				{
+					reportTable.Columns.Remove(WorkpaperIDColumn);
+				}
 
-			for (int colIndexOffset = 0; colIndexOffset < reportTable.Columns.Count; colIndexOffset++)
-			{
-				var cell = currentSheet.Cells[rowIndex, (colIndex + colIndexOffset)];
-
-				cell.NumberFormat = "@";
-
-				cell.Value = (reportTable.Columns[colIndexOffset].ColumnName);
-
-				cell.Font.Bold = true;
-				cell.Borders[(XlBordersIndex)Constants.xlBottom].LineStyle = XlLineStyle.xlContinuous;
-				cell.WrapText = true;
-			}
-
-			for (int rowIndexOffset = 1; rowIndexOffset <= reportTable.Rows.Count; rowIndexOffset++)
-			{
 				for (int colIndexOffset = 0; colIndexOffset < reportTable.Columns.Count; colIndexOffset++)
 				{
-					// GenerateTableData starts at row 1 with the header, so data row N sits at
-					// ClosedXML row N + 1 and column N at column N + 1, both 1-based.
-					IXLCell xLCell = reportTableWorkSheet.Cell(rowIndexOffset + 1, colIndexOffset + 1);
+					var cell = currentSheet.Cells[rowIndex, (colIndex + colIndexOffset)];
 
-					Microsoft.Office.Interop.Excel.Range curRange = currentSheet.Cells[(rowIndex + rowIndexOffset), (colIndex + colIndexOffset)];
+					cell.NumberFormat = "@";
 
-					if (reportTable.Columns[colIndexOffset].ColumnName == Tickmark)
+					cell.Value = (reportTable.Columns[colIndexOffset].ColumnName);
+
+					cell.Font.Bold = true;
+					cell.Borders[(XlBordersIndex)Constants.xlBottom].LineStyle = XlLineStyle.xlContinuous;
+					cell.WrapText = true;
+				}
+
+				for (int rowIndexOffset = 1; rowIndexOffset <= reportTable.Rows.Count; rowIndexOffset++)
+				{
+					for (int colIndexOffset = 0; colIndexOffset < reportTable.Columns.Count; colIndexOffset++)
 					{
-						Collection<Tickmark> tickmarks = _officeDataProvider.GetTickmarksCollection();
+						// GenerateTableData starts at row 1 with the header, so data row N sits at
+						// ClosedXML row N + 1 and column N at column N + 1, both 1-based.
+						IXLCell xLCell = reportTableWorkSheet.Cell(rowIndexOffset + 1, colIndexOffset + 1);
 
-						AddTickmarks(currentSheet, reportTable, rowIndexOffset, colIndexOffset, curRange, tickmarks);
-					}
-					else
-					{
-						curRange.Font.Bold = xLCell.Style.Font.Bold;
+						Microsoft.Office.Interop.Excel.Range curRange = currentSheet.Cells[(rowIndex + rowIndexOffset), (colIndex + colIndexOffset)];
 
-						Type colType = reportTable.Columns[colIndexOffset].DataType;
-
-						// Numeric, object-typed and variance columns take an accounting format
-						// from the generated cell. Plain string columns get General, and the named
-						// identifier columns are kept as text.
-						if (colType == typeof(double) || colType == typeof(object) || colType == typeof(decimal) || reportTable.Columns[colIndexOffset].ColumnName == CurrencyVarianceColumn || reportTable.Columns[colIndexOffset].ColumnName == PercentageVarianceColumn)
+						if (reportTable.Columns[colIndexOffset].ColumnName == Tickmark)
 						{
-							curRange.NumberFormat = GetNumberFormatFromClosedXmlFormat(xLCell.Style.NumberFormat.ToString());
-						}
-						else if (reportTable.Columns[colIndexOffset].ColumnName != "System Type" && reportTable.Columns[colIndexOffset].ColumnName != "Account" && reportTable.Columns[colIndexOffset].ColumnName != "Description" && reportTable.Columns[colIndexOffset].ColumnName != "Code" && reportTable.Columns[colIndexOffset].ColumnName != "Workpaper Reference" && colType == typeof(string))
-						{
-							curRange.NumberFormat = "General";
+							Collection<Tickmark> tickmarks = _officeDataProvider.GetTickmarksCollection();
+
+							AddTickmarks(currentSheet, reportTable, rowIndexOffset, colIndexOffset, curRange, tickmarks);
 						}
 						else
 						{
-							curRange.NumberFormat = "@";
-						}
+							curRange.Font.Bold = xLCell.Style.Font.Bold;
 
-						if (reportTable.Columns[colIndexOffset].ColumnName != "System Type")
-						{
-							curRange.WrapText = true;
-						}
+							Type colType = reportTable.Columns[colIndexOffset].DataType;
 
-						curRange.Value = (xLCell.Value);
-
-
-						if (!reportTable.TableName.Contains(CoATableName))
-						{
-							switch (xLCell.Style.Font.Underline)
+							// Numeric, object-typed and variance columns take an accounting format
+							// from the generated cell. Plain string columns get General, and the named
+							// identifier columns are kept as text.
+							if (colType == typeof(double) || colType == typeof(object) || colType == typeof(decimal) || reportTable.Columns[colIndexOffset].ColumnName == CurrencyVarianceColumn || reportTable.Columns[colIndexOffset].ColumnName == PercentageVarianceColumn)
 							{
-								case XLFontUnderlineValues.Double:
-									curRange.Font.Underline = XlUnderlineStyle.xlUnderlineStyleDouble;
-									break;
-								case XLFontUnderlineValues.Single:
-									curRange.Font.Underline = XlUnderlineStyle.xlUnderlineStyleSingle;
-									break;
-								case XLFontUnderlineValues.DoubleAccounting:
-									curRange.Font.Underline = XlUnderlineStyle.xlUnderlineStyleDoubleAccounting;
-									break;
-								case XLFontUnderlineValues.SingleAccounting:
-									curRange.Font.Underline = XlUnderlineStyle.xlUnderlineStyleSingleAccounting;
-									break;
-								case XLFontUnderlineValues.None:
-									curRange.Font.Underline = XlUnderlineStyle.xlUnderlineStyleNone;
-									break;
+								curRange.NumberFormat = GetNumberFormatFromClosedXmlFormat(xLCell.Style.NumberFormat.ToString());
 							}
+							else if (reportTable.Columns[colIndexOffset].ColumnName != "System Type" && reportTable.Columns[colIndexOffset].ColumnName != "Account" && reportTable.Columns[colIndexOffset].ColumnName != "Description" && reportTable.Columns[colIndexOffset].ColumnName != "Code" && reportTable.Columns[colIndexOffset].ColumnName != "Workpaper Reference" && colType == typeof(string))
+							{
+								curRange.NumberFormat = "General";
+							}
+							else
+							{
+								curRange.NumberFormat = "@";
+							}
+
+							if (reportTable.Columns[colIndexOffset].ColumnName != "System Type")
+							{
+								curRange.WrapText = true;
+							}
+
+							curRange.Value = (xLCell.Value);
+
+
+							if (!reportTable.TableName.Contains(CoATableName))
+							{
+								switch (xLCell.Style.Font.Underline)
+								{
+									case XLFontUnderlineValues.Double:
+										curRange.Font.Underline = XlUnderlineStyle.xlUnderlineStyleDouble;
+										break;
+									case XLFontUnderlineValues.Single:
+										curRange.Font.Underline = XlUnderlineStyle.xlUnderlineStyleSingle;
+										break;
+									case XLFontUnderlineValues.DoubleAccounting:
+										curRange.Font.Underline = XlUnderlineStyle.xlUnderlineStyleDoubleAccounting;
+										break;
+									case XLFontUnderlineValues.SingleAccounting:
+										curRange.Font.Underline = XlUnderlineStyle.xlUnderlineStyleSingleAccounting;
+										break;
+									case XLFontUnderlineValues.None:
+										curRange.Font.Underline = XlUnderlineStyle.xlUnderlineStyleNone;
+										break;
+								}
+							}
+
 						}
 
 					}
-
 				}
+
+				// The workbook name is redefined to fit the new table: the header row plus Rows.Count
+				// rows, and Columns.Count columns. For example, with a start at C5, 20 rows and 4
+				// columns, it covers C5:F25. Adding an existing name replaces its reference.
+				var lc = ((Microsoft.Office.Tools.Excel.Worksheet)worksheet).Range[currentSheet.Cells[rowIndex, colIndex], currentSheet.Cells[rowIndex + reportTable.Rows.Count, colIndex + reportTable.Columns.Count - 1]];
+				ThisApplication.ActiveWorkbook.Names.Add(tableName, lc,
+					missing, missing, missing, missing, missing, missing, missing, missing, missing);
 			}
-
-			// The workbook name is redefined to fit the new table: the header row plus Rows.Count
-			// rows, and Columns.Count columns. For example, with a start at C5, 20 rows and 4
-			// columns, it covers C5:F25. Adding an existing name replaces its reference.
-			var lc = ((Microsoft.Office.Tools.Excel.Worksheet)worksheet).Range[currentSheet.Cells[rowIndex, colIndex], currentSheet.Cells[rowIndex + reportTable.Rows.Count, colIndex + reportTable.Columns.Count - 1]];
-			ThisApplication.ActiveWorkbook.Names.Add(tableName, lc,
-				missing, missing, missing, missing, missing, missing, missing, missing, missing);
-
-			// Screen updating was turned off before the move and the fill; it is turned back on
-			// here.
-			Application.ScreenUpdating = true;
+			finally
+			{
+				// Screen updating was turned off before the move and the fill; it is turned back on
+				// here, even if the fill throws.
+				Application.ScreenUpdating = true;
+			}
 		}
 
 		private static void AddTickmarks(Microsoft.Office.Interop.Excel.Worksheet currentSheet, DataTable reportTable, int rowIndexOffset, int colIndexOffset, Microsoft.Office.Interop.Excel.Range curRange, Collection<Tickmark> tickmarks)
