@@ -15,6 +15,7 @@ using Range = Microsoft.Office.Interop.Excel.Range;
 using WkSheet = Microsoft.Office.Interop.Excel.Worksheet;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 
 namespace GarneBex.ExcelAddIn
 {
@@ -238,7 +239,8 @@ namespace GarneBex.ExcelAddIn
 
             foreach (Microsoft.Office.Interop.Excel.Worksheet officeSheet in wb.Sheets)
             {
-                foreach (Microsoft.Office.Interop.Excel.ListObject list in officeSheet.ListObjects)
+                // The tables are listed first, since unlisting one shifts the sheet's collection.
+                foreach (Microsoft.Office.Interop.Excel.ListObject list in officeSheet.ListObjects.Cast<Microsoft.Office.Interop.Excel.ListObject>().ToList())
                 {
                     if (list.Name.StartsWith("AfTable_"))
                     {

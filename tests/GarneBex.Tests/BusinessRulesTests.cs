@@ -3,6 +3,8 @@ using System.Linq;
 using System.Xml.Linq;
 using GarneBex.BusinessObjects.Enumerations;
 using GarneBex.BusinessObjects.Office;
+using GarneBex.BusinessObjects.TrialBalance;
+using GarneBex.BusinessObjects.TrialBalance.AccountGroupings;
 using GarneBex.BusinessObjects.TrialBalance.Filter;
 using GarneBex.BusinessObjects.TrialBalance.GridConfig;
 using GarneBex.Services.TrialBalance;
@@ -57,6 +59,46 @@ namespace GarneBex.Tests
         {
             var detail = QueryOn(TbFieldType.AccountDescription, FilterFieldComparisonIndex.Contains, "a_b%[").FilterDetails[0];
             Assert.Equal(" like '%a[_]b[%][[]%' ", detail.GetComparisonSqlText());
+        }
+
+        [Fact]
+        public void IsAndRangeOnTextTakeTheTypedValuesLiterallyOnEveryCall()
+        {
+            var detail = QueryOn(TbFieldType.AccountNumber, FilterFieldComparisonIndex.Is, "10*").FilterDetails[0];
+            Assert.Equal(" like '10*' ", detail.GetComparisonSqlText());
+
+            detail = QueryOn(TbFieldType.AccountDescription, FilterFieldComparisonIndex.IsBetween, "O'Neil", "Z").FilterDetails[0];
+            Assert.Equal(" between 'O''Neil' and 'Z' ", detail.GetComparisonSqlText());
+            Assert.Equal(" between 'O''Neil' and 'Z' ", detail.GetComparisonSqlText());
+            Assert.Equal("O'Neil", detail.BaseComparisonValue);
+
+            // A detail without a comparison copied over one that has it.
+            detail.Copy(new FilterDetail());
+            Assert.Null(detail.Comparison);
+        }
+
+        [Fact]
+        public void BalanceFilterWritesTheNumberAndNeedsAComparison()
+        {
+            Assert.Equal(" > 1000 ", QueryOn(TbFieldType.Balance, FilterFieldComparisonIndex.IsGreaterThan, "1,000").FilterDetails[0].GetComparisonSqlText());
+
+            var detail = QueryOn(TbFieldType.Balance, FilterFieldComparisonIndex.IsGreaterThan, "100").FilterDetails[0];
+            detail.Comparison = null;
+            Assert.Equal(string.Empty, detail.GetComparisonSqlText());
+        }
+
+        [Fact]
+        public void CopiedMappingAndLacerteGroupingCarryTheirCodesAndBaseFields()
+        {
+            var mapping = new AccountTypeMapping();
+            mapping.Copy(new AccountTypeMapping { Code = "100", CodeDescription = "Cash", Subcode = "01", SubcodeDescription = "Petty", CodeKey = 4 });
+            Assert.Equal(new object[] { "100", "Cash", "01", "Petty", 4 },
+                new object[] { mapping.Code, mapping.CodeDescription, mapping.Subcode, mapping.SubcodeDescription, mapping.CodeKey });
+
+            var grouping = new LacerteTaxCodeGrouping();
+            grouping.Copy(new LacerteTaxCodeGrouping { TaxCodeGroupingKey = 9, Description = "1065" });
+            Assert.Equal(9, grouping.TaxCodeGroupingKey);
+            Assert.Equal("1065", grouping.Description);
         }
 
         [Fact]

@@ -54,6 +54,7 @@ namespace GarneBex.Tests
         [InlineData("=AfText(\"DP<Division Name'Description><Text>\")")]
         [InlineData("=AfAmount(\"NI<Calculation'Balance><Amount'Final'CY'P1'>\")")]
         [InlineData("=AfAmount(\"M3<100'01'Balance><Amount'Unadjusted'CP'C'>\")")]
+        [InlineData("=AfAmount(\"AN<1010'Balance><Amount'Unadjusted'CP'C'><Filter'range'1000'to'1999>\")")]
         public void ParsedFormulaOfEachSourceRebuildsTheSameText(string text)
         {
             var parsed = ExcelFormulaBuilder.ConvertTextFormulaToSummary(text);

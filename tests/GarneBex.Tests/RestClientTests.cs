@@ -122,6 +122,20 @@ namespace GarneBex.Tests
             }
         }
 
+        [Fact]
+        public void AsyncPostThatCannotConnectReportsTheErrorToItsListener()
+        {
+            // The service's address, with nothing listening there any more.
+            new OneRequestServer(200, "").Dispose();
+            var reported = new System.Threading.ManualResetEventSlim();
+            bool? succeeded = null;
+
+            new RestServiceInvokeOperation<int>("t", (s, e) => { succeeded = e.Data; reported.Set(); }).Post("x", 1);
+
+            Assert.True(reported.Wait(20000));
+            Assert.False(succeeded);
+        }
+
         [Theory]
         [InlineData(401, GarneBexErrorType.InvalidAuthenticationGuid)]
         [InlineData(403, GarneBexErrorType.UserAuthenticationFailed)]

@@ -43,7 +43,7 @@ namespace GarneBex.BusinessObjects.Office
             // Any value type that is not Balance, Debit or Credit is reported as text, including
             // unknown types.
             bool isAmountType = IsAmountResultType(FormulaValueType);
-            return new OfficeFormulaSummary()
+            var ofs = new OfficeFormulaSummary()
             {
                 DataSourceInfo = new FormulaDataSourceInfo()
                 {
@@ -60,6 +60,11 @@ namespace GarneBex.BusinessObjects.Office
                 Year = Year,
                 DivisionDisplayName = DivisionDisplayName
             };
+
+            this.SetAccountFilter(ofs);
+            this.SetFundFilter(ofs);
+
+            return ofs;
         }
 
         public override int GetBalanceIndex(Collection<BalanceDefinition> balanceDefinitions, bool consolidatedType)

@@ -10,11 +10,12 @@ namespace GarneBex.BusinessObjects.TrialBalance
         public ObservableCollection<LacerteTaxCode> Codes { get; set; }
 
         /// <summary>
-        /// Copies only this class's Codes list. The base grouping fields are left alone, and a null
-        /// source Codes list gives an empty list.
+        /// Copies the base grouping fields, then this class's Codes list when the source is a
+        /// LacerteTaxCodeGrouping; a null source Codes list gives an empty list.
         /// </summary>
         public override void Copy(BusinessObjects.UserInterface.BusinessObjectBase sourceObject)
         {
+            base.Copy(sourceObject);
             var source = sourceObject as LacerteTaxCodeGrouping;
             if (source == null) return;
             Codes = new ObservableCollection<LacerteTaxCode>();

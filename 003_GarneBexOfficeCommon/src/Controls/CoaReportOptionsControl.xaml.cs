@@ -45,12 +45,12 @@ namespace GarneBex.OfficeCommon.Controls
 
         public void Load()
         {
-            // Order matters: grouping schedules must be in the combo before balance definitions,
-            // because loading those runs FinishInitialization, which checks the grouping item
-            // count.
+            // Order matters: grouping schedules and sort orders must be in their combos before
+            // balance definitions, because loading those runs FinishInitialization, which checks
+            // the grouping item count and selects the sort order.
             GroupingSchedulesLoaded(DataProvider.LoadBinderLevelGroupingSchedules(CurrentBinder.Id));
-            BalanceDefinitionsLoaded(DataProvider.LoadBalanceDefinitions());
             LoadSortOrderOptions();
+            BalanceDefinitionsLoaded(DataProvider.LoadBalanceDefinitions());
             // Divisions load last, after ReportOptions has been set, since their handler reads
             // DivisionsSelected from it.
             if (CurrentBinder.IsDivision) // Loaded the activated divisions only if the binder is a division

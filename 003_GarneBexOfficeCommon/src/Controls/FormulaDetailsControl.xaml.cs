@@ -1414,11 +1414,13 @@ namespace GarneBex.OfficeCommon.Controls
                 CurrentFormula = formula.ConvertToFormulaSummary();
                 CurrentFormula.PropertyChanged += CurrentFormulaPropertyChanged;
                 // HasFormula is already true here, so the Checked handlers do not reset the period
-                // and year indices in EnablePeriodYearDate. The variable sources are rebuilt after
-                // these handlers because SwitchVariableTypes clears them.
+                // and year indices in EnablePeriodYearDate; it is set again after them, since
+                // SwitchVariableTypes clears it. The variable sources are rebuilt after these
+                // handlers because SwitchVariableTypes clears them.
                 _radioAmount.IsChecked = CurrentFormula.IsAmountType;
                 _radioText.IsChecked = CurrentFormula.IsTextType;
                 _radioFormula.IsChecked = CurrentFormula.IsFormulaType;
+                HasFormula = true;
 
                 ResetForSingleFormula(CurrentFormula.IsAmountType);
                 DataContext = CurrentFormula;

@@ -1272,7 +1272,7 @@ namespace GarneBex.OfficeCommon.Controls
         {
             _divsionsLoaded = true;
             Divisions = e.ToList();
-            if (_balsLoaded && _gsLoaded && _subsidiaryBinderLoaded && _divsionsLoaded)
+            if (_balsLoaded && _gsLoaded && _subsidiaryBinderLoaded && _divsionsLoaded && _fundLoaded)
             {
                 FinishLoadingControl();
             }

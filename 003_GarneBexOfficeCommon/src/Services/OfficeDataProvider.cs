@@ -1799,9 +1799,9 @@ namespace GarneBex.OfficeCommon.Services
         {
             // Authorization and insufficient-security errors are treated as an expired sign-in.
             // The token is cleared and the user is sent back to sign in. Every other error is
-            // logged and displayed. e.Error is read here before the null checks below.
-            if (e.Error.ErrorType == GarneBexErrorType.InvalidAuthenticationGuid ||
-                e.Error.ErrorType == GarneBexErrorType.UserAuthenticationFailed)
+            // logged and displayed. An exception without an Error takes the second branch.
+            if (e.Error?.ErrorType == GarneBexErrorType.InvalidAuthenticationGuid ||
+                e.Error?.ErrorType == GarneBexErrorType.UserAuthenticationFailed)
             {
                 if (e.Error != null && e.Error.ClientMessage != null)
                 {
@@ -1837,8 +1837,8 @@ namespace GarneBex.OfficeCommon.Services
             // Same split as ProcessGarneBexException, but the auth branch skips the
             // expired-credentials message box. It only clears the token and prompts a fresh
             // sign-in.
-            if (e.Error.ErrorType == GarneBexErrorType.InvalidAuthenticationGuid ||
-                e.Error.ErrorType == GarneBexErrorType.UserAuthenticationFailed)
+            if (e.Error?.ErrorType == GarneBexErrorType.InvalidAuthenticationGuid ||
+                e.Error?.ErrorType == GarneBexErrorType.UserAuthenticationFailed)
             {
                 if (e.Error != null && e.Error.ClientMessage != null)
                 {

@@ -137,7 +137,7 @@ namespace GarneBex.BusinessObjects.TrialBalance.AccountGroupings
         public int DbColumnarIndex { get; set; }
 
         /// <summary>
-        /// Copies only the key, text and column index fields. Code, descriptions, DisplayIndex and
+        /// Copies the codes, their descriptions, keys, texts and column index. DisplayIndex and the
         /// firm grouping fields are left as they were.
         /// </summary>
         public override void Copy(BusinessObjectBase sourceObject)
@@ -147,6 +147,10 @@ namespace GarneBex.BusinessObjects.TrialBalance.AccountGroupings
             if (source == null)
                 return;
 
+            this.Code = source.Code;
+            this.CodeDescription = source.CodeDescription;
+            this.Subcode = source.Subcode;
+            this.SubcodeDescription = source.SubcodeDescription;
             this.CodeKey = source.CodeKey;
             this.SubcodeKey = source.SubcodeKey;
             this.CodeText = source.CodeText;

@@ -34,7 +34,7 @@ namespace GarneBex.BusinessObjects.TrialBalance.Filter
             {
                 if (_comparison is null && value is null)
                     return;
-                else if (_comparison != null && _comparison.Index == value.Index)
+                else if (_comparison != null && value != null && _comparison.Index == value.Index)
                     return;
                 // While IsInitialising is true, setting a value does not start an edit. This lets
                 // loading code fill in values without marking the object as edited.
@@ -141,7 +141,7 @@ namespace GarneBex.BusinessObjects.TrialBalance.Filter
             if (double.TryParse(BaseComparisonValue, out double dblComparison))
             {
                 dblComparison = -dblComparison;
-                switch (Comparison.Index)
+                switch (Comparison?.Index)
                 {
                     case FilterFieldComparisonIndex.IsNot:
                         return string.Format(" <> {0} ", dblComparison.ToString());
@@ -182,17 +182,18 @@ namespace GarneBex.BusinessObjects.TrialBalance.Filter
         }
 
         /// <summary>
-        /// For Balance and BalanceDebit, the typed text goes into the clause unchanged, but only
-        /// after it parses as a double.
+        /// For Balance and BalanceDebit, the typed text must parse as a double, and the number goes
+        /// into the clause in the invariant form, so "1,000" is written as 1000.
         /// </summary>
         private string GetComparisonSqlTextForBalance()
         {
             BaseComparisonSqlValue = BaseComparisonValue;
 
-            if (!double.TryParse(BaseComparisonValue, out _))
+            if (!double.TryParse(BaseComparisonValue, out double baseValue))
                 return string.Empty;
+            BaseComparisonSqlValue = baseValue.ToString(CultureInfo.InvariantCulture);
 
-            switch (Comparison.Index)
+            switch (Comparison?.Index)
             {
                 case FilterFieldComparisonIndex.IsNot:
                     return string.Format(" <> {0} ", BaseComparisonSqlValue);
@@ -211,11 +212,11 @@ namespace GarneBex.BusinessObjects.TrialBalance.Filter
                     {
                         if (baseDblComparison < limitDblComparison)
                         {
-                            return string.Format(" between {0} and {1} ", BaseComparisonValue, LimitComparisonValue);
+                            return string.Format(" between {0} and {1} ", BaseComparisonSqlValue, limitDblComparison.ToString(CultureInfo.InvariantCulture));
                         }
                         else
                         {
-                            return string.Format(" between {0} and {1} ", LimitComparisonValue, BaseComparisonValue);
+                            return string.Format(" between {0} and {1} ", limitDblComparison.ToString(CultureInfo.InvariantCulture), BaseComparisonSqlValue);
                         }
                     }
 
@@ -229,8 +230,8 @@ namespace GarneBex.BusinessObjects.TrialBalance.Filter
 
         /// <summary>
         /// Used for text columns. AdjustFilterSettings must run before the switch because it
-        /// rewrites BaseComparisonSqlValue, and for Is and IsBetween also the typed values, into
-        /// LIKE patterns.
+        /// rewrites BaseComparisonSqlValue into a LIKE pattern or an escaped value; the typed
+        /// values stay as they are.
         /// </summary>
         private string GetComparisonSqlTextForAlpha()
         {
@@ -267,7 +268,8 @@ namespace GarneBex.BusinessObjects.TrialBalance.Filter
                 case FilterFieldComparisonIndex.IsNotBlank:
                     return string.Format(" not like ''");
                 case FilterFieldComparisonIndex.IsBetween:
-                    return string.Format(" between '{0}' and '{1}' ", BaseComparisonValue, LimitComparisonValue);
+                    return string.Format(" between '{0}' and '{1}' ", BaseComparisonSqlValue,
+                        LimitComparisonValue == null ? null : TranslateMatchFilterCharacters(LimitComparisonValue, Comparison.Index));
                 case FilterFieldComparisonIndex.Is:
                 // All four use LIKE. The wildcards come from the pattern that AdjustFilterSettings
                 // built.
@@ -391,7 +393,7 @@ namespace GarneBex.BusinessObjects.TrialBalance.Filter
             // single-character wildcards.
             var newPattern = pattern.Replace("[", "[[]").Replace("_", "[_]");
             newPattern = newPattern.Replace("'", "''");
-            if (filterFieldComparisonIndex != FilterFieldComparisonIndex.Is || filterFieldComparisonIndex != FilterFieldComparisonIndex.IsBetween)
+            if (filterFieldComparisonIndex != FilterFieldComparisonIndex.Is && filterFieldComparisonIndex != FilterFieldComparisonIndex.IsBetween)
             {
                 newPattern = newPattern.Replace("%", "[%]");//replace original wildcard '%' with literal
                 // A literal % is bracketed before * is turned into %, so only the user's * marks
@@ -408,8 +410,8 @@ namespace GarneBex.BusinessObjects.TrialBalance.Filter
         }
 
         /// <summary>
-        /// Builds the LIKE text for the pattern comparisons. Is and IsBetween rewrite
-        /// BaseComparisonValue and LimitComparisonValue themselves, not only the SQL value.
+        /// Builds the LIKE text for the pattern comparisons. Is and IsBetween get their escaped
+        /// value in BaseComparisonSqlValue; the typed values are left unchanged.
         /// </summary>
         private void AdjustFilterSettings()
         {
@@ -431,14 +433,7 @@ namespace GarneBex.BusinessObjects.TrialBalance.Filter
             if (Comparison.Index == FilterFieldComparisonIndex.Is ||
                 Comparison.Index == FilterFieldComparisonIndex.IsBetween)
             {
-                BaseComparisonValue = TranslateMatchFilterCharacters(BaseComparisonValue, Comparison.Index);
-                if (Comparison.Index == FilterFieldComparisonIndex.Is)
-                {
-                    BaseComparisonSqlValue = BaseComparisonValue;
-                }
-
-                if (LimitComparisonValue != null)
-                    LimitComparisonValue = TranslateMatchFilterCharacters(LimitComparisonValue, Comparison.Index);
+                BaseComparisonSqlValue = TranslateMatchFilterCharacters(BaseComparisonValue, Comparison.Index);
             }
 
             // One trailing % is removed before one is appended, so "AB*" gives "AB%" and not

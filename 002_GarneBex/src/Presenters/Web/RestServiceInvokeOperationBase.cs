@@ -74,18 +74,27 @@ namespace GarneBex.Presenters.Web
             var request = paramsObject.Item1;
             var requestData = paramsObject.Item2;
 
-            using (var stream = request.EndGetRequestStream(asyncResult))
+            try
             {
-                // Disposing the writer flushes and closes the request stream. This has to finish
-                // before BeginGetResponse or the body would be incomplete.
-                using (var writer = new StreamWriter(stream))
+                using (var stream = request.EndGetRequestStream(asyncResult))
                 {
-                    var serializer = new GenericJsonSerializer<TRequestType>();
-                    writer.Write(serializer.Serialize(requestData));
+                    // Disposing the writer flushes and closes the request stream. This has to finish
+                    // before BeginGetResponse or the body would be incomplete.
+                    using (var writer = new StreamWriter(stream))
+                    {
+                        var serializer = new GenericJsonSerializer<TRequestType>();
+                        writer.Write(serializer.Serialize(requestData));
+                    }
                 }
-            }
 
-            request.BeginGetResponse(this.ReadAsyncResponse, request);
+                request.BeginGetResponse(this.ReadAsyncResponse, request);
+            }
+            catch (Exception exception)
+            {
+                // A failure here reaches the listeners as the response's error instead of
+                // escaping on the callback thread.
+                HandleJsonContent(String.Empty, new GarneBexError(GarneBexErrorType.General, exception), false);
+            }
         }
 
 
