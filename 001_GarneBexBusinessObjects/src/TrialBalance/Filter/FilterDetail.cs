@@ -208,9 +208,9 @@ namespace GarneBex.BusinessObjects.TrialBalance.Filter
                 // BETWEEN needs the lower bound first, so the bounds are swapped when the base is
                 // not smaller. Base 50 and limit 10 give " between 10 and 50 ".
                 case FilterFieldComparisonIndex.IsBetween:
-                    if (double.TryParse(BaseComparisonValue, out double baseDblComparison) && double.TryParse(LimitComparisonValue, out double limitDblComparison))
+                    if (double.TryParse(LimitComparisonValue, out double limitDblComparison))
                     {
-                        if (baseDblComparison < limitDblComparison)
+                        if (baseValue < limitDblComparison)
                         {
                             return string.Format(" between {0} and {1} ", BaseComparisonSqlValue, limitDblComparison.ToString(CultureInfo.InvariantCulture));
                         }
