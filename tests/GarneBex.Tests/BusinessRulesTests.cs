@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using GarneBex.BusinessObjects.Enumerations;
@@ -59,6 +60,9 @@ namespace GarneBex.Tests
         {
             var detail = QueryOn(TbFieldType.AccountDescription, FilterFieldComparisonIndex.Contains, "a_b%[").FilterDetails[0];
             Assert.Equal(" like '%a[_]b[%][[]%' ", detail.GetComparisonSqlText());
+
+            // Built before any value is typed.
+            Assert.Equal(" like '%%' ", QueryOn(TbFieldType.AccountDescription, FilterFieldComparisonIndex.Contains, null).FilterDetails[0].GetComparisonSqlText());
         }
 
         [Fact]
@@ -106,6 +110,16 @@ namespace GarneBex.Tests
         {
             var detail = QueryOn(TbFieldType.BalanceCredit, FilterFieldComparisonIndex.IsGreaterThan, "100").FilterDetails[0];
             Assert.Equal(" < -100 ", detail.GetComparisonSqlText());
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(" < -1.5 ", QueryOn(TbFieldType.BalanceCredit, FilterFieldComparisonIndex.IsGreaterThan, "1,5").FilterDetails[0].GetComparisonSqlText());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
             Assert.Equal(string.Empty, QueryOn(TbFieldType.BalanceCredit, FilterFieldComparisonIndex.IsBetween, "1", "x").FilterDetails[0].GetComparisonSqlText());
         }
 

@@ -144,15 +144,15 @@ namespace GarneBex.BusinessObjects.TrialBalance.Filter
                 switch (Comparison?.Index)
                 {
                     case FilterFieldComparisonIndex.IsNot:
-                        return string.Format(" <> {0} ", dblComparison.ToString());
+                        return string.Format(" <> {0} ", dblComparison.ToString(CultureInfo.InvariantCulture));
                     case FilterFieldComparisonIndex.IsGreaterThan:
-                        return string.Format(" < {0} ", dblComparison.ToString());
+                        return string.Format(" < {0} ", dblComparison.ToString(CultureInfo.InvariantCulture));
                     case FilterFieldComparisonIndex.IsGreaterThanOrEqual:
-                        return string.Format(" <= {0} ", dblComparison.ToString());
+                        return string.Format(" <= {0} ", dblComparison.ToString(CultureInfo.InvariantCulture));
                     case FilterFieldComparisonIndex.IsLessThan:
-                        return string.Format(" > {0} ", dblComparison.ToString());
+                        return string.Format(" > {0} ", dblComparison.ToString(CultureInfo.InvariantCulture));
                     case FilterFieldComparisonIndex.IsLessThanOrEqual:
-                        return string.Format(" >= {0} ", dblComparison.ToString());
+                        return string.Format(" >= {0} ", dblComparison.ToString(CultureInfo.InvariantCulture));
                     // Both bounds are negated and then ordered low to high. Base 100 and limit 50
                     // become -100 and -50, giving " between -100 and -50 ". A non-numeric limit
                     // gives an empty clause.
@@ -162,17 +162,17 @@ namespace GarneBex.BusinessObjects.TrialBalance.Filter
                             limit = -limit;
                             if (dblComparison < limit)
                             {
-                                return string.Format(" between {0} and {1} ", dblComparison.ToString(), limit.ToString());
+                                return string.Format(" between {0} and {1} ", dblComparison.ToString(CultureInfo.InvariantCulture), limit.ToString(CultureInfo.InvariantCulture));
                             }
                             else
                             {
-                                return string.Format(" between {0} and {1} ", limit.ToString(), dblComparison.ToString());
+                                return string.Format(" between {0} and {1} ", limit.ToString(CultureInfo.InvariantCulture), dblComparison.ToString(CultureInfo.InvariantCulture));
                             }
                         }
 
                         break;
                     case FilterFieldComparisonIndex.Is:
-                        return string.Format(" = {0} ", dblComparison.ToString());
+                        return string.Format(" = {0} ", dblComparison.ToString(CultureInfo.InvariantCulture));
                 }
 
                 
@@ -388,6 +388,9 @@ namespace GarneBex.BusinessObjects.TrialBalance.Filter
         /// </summary>
         private static string TranslateMatchFilterCharacters(string pattern, FilterFieldComparisonIndex filterFieldComparisonIndex)
         {
+            if (pattern is null)
+                return null;
+
             // '[' is made literal first, so the brackets added below stay brackets. Underscores are
             // made literal before ? is turned into _, so only the user's ? marks act as
             // single-character wildcards.
