@@ -269,7 +269,7 @@ namespace GarneBex.BusinessObjects.TrialBalance.Filter
                     return string.Format(" not like ''");
                 case FilterFieldComparisonIndex.IsBetween:
                     return string.Format(" between '{0}' and '{1}' ", BaseComparisonSqlValue,
-                        LimitComparisonValue == null ? null : TranslateMatchFilterCharacters(LimitComparisonValue, Comparison.Index));
+                        TranslateMatchFilterCharacters(LimitComparisonValue, Comparison.Index));
                 case FilterFieldComparisonIndex.Is:
                 // All four use LIKE. The wildcards come from the pattern that AdjustFilterSettings
                 // built.
